@@ -1,0 +1,46 @@
+using System.Data.SqlClient;
+using System.Data;
+using System.Configuration;
+
+namespace Zaldetor.DataAccess.Utils
+{
+    public class MyOwnDbUtility
+    {
+        public static class DbUtils
+        {
+            /// <summary>
+            /// Replaces the command's own connection with one built from "ConStr". Only the first
+            /// result set is returned. A query that returns no result set fails when Tables[0] is
+            /// read.
+            /// </summary>
+            public static DataTable SqlSelect(SqlCommand cmdSqlQuery)
+            {
+                SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString);
+                cmdSqlQuery.Connection = sqlCon;
+                DataSet dataSet = new DataSet();
+                SqlDataAdapter objAdapter = new SqlDataAdapter(cmdSqlQuery);
+                sqlCon.Open();
+                objAdapter.Fill(dataSet);
+                sqlCon.Close();
+                return dataSet.Tables[0];
+            }
+            /// <summary>
+            /// The command's connection is always replaced with a new one built from "ConStr". Any
+            /// result rows are discarded.
+            /// </summary>
+            public static void ExecuteSqlCommand(SqlCommand commandToExecute)
+            {
+                SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString);
+                commandToExecute.Connection = sqlCon;
+                sqlCon.Open();
+                commandToExecute.ExecuteNonQuery();
+                sqlCon.Close();
+
+            }
+
+        }
+
+
+    }
+
+}

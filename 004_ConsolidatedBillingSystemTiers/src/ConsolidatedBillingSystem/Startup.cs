@@ -1,0 +1,11 @@
+using Owin;
+
+namespace ConsolidatedBillingSystem
+{
+    public class Startup
+    {
+        public void Configuration(IAppBuilder app)
+        {
+        }
+    }
+}

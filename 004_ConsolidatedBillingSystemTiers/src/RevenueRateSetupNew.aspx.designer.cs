@@ -1,0 +1,25 @@
+namespace ConsolidatedBillingSystem.Tiers
+{
+    public partial class RevenueRateSetupNew
+    {
+        protected global::System.Web.UI.WebControls.Label lblBadMessage;
+
+        protected global::System.Web.UI.WebControls.Label LblGudMsg;
+
+        protected global::System.Web.UI.WebControls.Label LblMsg;
+
+        protected global::System.Web.UI.WebControls.Label LblUserName;
+
+        protected global::System.Web.UI.WebControls.Label LlbModuleID;
+
+        protected global::System.Web.UI.WebControls.Label lbl_InstitutionCode;
+
+        protected global::System.Web.UI.WebControls.Label LblMinID;
+
+        protected global::System.Web.UI.WebControls.DropDownList DdlRevName;
+
+        protected global::System.Web.UI.WebControls.Button BtnAddNew;
+
+        protected global::System.Web.UI.WebControls.Repeater rptVwRevDespSetUpApp;
+    }
+}
