@@ -10,7 +10,6 @@ using Zaldetor.DataAccess;
 using System.Data.SqlClient;
 using System.Configuration;
 using System.Data;
-using Zaldetor.DataAccess.Interface;
 using System.Transactions;
 using iTextSharp.text.pdf;
 using iTextSharp.text;
@@ -20,7 +19,6 @@ using Newtonsoft.Json;
 using Zaldetor.Core.Entity;
 using System.Globalization;
 using ConsolidatedBillingSystem.MDAServicePusher;
-using ConsolidatedBillingSystem.Classes;
 using System.IO;
 
 namespace ConsolidatedBillingSystem

@@ -1,27 +1,13 @@
 using Zaldetor.AppService.Apps;
 using ConsolidatedBillingSystem.Controller;
 using Zaldetor.Core.Entity;
-using ConsolidatedBillingSystem.Synchronization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
 using Zaldetor.Core;
-using Zaldetor.Core.Entity.Arch;
-using System.Linq.Dynamic;
 using System.Net.Http;
 using DevExtreme.AspNet.Data;
 using ConsolidatedBillingSystem.DevExpressModel;
-using ConsolidatedBillingSystem.BillingSystem;
-using ConsolidatedBillingSystem.BillingInformation.BISetup;
-using ConsolidatedBillingSystem.BillingInformation.BISetup.CenterManagement;
-using ConsolidatedBillingSystem.BillingInformation.BISetup.Center.CenterManagementModel;
-using Zaldetor.Core.Identity;
-using Microsoft.Owin.Security.OAuth;
-using ConsolidatedBillingSystem.Apps;
-using MiLib.WebApi.Hmac;
-using ECR.AppService.APPSetup;
-using ECR.Core.L_Search;
-using ConsolidatedBillingSystem.Synchronization.Entity;
 using Serilog;
 
 namespace ConsolidatedBillingSystem.Controller

@@ -1,12 +1,9 @@
 using Zaldetor.AppService.Apps;
-using Zaldetor.AppService.APPSetup;
 using Zaldetor.Core;
 using Zaldetor.Core.Entity;
-using ConsolidatedBillingSystem.Report.MainReport;
 using ConsolidatedBillingSystem.DevExpressModel;
 
 using DevExtreme.AspNet.Data;
-using ECR.AppService.Apps;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;

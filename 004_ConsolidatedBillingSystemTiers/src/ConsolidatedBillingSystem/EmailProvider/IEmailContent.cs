@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zaldetor.Core.Models;
 
 namespace ConsolidatedBillingSystem.EmailProvider 
 {
@@ -10,15 +11,15 @@ namespace ConsolidatedBillingSystem.EmailProvider
         /// <summary>
         /// From Name Value.
         /// </summary>
-        NameValue From { get; set; }
+        NameValue<string> From { get; set; }
         /// <summary>
         /// To Name Value.
         /// </summary>
-        IList<NameValue> To { get; set; }
+        IList<NameValue<string>> To { get; set; }
         /// <summary>
         ///  CC Name Value.
         /// </summary>
-        IList<NameValue> Cc { get; set; }
+        IList<NameValue<string>> Cc { get; set; }
         /// <summary>
         /// Subject.
         /// </summary>
@@ -30,6 +31,6 @@ namespace ConsolidatedBillingSystem.EmailProvider
         /// <summary>
         /// Attachments.
         /// </summary>
-        IList<NameValue> Attachments { get; set; }
+        IList<NameValue<string>> Attachments { get; set; }
     }
 }

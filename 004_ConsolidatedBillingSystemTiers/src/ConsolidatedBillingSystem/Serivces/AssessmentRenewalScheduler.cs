@@ -1,6 +1,5 @@
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
-using Zaldetor.Core.Utils;
 using Zaldetor.DataAccess.Utils;
 using ConsolidatedBillingSystem.ErrorLog;
 using System;
@@ -14,6 +13,7 @@ using Serilog;
 using Telerik.Reporting;
 using Telerik.Reporting.Processing;
 using System.IO;
+using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Serivces
 {

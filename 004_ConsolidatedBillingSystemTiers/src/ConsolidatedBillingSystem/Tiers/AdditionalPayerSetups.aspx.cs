@@ -8,7 +8,6 @@ using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.Models;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
-using ConsolidatedBillingSystem.WS_README;
 using Hangfire;
 using Serilog;
 using System.Collections;
@@ -30,7 +29,7 @@ using System.Web.Http.Results;
 using System.Web.Script.Serialization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Global = ConsolidatedBillingSystem.Serivces.Global;
+using Global = ConsolidatedBillingSystem.Global;
 using ExceptionLogging = ConsolidatedBillingSystem.ErrorLog.ExceptionLogging;
 using System.Collections.Generic;
 using System.Web.Services;
@@ -39,6 +38,7 @@ using System.Runtime;
 using System.Runtime.Remoting.Messaging;
 using System.Web.ModelBinding;
 using System.Data.OleDb;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 
 namespace ConsolidatedBillingSystem.Tiers
@@ -154,7 +154,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(Session["InstitutionCode"]));
                 cmd.Parameters.AddWithValue("@MinID", Convert.ToString(Session["MinID"]));
                 // end parameter
-                var myDataTable = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+                var myDataTable = DbUtils.SqlSelect(cmd);
                 DdlRevName.DataSource = myDataTable;
                 DdlRevName.DataTextField = "RevenueName";
                 DdlRevName.DataValueField = "RevenueID";
@@ -321,7 +321,7 @@ namespace ConsolidatedBillingSystem.Tiers
             cmd.Parameters.AddWithValue("@catname", cCategoryId);
             cmd.Parameters.AddWithValue("@catgrpname", cCategoryTypeId);
             // end parameter
-            var myDataTable = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+            var myDataTable = DbUtils.SqlSelect(cmd);
             // DataRow Collection using Linq
             var query = myDataTable.Rows.Cast<DataRow>().ToList();
             var myCollection = query.ConvertTo<AssPayerAjaxParameter>();
@@ -357,7 +357,7 @@ namespace ConsolidatedBillingSystem.Tiers
             cmd.Parameters.AddWithValue("@RevenueID", cRevenueId);
             cmd.Parameters.AddWithValue("@LocationID", cLocalId);
             // end parameter
-            var myDataTable = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+            var myDataTable = DbUtils.SqlSelect(cmd);
             // DataRow Collection using Linq
             var query = myDataTable.Rows.Cast<DataRow>().ToList();
             var myCollection = query.ConvertTo<AssPayerAjaxParameter>();
@@ -394,7 +394,7 @@ namespace ConsolidatedBillingSystem.Tiers
             cmd.Parameters.AddWithValue("@LocationID", cLocalId);
             cmd.Parameters.AddWithValue("@FrequencyID", cfreqcode);
             // end parameter
-            var myDataTable = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+            var myDataTable = DbUtils.SqlSelect(cmd);
             // DataRow Collection using Linq
             var query = myDataTable.Rows.Cast<DataRow>().ToList();
             var myCollection = query.ConvertTo<AssPayerAjaxParameter>();
@@ -443,7 +443,7 @@ namespace ConsolidatedBillingSystem.Tiers
             cmd.Parameters.AddWithValue("@FrequencyID", cParameter.FrequencyId);
 
             // end parameter
-            var myDataTable = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+            var myDataTable = DbUtils.SqlSelect(cmd);
 
 
             foreach (DataRow dr in myDataTable.Rows)
@@ -1481,7 +1481,7 @@ namespace ConsolidatedBillingSystem.Tiers
                
 
                 // Execute the command and save the results in a DataSet.
-                DataSet ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                DataSet ds = DbUtils.SqlSelectDataSet(cmd);
 
                 if (ds.Tables.Count == 1 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -1614,7 +1614,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 cmd.Parameters.AddWithValue("@MinID", LblMinID.Text);
 
                 // Execute the command and save the results in a DataSet.
-                DataSet ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                DataSet ds = DbUtils.SqlSelectDataSet(cmd);
                 if (ds.Tables.Count == 1 && ds.Tables[0].Rows.Count > 0)
                 {
                     DataRow dr = ds.Tables[0].Rows[0];
@@ -2069,7 +2069,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 cmd.Parameters.AddWithValue("@MinID", Convert.ToString(Session["MinID"]));
                 cmd.Parameters.AddWithValue("@AgentID", Convert.ToInt64(DdlPayer.SelectedValue));
                 // end parameter
-                var myDataTable = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+                var myDataTable = DbUtils.SqlSelect(cmd);
                 Console.WriteLine(myDataTable);
                 if (myDataTable.Rows.Count > 0)
                 {
@@ -2137,7 +2137,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var logger = new CreateLogFiles();
                 var errormsg = new Exception("GetPayer Registration Service is Down - " + messageClass.StatusMessage);
                 logger.ErrorLog(Server.MapPath("Logs/ErrorLog"), errormsg.ToString());
-                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), errormsg.ToString()));
+                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), errormsg.ToString()));
                 PayerDetails();
             }
 

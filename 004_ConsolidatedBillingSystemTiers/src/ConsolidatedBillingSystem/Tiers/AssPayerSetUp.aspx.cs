@@ -3,7 +3,7 @@ namespace ConsolidatedBillingSystem.Tiers
     using Zaldetor.AppService.Apps;
     using Zaldetor.Core.Entity;
     using ConsolidatedBillingSystem.ErrorLog;
-    using ConsolidatedBillingSystem.Global;
+    using static ConsolidatedBillingSystem.Global;
     using ConsolidatedBillingSystem.MDAServicePusher;
     using ConsolidatedBillingSystem.MyOwnDBUtility;
     using ConsolidatedBillingSystem.Serivces;
@@ -30,6 +30,8 @@ namespace ConsolidatedBillingSystem.Tiers
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using Label = System.Web.UI.WebControls.Label;
+    using Zaldetor.DataAccess.Entity;
+    using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
     public partial class AssPayerSetUp : Page
     {
@@ -3065,7 +3067,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 statusMessageClass.StatusId = -1;
                 Exception errormsg = new Exception("GetPayer Registration Service is Down - " + statusMessageClass.StatusMessage);
 
-                BackgroundJob.Enqueue(() => ConsolidatedBillingSystem.ErrorLog.CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), errormsg.ToString()));
+                BackgroundJob.Enqueue(() => ConsolidatedBillingSystem.ErrorLog.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), errormsg.ToString()));
                 Console.WriteLine(ex);
 
                 var logger = new LoggerConfiguration()

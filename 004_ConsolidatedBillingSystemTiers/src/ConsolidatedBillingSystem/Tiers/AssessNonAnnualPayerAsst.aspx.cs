@@ -13,6 +13,7 @@ using System.Configuration;
 using System.Web.UI.WebControls;
 using Zaldetor.AppService.Apps;
 using Zaldetor.DataAccess.Entity;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 
 
@@ -83,7 +84,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
             {
                 Console.WriteLine(ex.Message);
-                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, Request.Url.ToString(), ex.Message));
+                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, Request.Url.ToString(), ex.Message));
                 redirect = true;
 
             }

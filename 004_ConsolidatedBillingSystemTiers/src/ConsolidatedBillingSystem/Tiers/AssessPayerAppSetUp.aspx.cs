@@ -24,6 +24,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
     using Hangfire;
     using Newtonsoft.Json;
+    using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
     public partial class AssessPayerAppSetUp : System.Web.UI.Page
     {

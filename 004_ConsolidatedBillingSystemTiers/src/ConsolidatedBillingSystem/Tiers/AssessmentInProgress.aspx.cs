@@ -6,8 +6,9 @@ using System.Web;
 using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
-using Global;
+using static ConsolidatedBillingSystem.Global;
 using Serilog;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -15,6 +15,8 @@ using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Serilog;
 using ConsolidatedBillingSystem.Serivces;
+using Zaldetor.DataAccess.Entity;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 

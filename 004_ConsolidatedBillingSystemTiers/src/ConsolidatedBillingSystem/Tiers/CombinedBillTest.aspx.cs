@@ -32,7 +32,7 @@ public class CS : System.Web.UI.Page
         
         StringReader sr = new StringReader(sw.ToString());
         Document pdfDoc = new Document(PageSize.A4, 10f, 10f, 100f, 0f);
-        HTMLWorker htmlparser = new HTMLWorker(pdfDoc);
+        HtmlWorker htmlparser = new HtmlWorker(pdfDoc);
         PdfWriter writer = PdfWriter.GetInstance(pdfDoc, Response.OutputStream);
         pdfDoc.Open();
         htmlparser.Parse(sr);

@@ -12,6 +12,7 @@ using Serilog;
 using Constants = Zaldetor.DataAccess.Utils.Constants;
 using MSC = System.Data.SqlClient;
 using WCL = System.Web.UI.WebControls;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

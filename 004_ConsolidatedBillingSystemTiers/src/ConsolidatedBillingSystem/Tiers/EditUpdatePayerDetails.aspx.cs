@@ -1,7 +1,6 @@
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
-using ConsolidatedBillingSystem.Edocss.CORE;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.MyOwnDBUtility;

@@ -14,7 +14,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Zaldetor.AppService.Apps;
-using Zaldetor.AppService.IApps;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
 using ConsolidatedBillingSystem.ErrorLog;

@@ -14,7 +14,7 @@ using Hangfire;
 using Newtonsoft.Json;
 using Serilog;
 using Zaldetor.DataAccess.Utils;
-using Global;
+using static ConsolidatedBillingSystem.Global;
 using Constants = Zaldetor.DataAccess.Utils.Constants;
 
 namespace ConsolidatedBillingSystem.Tiers

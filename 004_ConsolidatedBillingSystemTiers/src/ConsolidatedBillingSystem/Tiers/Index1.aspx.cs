@@ -9,7 +9,6 @@ using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
-using Microsoft.Owin.Security;
 using Serilog;
 using System.Collections.Generic;
 using System.Web.Script.Services;
@@ -17,14 +16,13 @@ using System.Web.Services;
 using System.Web.UI;
 using System.Globalization;
 using Zaldetor.AppService.Apps;
-using Zaldetor.AppService.Sil;
 using Zaldetor.Core;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
-using Zaldetor.DataAccess.Sil;
 using Zaldetor.DataAccess.Utils;
 using Zaldetor.Core.Models;
 using Newtonsoft.Json;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -1,5 +1,4 @@
 using Zaldetor.DataAccess.Utils;
-using ConsolidatedBillingSystem.Helpers;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
 using Serilog;
@@ -8,6 +7,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
+using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -21,7 +21,6 @@ using ConsolidatedBillingSystem.Serivces;
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Utils;
-using Zaldetor.Core.Interface;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
 using Zaldetor.AppService.Apps;

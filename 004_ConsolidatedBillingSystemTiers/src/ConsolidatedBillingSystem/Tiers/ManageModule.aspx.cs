@@ -17,6 +17,7 @@ using System.Web.UI.WebControls;
 using Zaldetor.DataAccess.Utils;
 using Serilog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -99,7 +99,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 // Hangfire evaluates the call's arguments when the job is enqueued. The request
                 // URL is therefore read here, while HttpContext still exists, and the exception is
                 // serialized into the job.
-                Hangfire.BackgroundJob.Enqueue(() => ErrorLog.CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                Hangfire.BackgroundJob.Enqueue(() => ErrorLog.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 stopProcess = true;
             }
             // The redirect sits outside the try block because Response.Redirect ends the response
@@ -169,7 +169,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 Console.Write(ex.Message);
                 var errLog = new ErrorLog.CreateLogFiles();
                 errLog.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.Message);
-                Hangfire.BackgroundJob.Enqueue(() => ErrorLog.CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                Hangfire.BackgroundJob.Enqueue(() => ErrorLog.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 stopProcess = true;
             }
             if (stopProcess)
@@ -462,7 +462,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 // The URL and exception are captured at enqueue time, while the request is still
                 // available.
-                Hangfire.BackgroundJob.Enqueue(() => ErrorLog.CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                Hangfire.BackgroundJob.Enqueue(() => ErrorLog.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 Response.Redirect("ErrorPage.aspx");
             }
         }

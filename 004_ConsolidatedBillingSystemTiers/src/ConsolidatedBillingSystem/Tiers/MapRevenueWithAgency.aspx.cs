@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -76,7 +77,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var Ilog1 = new CreateLogFiles();
                 Ilog1.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex1.Message);
                 BackgroundJob.Enqueue(() =>
-                    CreateLogFiles.ExceptionLogging.SendErrorTomail(ex1, HttpContext.Current.Request.Url.ToString(), ex1.Message));
+                    ExceptionLogging.SendErrorTomail(ex1, HttpContext.Current.Request.Url.ToString(), ex1.Message));
                 result = true;
             }
 
@@ -161,7 +162,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var Ilog1 = new CreateLogFiles();
                 Ilog1.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex1.Message);
                 BackgroundJob.Enqueue(() =>
-                    CreateLogFiles.ExceptionLogging.SendErrorTomail(ex1, HttpContext.Current.Request.Url.ToString(), ex1.Message));
+                    ExceptionLogging.SendErrorTomail(ex1, HttpContext.Current.Request.Url.ToString(), ex1.Message));
                 result = true;
             }
 
@@ -375,7 +376,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 var ex1 = ex;
                 BackgroundJob.Enqueue(() =>
-                    CreateLogFiles.ExceptionLogging.SendErrorTomail(ex1, HttpContext.Current.Request.Url.ToString(), ex1.Message));
+                    ExceptionLogging.SendErrorTomail(ex1, HttpContext.Current.Request.Url.ToString(), ex1.Message));
                 Response.Redirect("ErrorPage.aspx");
             }
         }

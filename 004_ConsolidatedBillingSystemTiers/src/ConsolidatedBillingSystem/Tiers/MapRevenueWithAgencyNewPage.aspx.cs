@@ -10,6 +10,8 @@ using System.Web.UI.WebControls;
 using Zaldetor.Core.Entity;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
+using Zaldetor.DataAccess.Entity;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -1,10 +1,10 @@
 using ConsolidatedBillingSystem.ErrorLog;
-using ConsolidatedBillingSystem.Global;
+using static ConsolidatedBillingSystem.Global;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
-using Zaldetor.Core.Entity.PaymentConfirmation;
+using static Zaldetor.Core.Entity.PaymentConfirmation;
 using Zaldetor.DataAccess.Entity;
 using Hangfire;
 using MiLib.WebApi.Hmac.Http;
@@ -20,6 +20,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Newtonsoft.Json;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -84,9 +85,9 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 Console.Write(ex.Message);
                 new CreateLogFiles().ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.Message);
-                CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message);
+                ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message);
                 BackgroundJob.Enqueue(
-                () => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                () => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 blExceptionThrown = true;
                 return;
             }

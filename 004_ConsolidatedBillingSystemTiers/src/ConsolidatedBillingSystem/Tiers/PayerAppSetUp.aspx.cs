@@ -455,7 +455,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 b.ErrorLog(strPathAndFile, ex.Message);
                 // The job is queued with the exception and URL captured now, since HttpContext is
                 // not available when the job runs later.
-                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 isError = true;
 
 
@@ -519,7 +519,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var b = new CreateLogFiles();
                 var strPathAndFile = Server.MapPath("Logs/ErrorLog/");
                 b.ErrorLog(strPathAndFile, ex.Message);
-                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 isError = true;
 
 

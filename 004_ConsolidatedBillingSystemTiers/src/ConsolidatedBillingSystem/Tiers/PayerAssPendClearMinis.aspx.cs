@@ -10,6 +10,7 @@ using Zaldetor.DataAccess.Utils;
 using ConsolidatedBillingSystem.ErrorLog;
 using Hangfire;
 using System.Linq.Expressions;
+using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

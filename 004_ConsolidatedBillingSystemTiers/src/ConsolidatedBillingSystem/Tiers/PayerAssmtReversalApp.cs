@@ -17,6 +17,7 @@ using ConsolidatedBillingSystem.Serivces;
 using Hangfire;
 using Newtonsoft.Json;
 using Serilog;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -488,7 +489,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 Console.Write(ex.Message);
                 BackgroundJob.Enqueue(() =>
-                    CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(),
+                    ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(),
                         ex.Message));
                 hasError = true;
             }
@@ -577,7 +578,7 @@ namespace ConsolidatedBillingSystem.Tiers
                             catch (Exception ex)
                             {
                                 Console.WriteLine(ex.Message);
-                                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex,
+                                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex,
                                     HttpContext.Current.Request.Url.ToString(), ex.Message));
                                 hasError = true;
                             }
@@ -603,7 +604,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
             catch (Exception ex)
             {
-                Hangfire.BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                Hangfire.BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 hasError = true;
             }
 

@@ -8,15 +8,14 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
-using ConsolidatedBillingSystem.Resources;
 using ConsolidatedBillingSystem.Serivces;
 using Zaldetor.AppService.Apps;
-using Zaldetor.AppService.Services;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
 using Hangfire;
 using Newtonsoft.Json;
 using Serilog;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

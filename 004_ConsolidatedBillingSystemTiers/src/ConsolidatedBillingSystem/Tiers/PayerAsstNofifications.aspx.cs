@@ -9,6 +9,7 @@ using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.ErrorLog;
 using Serilog;
 using ConsolidatedBillingSystem.Serivces;
+using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

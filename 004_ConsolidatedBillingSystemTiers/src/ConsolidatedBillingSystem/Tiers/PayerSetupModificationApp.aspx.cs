@@ -7,13 +7,13 @@ using System.Web;
 using System.Web.UI.WebControls;
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
-using Zaldetor.DataAccess.Dal;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Serilog;
 using ApprovalDetailService = Zaldetor.AppService.Apps.ApprovalDetailService;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 #endregion
 

@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 using System.Configuration;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.ErrorLog;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 namespace ConsolidatedBillingSystem.Tiers
 {
     public partial class PaymentLedger : System.Web.UI.Page

@@ -10,7 +10,7 @@ using System.Linq;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Zaldetor.DataAccess.Entity;
 using ConsolidatedBillingSystem.ErrorLog;
-using Zaldetor.AppService.DA_Payer.Dto;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

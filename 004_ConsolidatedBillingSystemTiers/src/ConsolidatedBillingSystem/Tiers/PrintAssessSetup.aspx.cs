@@ -9,9 +9,11 @@ using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
-using Global;
+using static ConsolidatedBillingSystem.Global;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Zaldetor.DataAccess.Entity;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

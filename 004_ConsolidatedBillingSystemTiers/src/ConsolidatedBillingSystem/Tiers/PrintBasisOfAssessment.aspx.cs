@@ -5,14 +5,13 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using ConsolidatedBillingSystem.DAO;
-using ConsolidatedBillingSystem.DAO.Interfaces;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
 using Newtonsoft.Json;
 using Telerik.Reporting.Processing;
 using Zaldetor.DataAccess.Entity;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -12,15 +12,15 @@ using System.Web.UI.WebControls;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
-using ConsolidatedBillingSystem.Data.Entity;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
-using Global = ConsolidatedBillingSystem.Configuration.Global;
+using Global = ConsolidatedBillingSystem.Global;
 using Hangfire;
 using Serilog;
 using Serilog.Events;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 
 namespace ConsolidatedBillingSystem.Tiers

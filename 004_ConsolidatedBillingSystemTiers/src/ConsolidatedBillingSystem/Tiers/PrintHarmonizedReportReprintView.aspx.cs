@@ -12,7 +12,6 @@ using Zaldetor.Core.Entity;
 using System.Data.SqlClient;
 using System.Configuration;
 
-using Global;
 using Newtonsoft.Json;
 
 using Serilog;
@@ -20,6 +19,7 @@ using ConsolidatedBillingSystem;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.ErrorLog;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

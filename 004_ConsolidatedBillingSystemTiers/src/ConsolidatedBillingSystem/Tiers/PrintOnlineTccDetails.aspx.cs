@@ -32,7 +32,6 @@ using Hangfire.SqlServer;
 using Serilog.Events;
 using Document = iTextSharp.text.Document;
 using System.Net.Http;
-using ConsolidatedBillingSystem.Interface;
 using DevExtreme.AspNet.Data;
 using ConsolidatedBillingSystem.ErrorLog;
 
@@ -103,7 +102,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
             StringReader sr = new StringReader(stringWriter.ToString());
             Document pdfDoc = new Document(PageSize.A4, 10f, 10f, 100f, 0f);
-            HTMLWorker htmlparser = new HTMLWorker(pdfDoc);
+            HtmlWorker htmlparser = new HtmlWorker(pdfDoc);
             PdfWriter.GetInstance(pdfDoc, Response.OutputStream);
             pdfDoc.Open();
             htmlparser.Parse(sr);

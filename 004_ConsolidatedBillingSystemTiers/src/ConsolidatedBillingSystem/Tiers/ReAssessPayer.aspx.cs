@@ -17,10 +17,11 @@ using Zaldetor.Core.Common;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
-using Zaldetor.DataAccess.Utils.MyOwnDbUtility;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.Serivces;
+using Serilog;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -1111,7 +1112,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     };
                     cmd.Parameters.AddWithValue("@MinID", minID.ObjectToString());
                     cmd.Parameters.AddWithValue("@AgentID", _agentCode.ObjectToString());
-                    var _dt = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                    var _dt = DbUtils.SqlSelectDataSet(cmd);
 
                     if (_dt != null && _dt.Tables[0].Rows.Count > 0)
                     {
@@ -1638,7 +1639,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 cmd.Parameters.AddWithValue("@TaxYearID", Convert.ToInt32(LblAssCurYrID.Text).ObjectToString());
                 cmd.Parameters.AddWithValue("@MinID", LblMinID.Text);
 
-                var _dt = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                var _dt = DbUtils.SqlSelectDataSet(cmd);
 
                 if (_dt.Tables.Count == 1 && _dt.Tables[0].Rows.Count > 0)
                 {

@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
-using ConsolidatedBillingSystem.DAL;
 using ConsolidatedBillingSystem.ErrorLog;
 using System.Drawing;
 using System.Text.RegularExpressions;

@@ -15,6 +15,7 @@ using ConsolidatedBillingSystem.Serivces;
 using Newtonsoft.Json;
 using Serilog;
 using Serilog.Events;
+using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using Zaldetor.DataAccess;
-using Microsoft.Owin.Security;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

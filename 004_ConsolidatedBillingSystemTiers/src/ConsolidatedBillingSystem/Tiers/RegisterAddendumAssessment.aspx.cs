@@ -19,14 +19,14 @@ using Zaldetor.DataAccess;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
 using ConsolidatedBillingSystem.ErrorLog;
-using ConsolidatedBillingSystem.ErrorLog.Utilities;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
-using Global;
+using static ConsolidatedBillingSystem.Global;
 using Hangfire;
 using Serilog;
 using LogLevel = Serilog.Events.LogEventLevel;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -314,7 +314,7 @@ namespace ConsolidatedBillingSystem.Tiers
             sql.Parameters.AddWithValue("@catname", cCategoryId);
             sql.Parameters.AddWithValue("@catgrpname", cCategoryTypeId);
 
-            var dtbl = MyOwnDBUtility.DbUtils.SqlSelect(sql);
+            var dtbl = DbUtils.SqlSelect(sql);
             var list = dtbl.Rows.Cast<DataRow>().ToList();
             IList<AssPayerAjaxParameter> iProducts = list.ConvertTo<AssPayerAjaxParameter>();
 
@@ -346,7 +346,7 @@ namespace ConsolidatedBillingSystem.Tiers
             sql.Parameters.AddWithValue("@RevenueID", cRevenueId);
             sql.Parameters.AddWithValue("@LocationID", cLocalId);
 
-            var dtbl = MyOwnDBUtility.DbUtils.SqlSelect(sql);
+            var dtbl = DbUtils.SqlSelect(sql);
             var list = dtbl.Rows.Cast<DataRow>().ToList();
             IList<AssPayerAjaxParameter> iProducts = list.ConvertTo<AssPayerAjaxParameter>();
 
@@ -379,7 +379,7 @@ namespace ConsolidatedBillingSystem.Tiers
             sql.Parameters.AddWithValue("@LocationID", cLocalId);
             sql.Parameters.AddWithValue("@FrequencyID", cfreqcode);
 
-            DataTable dtbl = MyOwnDBUtility.DbUtils.SqlSelect(sql);
+            DataTable dtbl = DbUtils.SqlSelect(sql);
             var list = dtbl.Rows.Cast<DataRow>().ToList();
             IList<AssPayerAjaxParameter> amount = list.ConvertTo<AssPayerAjaxParameter>();
 
@@ -622,7 +622,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var logg = new CreateLogFiles();
                 var ex = new Exception("GetPayer Registration Service is Down - " + response.StatusMessage);
                 logg.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.ToString());
-                Hangfire.BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(exception, HttpContext.Current.Request.Url.ToString(), exception.Message));
+                Hangfire.BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(exception, HttpContext.Current.Request.Url.ToString(), exception.Message));
                 hasError = true;
 
                 LlocAdd.Text = SessionNullChecker.ObjectToString(Session["PresentAddress"]);

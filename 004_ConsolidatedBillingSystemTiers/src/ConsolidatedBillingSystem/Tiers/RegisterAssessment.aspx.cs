@@ -7,7 +7,7 @@ using System.Net.Http;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Zaldetor.DataAccess.Utils.MyOwnDbUtility;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 using System.Data.SqlClient;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
@@ -15,14 +15,11 @@ using Newtonsoft.Json;
 using Serilog;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using ConsolidatedBillingSystem.ErrorLog;
-using ConsolidatedBillingSystem.Resources;
 using Hangfire;
 using Zaldetor.Core.Entity;
 using Zaldetor.Core.Common;
-using ConsolidatedBillingSystem.GenaralClass;
 using Zaldetor.AppService.Apps;
 using Zaldetor.DataAccess.Utils;
-using Zaldetor.Core.Enums;
 using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Tiers
@@ -413,7 +410,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 CreateLogFiles log = new CreateLogFiles();
                 var errormsg = new Exception($"GetPayer Registration Service is Down - {ms.StatusMessage}");
                  log.ErrorLog(Server.MapPath("Logs/ErrorLog"), errormsg.ToString());
-                BackgroundJob.Enqueue(() => ConsolidatedBillingSystem.ErrorLog.CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url + "", errormsg.ToString()));
+                BackgroundJob.Enqueue(() => ConsolidatedBillingSystem.ErrorLog.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url + "", errormsg.ToString()));
                 strike = true;
 
                 // When the service call throws, the labels are filled from the database values

@@ -10,7 +10,6 @@ using Zaldetor.Core.Entity;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Hangfire;
-using Microsoft.Owin.Security;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -10,6 +10,7 @@ using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
 using Hangfire;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -370,7 +370,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     createlog.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.Message);
                     // The mail is queued as a Hangfire background job, so sending it does not hold
                     // up the redirect to the issues page.
-                    Hangfire.BackgroundJob.Enqueue(() => ConsolidatedBillingSystem.ErrorLog.CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                    Hangfire.BackgroundJob.Enqueue(() => ConsolidatedBillingSystem.ErrorLog.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 
                 errMsg = true;
             }

@@ -14,6 +14,7 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -632,7 +633,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var createLog = new CreateLogFiles();
                 createLog.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.Message);
                 BackgroundJob.Enqueue(
-                    () => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                    () => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 isTrue = true;
             }
 
@@ -732,7 +733,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     var createLog = new CreateLogFiles();
                     createLog.ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.Message);
                     BackgroundJob.Enqueue(
-                        () => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                        () => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                     isTrue = true;
                 }
 

@@ -13,6 +13,7 @@ using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Hangfire;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -317,7 +318,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 // Hangfire serializes the exception and URL arguments for the background mail job.
                 // The job runs outside this request, so HttpContext is read here, while it is
                 // still available.
-                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
                 err = true;
             }
 

@@ -1,4 +1,3 @@
-using Zaldetor.Core.Helpers;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
 using ConsolidatedBillingSystem.MyOwnDBUtility;

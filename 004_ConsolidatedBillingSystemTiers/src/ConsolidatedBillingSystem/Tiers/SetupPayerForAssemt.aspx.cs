@@ -16,6 +16,7 @@ using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Serilog;
 using Constants = Zaldetor.DataAccess.Utils.Constants;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace
     ConsolidatedBillingSystem.Tiers

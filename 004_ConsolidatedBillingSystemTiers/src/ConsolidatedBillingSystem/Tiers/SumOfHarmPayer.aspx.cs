@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zaldetor.AppService.Resources.Queries;
 using Zaldetor.Core.Entity;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using Newtonsoft.Json;

@@ -15,6 +15,7 @@ using System.Data;
 using System.Linq;
 using Zaldetor.Core.Entity;
 using Serilog.Events;
+using Serilog;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -19,6 +19,7 @@ using Serilog.Events;
 using Serilog.Sinks.MSSqlServer;
 using Logger = Serilog.Core.Logger;
 using System.Text;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {
@@ -275,7 +276,7 @@ namespace ConsolidatedBillingSystem.Tiers
             SqlCommand cmd = new SqlCommand("[usp_RetrieveUser]") { CommandType = System.Data.CommandType.StoredProcedure };
             cmd.Parameters.AddWithValue("@InstitutionCode", getInstitutionCode);
             cmd.Parameters.AddWithValue("@UserName", txtUserName.Text.Trim().ToLower());
-            var ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+            var ds = DbUtils.SqlSelectDataSet(cmd);
 
             var mailtemp = Server.MapPath("~/Tiers/UserActivationMail.html");
             string mailbody = File.ReadAllText(mailtemp);
@@ -402,7 +403,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 SqlCommand cmd = new SqlCommand("[BindSystemUserLevel]") { CommandType = System.Data.CommandType.StoredProcedure };
                 cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(Session["InstitutionCode"]));
                 cmd.Parameters.AddWithValue("@UserLevelID", Convert.ToString(Session["UserLevelID"]));
-                var ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                var ds = DbUtils.SqlSelectDataSet(cmd);
                 
                 DdlUserLevel.DataSource =  ds;
                 DdlUserLevel.DataTextField = "UserLevel";
@@ -436,7 +437,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     // Get Harmonized Modules
                     SqlCommand cmd = new SqlCommand("[BindHarmonizedUserModule]") { CommandType = System.Data.CommandType.StoredProcedure };
                     cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(Session["InstitutionCode"]));
-                    var ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                    var ds = DbUtils.SqlSelectDataSet(cmd);
                    
                     UserModules.DataSource = ds;
                     UserModules.DataTextField = "Description";
@@ -449,7 +450,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     // Get Agency Modules
                     SqlCommand cmd = new SqlCommand("[BindAgencyUserModule]") { CommandType = System.Data.CommandType.StoredProcedure };
                     cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(Session["InstitutionCode"]));
-                    var ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                    var ds = DbUtils.SqlSelectDataSet(cmd);
                     UserModules.DataSource = ds;
                     UserModules.DataTextField = "Description";
                     UserModules.DataValueField = "PanelID";
@@ -475,7 +476,7 @@ namespace ConsolidatedBillingSystem.Tiers
         {
             // Get assessment types
             SqlCommand cmd = new SqlCommand("[BindAssessmentType]") { CommandType = System.Data.CommandType.StoredProcedure };
-            var ds = MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+            var ds = DbUtils.SqlSelectDataSet(cmd);
         }
 
         protected void DdlMin_SelectedIndexChanged(object sender, EventArgs e)

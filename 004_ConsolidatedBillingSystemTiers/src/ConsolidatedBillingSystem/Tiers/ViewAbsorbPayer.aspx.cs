@@ -18,7 +18,8 @@ using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
 using Hangfire;
 using Serilog;
-using Global = ConsolidatedBillingSystem.Globals.Global;
+using Global = ConsolidatedBillingSystem.Global;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 
 

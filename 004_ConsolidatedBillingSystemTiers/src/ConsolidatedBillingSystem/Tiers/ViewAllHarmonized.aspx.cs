@@ -10,8 +10,6 @@ using System.Web.UI.WebControls;
 using System.Configuration;
 using System.Net.Http;
 using Zaldetor.AppService;
-using Zaldetor.AppService.Gateway;
-using Zaldetor.AppService.Utils;
 using Zaldetor.Core.Entity;
 using ConsolidatedBillingSystem.ErrorLog;
 using System.Web.UI.HtmlControls;
@@ -224,7 +222,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 Console.WriteLine(ex);
                 new CreateLogFiles().ErrorLog(Server.MapPath("Logs/ErrorLog"), ex.Message);
 
-                BackgroundJob.Enqueue(() => CreateLogFiles.ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
+                BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString(), ex.Message));
 
                 error = true;
             }

@@ -6,6 +6,7 @@ using ConsolidatedBillingSystem.ErrorLog;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using Microsoft.SqlServer.Server;
 using Newtonsoft.Json;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 
 namespace ConsolidatedBillingSystem.Tiers

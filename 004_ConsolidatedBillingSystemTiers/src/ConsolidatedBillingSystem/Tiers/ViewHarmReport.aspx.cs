@@ -10,7 +10,6 @@ using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Entity;
 using System.Data.SqlClient;
 using System.Data;
-using ConsolidatedBillingSystem.AppInit;
 using ConsolidatedBillingSystem.ErrorLog;
 using System.Drawing;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
@@ -19,6 +18,7 @@ using Newtonsoft.Json;
 using Hangfire;
 using Serilog;
 using Zaldetor.DataAccess.Utils;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -15,17 +15,16 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Zaldetor.AppService.Apps;
-using Zaldetor.AppService.User;
 using Zaldetor.Core.Common;
 using ConsolidatedBillingSystem.ErrorLog;
 using Zaldetor.Core.Entity;
-using ConsolidatedBillingSystem.Model;
 using ConsolidatedBillingSystem.MyOwnDBUtility;
 using ConsolidatedBillingSystem.Serivces;
 using Newtonsoft.Json;
 using Serilog;
 using Zaldetor.DataAccess.Entity;
 using Zaldetor.DataAccess.Utils;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers
 {

@@ -2,7 +2,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
-using Zaldetor.DataAccess.Utils.MyOwnDbUtility;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 using ConsolidatedBillingSystem.ErrorLog;
 
 namespace ConsolidatedBillingSystem.Tiers;

@@ -29,6 +29,7 @@ namespace ConsolidatedBillingSystem.Tiers
     using Newtonsoft.Json;
 
     using Serilog;
+    using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
     #endregion
 
@@ -373,7 +374,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(session["InstitutionCode"]));
                 cmd.Parameters.AddWithValue("@UserLevelID", Convert.ToInt32(Global.Configs.AgencyAdmin));
 
-                var cmd23 = ConsolidatedBillingSystem.MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                var cmd23 = DbUtils.SqlSelectDataSet(cmd);
 
                 var list = cmd23.Tables[0].AsEnumerable().Select(
                         dataRow =>
@@ -419,7 +420,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(session["InstitutionCode"]));
                 cmd.Parameters.AddWithValue("@UserLevelID", Convert.ToInt32(Global.Configs.AgencyAdmin));
 
-                var cmd23 = ConsolidatedBillingSystem.MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                var cmd23 = DbUtils.SqlSelectDataSet(cmd);
 
                 var list = cmd23.Tables[0].AsEnumerable().Select(
                         dataRow =>
@@ -620,7 +621,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 };
                 cmd.Parameters.AddWithValue("@UserID", Userid);
 
-                var cmd23 = ConsolidatedBillingSystem.MyOwnDBUtility.DbUtils.SqlSelectDataSet(cmd);
+                var cmd23 = DbUtils.SqlSelectDataSet(cmd);
 
                 retVal = JsonConvert.SerializeObject(cmd23);
                 Console.WriteLine(cmd23);

@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.ErrorLog;
-using Zaldetor.DataAccess.Utils.MyOwnDbUtility;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 using Serilog;
 using Zaldetor.Core.Entity;
 using Zaldetor.AppService.Apps;

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using System.Web.Script.Services;
 using System.Web.SessionState;
 using ConsolidatedBillingSystem.MDAServicePusher;
-using ConsolidatedBillingSystem.BLL;
 using ConsolidatedBillingSystem.ErrorLog;
 
 namespace ConsolidatedBillingSystem.WebServices

@@ -6,8 +6,9 @@ using System.Web;
 using System.Web.UI.WebControls;
 using Zaldetor.AppService.Apps;
 using Zaldetor.Core.Entity;
-using ConsolidatedBillingSystem.ErrorLog.CreateLogFiles;
+using ConsolidatedBillingSystem.ErrorLog;
 using Hangfire;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tiers.AssessmentsApproval
 {
@@ -128,7 +129,7 @@ namespace ConsolidatedBillingSystem.Tiers.AssessmentsApproval
             cmd.Parameters.AddWithValue("@InstitutionCode", lbl_InstitutionCode.Text);
             cmd.Parameters.AddWithValue("@MinID", LblMinID.Text);
             // The query runs even when the nested repeater is missing, before that check.
-            var dt = MyOwnDBUtility.DbUtils.SqlSelect(cmd);
+            var dt = DbUtils.SqlSelect(cmd);
             if (rptAssessmentByMinsAssesment == null)
             {
                 return;

@@ -8,8 +8,6 @@ using System.Web.UI;
 using System.Collections.Generic;
 using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Utils;
-using ConsolidatedBillingSystem.Data;
-using ConsolidatedBillingSystem.Data.Repository;
 using Convert = System.Convert;
 using System.Web.UI.WebControls;
 using ConsolidatedBillingSystem.ErrorLog;

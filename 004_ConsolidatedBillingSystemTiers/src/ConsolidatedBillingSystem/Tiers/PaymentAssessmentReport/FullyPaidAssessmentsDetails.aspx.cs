@@ -6,8 +6,6 @@ using System.Timers;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Zaldetor.Core.Entity;
-using ConsolidatedBillingSystem.Data;
-using ConsolidatedBillingSystem.Data.Repository;
 using Convert = System.Convert;
 using ConsolidatedBillingSystem.MDAServicePusher;
 using Zaldetor.DataAccess.Utils;

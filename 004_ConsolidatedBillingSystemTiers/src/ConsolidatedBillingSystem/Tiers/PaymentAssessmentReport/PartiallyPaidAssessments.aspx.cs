@@ -3,7 +3,6 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
   using System;
   using Zaldetor.Core.Entity;
   using Zaldetor.DataAccess.Utils;
-  using Zaldetor.AppService.Utils;
   using MDAServicePusher;
   using MyOwnDBUtility;
   using System.Configuration;

@@ -1,6 +1,5 @@
 namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
 {
-  using Zaldetor.AppService.Utils;
   using Zaldetor.Core.Entity;
   using Zaldetor.DataAccess.Utils;
   using ConsolidatedBillingSystem.MDAServicePusher;

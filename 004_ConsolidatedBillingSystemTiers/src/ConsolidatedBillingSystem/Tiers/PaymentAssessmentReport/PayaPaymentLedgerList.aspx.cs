@@ -9,7 +9,6 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
   using System.Web.UI.HtmlControls;
   using Zaldetor.Core.Entity;
   using Zaldetor.DataAccess.Utils;
-  using Zaldetor.AppService.Utils;
   using Zaldetor.DataAccess.Entity;
 
   public partial class PayaPaymentLedgerList : System.Web.UI.Page

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI;
+using Zaldetor.DataAccess.Entity;
 
 namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
 {

@@ -13,6 +13,8 @@ using ConsolidatedBillingSystem.Serivces;
 using Hangfire;
 using Newtonsoft.Json;
 using Serilog;
+using System.Net.Http;
+using Zaldetor.Core.Models;
 
 namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
 {

@@ -12,6 +12,7 @@ using ConsolidatedBillingSystem.Serivces;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
 using static Zaldetor.DataAccess.Entity.SessionNullChecker;
+using Zaldetor.Core.Models;
 
 namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
 {
@@ -219,8 +220,8 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                     // Both filters compare against ObjectToString(mincoder), so if the session has
                     // no ministry code, nothing matches unless AgencyCode equals that converted
                     // value.
-                    var amountPaid = getRecord.Where(x => Convert.ToDecimal(x.Amountpaid) > 0 && x.AgencyCode == ObjectToString(mincoder) && x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString()).Sum(x => Convert.ToDecimal(x.Amountpaid));
-                    var getrecordCount = getRecord.Where(x => x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString() && x.AgencyCode == ObjectToString(mincoder)).Count();
+                    var amountPaid = getRecord.Where(x => Convert.ToDecimal(x.Amountpaid) > 0 && x.AgencyCode == mincoder.ObjectToString() && x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString()).Sum(x => Convert.ToDecimal(x.Amountpaid));
+                    var getrecordCount = getRecord.Where(x => x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString() && x.AgencyCode == mincoder.ObjectToString()).Count();
                     var recordCount = getrecordCount;
                     VwSumHarmonizedRepeater.DataSource = response.RecordResponseObject;
                     VwSumHarmonizedRepeater.DataBind();

@@ -1,5 +1,4 @@
 using Zaldetor.Core.Entity;
-using MiLib.WebApi.HmacProvider;
 using Serilog;
 using System;
 using System.Collections.Generic;
