@@ -1,6 +1,7 @@
 # Shared by scripts/test and scripts/start: paths, prerequisites, the build and the services.
-# Every service listens on 127.0.0.1 only: MariaDB 3307, the SQL Server stand-in 1433, the site 8080
-# (nginx) in front of fastcgi-mono-server4 on 9000.
+# Every service listens on 127.0.0.1 only: MariaDB 3307, the SQL Server stand-in 1433, the outside-services
+# stand-in 5080, the mail server 2525 (its mail in .run/mail), the site 8080 (nginx) in front of
+# fastcgi-mono-server4 on 9000.
 set -euo pipefail
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 RUN="$ROOT/.run"
@@ -15,6 +16,7 @@ install_prerequisites() {
     command -v mariadbd >/dev/null || missing+=(mariadb-server)
     command -v nginx >/dev/null || missing+=(nginx-light)
     command -v fastcgi-mono-server4 >/dev/null || missing+=(mono-fastcgi-server4)
+    /usr/bin/python3 -c 'import aiosmtpd' 2>/dev/null || missing+=(python3-aiosmtpd)
     [ -n "${missing[*]}" ] || return 0
     echo "Installing ${missing[*]}"
     export DEBIAN_FRONTEND=noninteractive
@@ -56,6 +58,17 @@ start_sqlserver() {
     wait_port 1433
 }
 
+start_remote_services() {
+    dotnet "$ROOT/stubs/RemoteServices/bin/Debug/net10.0/RemoteServices.dll" --urls http://127.0.0.1:5080 >"$RUN/remote-services.log" 2>&1 &
+    wait_port 5080
+}
+
+start_mail() {
+    mkdir -p "$RUN/mail"
+    /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/mail" >"$RUN/mail.log" 2>&1 &
+    wait_port 2525
+}
+
 start_site() {
     mkdir -p "$RUN/nginx/tmp"
     fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:9000 >"$RUN/site.log" 2>&1 &
@@ -72,6 +85,8 @@ start_all() {
     start_mariadb
     load_database
     start_sqlserver
+    start_remote_services
+    start_mail
     start_site
 }
 
@@ -80,6 +95,8 @@ stop_all() {
     [ -f "$RUN/site.pid" ] && kill "$(cat "$RUN/site.pid")" 2>/dev/null || true
     pkill -f "fastcgi-mono-server4.*$WEBROOT" 2>/dev/null || true
     pkill -f "$ROOT/stubs/SqlServer/" 2>/dev/null || true
+    pkill -f "aiosmtpd.*$RUN/mail" 2>/dev/null || true
+    pkill -f "$ROOT/stubs/RemoteServices/" 2>/dev/null || true
     [ -f "$RUN/mysql.pid" ] && kill "$(cat "$RUN/mysql.pid")" 2>/dev/null || true
     for _ in $(seq 30); do [ -S "$RUN/mysql.sock" ] || break; sleep 1; done
     rm -f "$RUN/site.pid"

@@ -17,13 +17,18 @@ namespace ConsolidatedBillingSystem.Tests
 
         private readonly HttpClient _http;
 
-        public SiteClient()
+        /// <param name="host">The Host header to send instead of the site's address, as a browser on that host name would.</param>
+        public SiteClient(string host = null)
         {
             _http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true })
             {
                 BaseAddress = Site,
                 Timeout = TimeSpan.FromMinutes(5)
             };
+            if (host != null)
+            {
+                _http.DefaultRequestHeaders.Host = host;
+            }
         }
 
         public SitePage Get(string path)

@@ -6,6 +6,8 @@ namespace ConsolidatedBillingSystem
     {
         public void Configuration(IAppBuilder app)
         {
+            HangfireConfig.ConfigureHangfire(app);
+            HangfireConfig.InitialiseService();
         }
     }
 }

@@ -1,0 +1,4 @@
+CREATE OR REPLACE PROCEDURE BindTaxYear()
+BEGIN
+    SELECT t.TaxYearID, t.Year FROM TaxYear t WHERE t.IsDeleted = 0 ORDER BY t.Year DESC;
+END

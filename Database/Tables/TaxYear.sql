@@ -1,0 +1,10 @@
+CREATE TABLE TaxYear (
+    TaxYearID INT NOT NULL AUTO_INCREMENT,
+    Year INT NOT NULL,
+    CreatedBy VARCHAR(100),
+    DateCreated DATETIME DEFAULT CURRENT_TIMESTAMP,
+    LastModifiedBy VARCHAR(100),
+    DateLastmodified DATETIME,
+    IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    PRIMARY KEY (TaxYearID)
+);

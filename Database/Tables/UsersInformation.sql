@@ -1,0 +1,38 @@
+-- IsLocked is a char in the entity (read with Convert.ToChar). ActivationCode is a Guid: CHAR(36), which
+-- MySqlConnector (behind the TDS stand-in) reads as a Guid, so it must hold a valid GUID or NULL.
+-- No UserLevel column: the level's name comes from UsersLevel in the joins that select *.
+CREATE TABLE UsersInformation (
+    UserID INT NOT NULL AUTO_INCREMENT,
+    UserName VARCHAR(100) NOT NULL,
+    Password VARCHAR(500),
+    VCode VARCHAR(500),
+    FirstName VARCHAR(100),
+    OtherNames VARCHAR(100),
+    LastName VARCHAR(100),
+    Email VARCHAR(200),
+    MinID INT,
+    MinName VARCHAR(200),
+    StateName VARCHAR(200),
+    InstitutionCode INT,
+    UserLevelID BIGINT,
+    ActivationCode CHAR(36),
+    WrongLoginAttempt INT NOT NULL DEFAULT 0,
+    IsEnabled TINYINT(1) NOT NULL DEFAULT 0,
+    IsAccountActivated TINYINT(1) NOT NULL DEFAULT 0,
+    AccountActivatedDate DATETIME,
+    PwdExpired TINYINT(1) NOT NULL DEFAULT 0,
+    IsLocked CHAR(1) NOT NULL DEFAULT 'N',
+    EnabledDate DATETIME,
+    MaxAppConstant INT NOT NULL DEFAULT 0,
+    IsApproved TINYINT(1) NOT NULL DEFAULT 0,
+    MaxApprovedCount INT NOT NULL DEFAULT 0,
+    ApprovalCount INT NOT NULL DEFAULT 0,
+    CreatedBy VARCHAR(100),
+    CreatedByID INT,
+    CreatedDate DATETIME DEFAULT CURRENT_TIMESTAMP,
+    LastModifiedBy VARCHAR(100),
+    LastModifiedByID INT,
+    DateLastmodified DATETIME,
+    IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    PRIMARY KEY (UserID)
+);
