@@ -2230,12 +2230,12 @@ namespace ConsolidatedBillingSystem.Tiers
             if (TxtQty.Text == "")
             {
                 var qty = 1;
-                DdlAmountResults= Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(qty);
+                DdlAmountResults= Convert.ToDecimal(DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value) * Convert.ToInt32(qty);
                 LblAmtbyQuatity.Text = DdlAmountResults.ToString(CultureInfo.InvariantCulture);
             }
             else
             {
-                var DdlAmountResults2 = Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(TxtQty.Text);
+                var DdlAmountResults2 = Convert.ToDecimal(DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value) * Convert.ToInt32(TxtQty.Text);
                 LblAmtbyQuatity.Text = DdlAmountResults2.ToString(CultureInfo.InvariantCulture);
             }
             

@@ -1631,7 +1631,6 @@ namespace ConsolidatedBillingSystem.Tiers
             string getCurrYear = string.Empty;
             getCurrYear = System.DateTime.Now.Year.ToString();
             var getlastCurrYear = Convert.ToInt32(getCurrYear) - 1;
-            getCurrYear = Convert.ToString(getlastCurrYear);
             bool exceptionIsNotEmpty = false;
             try
             {
@@ -3571,12 +3570,12 @@ namespace ConsolidatedBillingSystem.Tiers
             if (TxtQty.Text == "")
             {
                 test = 1;
-                num = Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(test);
+                num = Convert.ToDecimal(DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value) * Convert.ToInt32(test);
                 LblAmtbyQuatity.Text = num.ToString(CultureInfo.InvariantCulture);
                 return;
             }
 
-            decimal test2 = (Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(TxtQty.Text));
+            decimal test2 = (Convert.ToDecimal(DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value) * Convert.ToInt32(TxtQty.Text));
             LblAmtbyQuatity.Text = test2.ToString(CultureInfo.InvariantCulture);
         }
         protected void TxtQty_OnTextChanged(object sender, EventArgs e)
