@@ -282,8 +282,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         Btnedit.Visible = false;
 
                         ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupBad();", true);
-                        // Copies whatever LblMsg already held, since this branch sets no new
-                        // message.
+                        LblMsg.Text = strresult;
                         lblBadMessage.Text = LblMsg.Text;
                         txtlocnamedits.Text = string.Empty;
                         txtLocName.Text = string.Empty;
@@ -378,6 +377,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     BindCreatedRevLocation();
                     ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupBad();", true);
+                    LblMsg.Text = strresult;
                     lblBadMessage.Text = LblMsg.Text;
                     txtLocName.Focus();
                     txtLocName.Text = string.Empty;
