@@ -885,9 +885,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     BindFrequency();
                     RptRevenueLocation.DataSource = null;
                     RptRevenueLocation.DataBind();
-                    // On failure the message is taken from revType, which this page built itself,
-                    // not from the result of the insert call.
-                    LblMsg.Text = revType.ErrMsg;
+                    LblMsg.Text = updtRevSetUp?.ErrMsg;
                     LblMsg.Visible = true;
                     PanelRevLocSetup.Enabled = true;
                     BtnSave.Enabled = true;
