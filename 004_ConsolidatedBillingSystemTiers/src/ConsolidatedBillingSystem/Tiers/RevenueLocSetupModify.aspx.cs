@@ -1110,7 +1110,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var categoryModel = new RevCatTypeSetup
                 {
                     RevCatTypeId = Convert.ToInt32(Session["LblrevcattypeID"]),
-                    RevdespId = Convert.ToInt32(Session["revlocids"]),
+                    RevdespId = Convert.ToInt32(Session["revdespid"]),
 
                     MinId = Convert.ToInt32(Session["MinID"]),
                     Createdby = Convert.ToString(Session["UserName"]),
