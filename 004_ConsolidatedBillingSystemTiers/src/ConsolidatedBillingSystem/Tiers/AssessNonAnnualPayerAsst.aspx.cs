@@ -502,7 +502,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         ApprovalId = Convert.ToInt32(Session["UserID"]),
                         ApprovalBy = Convert.ToString(Session["UserName"]),
                         ModuleId = Convert.ToInt32(LlbModuleID.Text),
-                        DisapproveComment = Convert.ToString(Session["disapprovetext"])
+                        DisapproveComment = coment.Text
                     };
 
                     var myrepo = new AssessRepository();
