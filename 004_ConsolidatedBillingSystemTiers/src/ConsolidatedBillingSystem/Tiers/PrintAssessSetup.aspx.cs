@@ -53,7 +53,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     return;
                 }
                 LblgeturlInstcode.Text = Convert.ToString(Session["InstitutionCode"]);
-                lbl_AssReposID.Text = Convert.ToString(Session["lblID"]);
+                lbl_AssReposID.Text = Convert.ToString(Session["lblID"] ?? Request.QueryString["id"]);
                 lbl_InstitutionCode.Text = Convert.ToString(Session["InstitutionCode"]);
                 LblMinID.Text = Convert.ToString(Session["MinID"]);
                 UserLevelId();

@@ -63,10 +63,7 @@ namespace ConsolidatedBillingSystem.Tiers
             bool huntIssue = false;
             try
             {
-                // The payer is read from Session["LblAgentIDs"], not from the "asspayaUTIN" key
-                // used by the pending-assessments page, so that value has to be set under this
-                // key.
-                string LblAgentID = Convert.ToString(Session["LblAgentIDs"]);
+                string LblAgentID = Convert.ToString(Session["asspayaUTIN"]);
                 string Year = Convert.ToString(Session["selectedyr"]);
                 SqlCommand cmd = new SqlCommand("dbo.BasisOfAssessmentDetails")
                 {
