@@ -655,7 +655,7 @@ namespace ConsolidatedBillingSystem.Tiers
                             ApprovalId = Convert.ToInt32(Session["UserID"]),
                             ApprovalBy = Convert.ToString(Session["UserName"]),
                             ModuleId = Convert.ToInt32(LlbModuleID.Text),
-                            DisapproveComment = Convert.ToString(Session["disapprovetext"]),
+                            DisapproveComment = txtDisapproveReason.Text,
                             AgentId = Convert.ToInt64(Session["displayAgentId"].ToString()),
                             MinId = Convert.ToInt32(Session["displayMinID"].ToString()),
                             AssReposRefNo = Convert.ToString(Session["assReposRefNo"])
