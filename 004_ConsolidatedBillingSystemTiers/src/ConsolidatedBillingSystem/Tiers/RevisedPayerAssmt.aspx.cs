@@ -333,6 +333,9 @@ namespace ConsolidatedBillingSystem.Tiers
                             "Payer Assessment Revised Successful; when approved you can re-assess from the Re-Assess Payer";
                         LblMsg.Visible = true;
                         LblMsg.ForeColor = Color.Red;
+                        ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupGud();", true);
+                        LblGudMsg.Text = LblMsg.Text;
+                        Session["Gudresponsemessage"] = LblMsg.Text;
                         // Rebinding the year also reloads the payer list for that year. The other
                         // resets below clear the reason and hide save, so the same form cannot be
                         // submitted twice.
@@ -343,10 +346,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
                         RptPayerAssReversal.DataSource = null;
                         RptPayerAssReversal.DataBind();
-
-                        ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupGud();", true);
-                        LblGudMsg.Text = LblMsg.Text;
-                        Session["Gudresponsemessage"] = LblMsg.Text;
                     }
                     else
                     {
@@ -392,6 +391,9 @@ namespace ConsolidatedBillingSystem.Tiers
                             "Payer Assessment Revised Successful; when approved you will re-assess the payer from Fresh Assessment Page";
                         LblMsg.Visible = true;
                         LblMsg.ForeColor = Color.Red;
+                        ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupGud();", true);
+                        LblGudMsg.Text = LblMsg.Text;
+                        Session["Gudresponsemessage"] = LblMsg.Text;
                         BindTaxYear();
                         reservaldisabled.Enabled = false;
                         TxtReason.Text = string.Empty;
@@ -399,9 +401,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
                         RptPayerAssReversal.DataSource = null;
                         RptPayerAssReversal.DataBind();
-                        ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupGud();", true);
-                        LblGudMsg.Text = LblMsg.Text;
-                        Session["Gudresponsemessage"] = LblMsg.Text;
                     }
                     else
                     {
