@@ -1,5 +1,5 @@
--- Rolls back an assessment line raised twice (PendingAsstDetails): the line is deleted, an approved line's outstanding
--- amount is credited back to the payer ledger, and its assessment's totals are worked out again from the lines left
+-- Rolls back an assessment line raised twice (PendingAsstDetails): the line is deleted (an approved one goes online as
+-- reversed), an approved line's outstanding amount is credited back to the payer ledger, and its assessment's totals are worked out again from the lines left
 -- (an assessment with none left is deleted too). The rows changed tell the caller it was done.
 CREATE OR REPLACE PROCEDURE usp_AutomaticallyRollBackDuplicateAssessment(IN RevenueRefNo VARCHAR(50), IN UserName VARCHAR(100),
     IN UserID INT, OUT ErrMsg VARCHAR(500), OUT ErrID INT)
@@ -27,7 +27,8 @@ BEGIN
             SELECT (SELECT MAX(p.AgentID) FROM Payer p WHERE p.AgentUTIN = vUtin), vUtin, vRef, vDetail,
                    CONCAT('Roll back of duplicate ', IFNULL(vName, '')), 0, vOutstanding,
                    IFNULL((SELECT SUM(l.Debit - l.Credit) FROM PayaPaymentLedger l
-                           WHERE l.AgentUTIN = vUtin AND l.MerchantCode = vMerchant AND l.IsDeleted = 0), 0) - vOutstanding,
+                           WHERE l.AgentUTIN = vUtin AND l.MerchantCode = vMerchant AND l.MinID = vMinID
+                             AND l.IsDeleted = 0), 0) - vOutstanding,
                    vMinID, vMerchant, UserName;
         END IF;
         UPDATE AssessRepository a
@@ -43,7 +44,8 @@ BEGIN
         WHERE a.AssReposID = vRepos;
         SET ErrID = 1, ErrMsg = CONCAT('Assessment line ', RevenueRefNo, ' rolled back');
         UPDATE PayerAssessDetails d
-        SET d.IsDeleted = 1, d.DeletedBy = UserName, d.DateDeleted = NOW()
+        SET d.IsDeleted = 1, d.IsReversed = d.IsApproved, d.IsReversalPushedOnline = 0, d.DeletedBy = UserName,
+            d.DateDeleted = NOW()
         WHERE d.PayerAssDetailID = vDetail;
     END IF;
 END

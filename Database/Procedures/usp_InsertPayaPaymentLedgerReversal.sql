@@ -5,7 +5,7 @@ CREATE OR REPLACE PROCEDURE usp_InsertPayaPaymentLedgerReversal(IN MerchantCode 
 BEGIN
     DECLARE vBalance DECIMAL(18,2);
     SELECT IFNULL(SUM(l.Debit - l.Credit), 0) INTO vBalance FROM PayaPaymentLedger l
-    WHERE l.AgentUTIN = AgentUTIN AND l.MerchantCode = MerchantCode AND l.IsDeleted = 0;
+    WHERE l.AgentUTIN = AgentUTIN AND l.MerchantCode = MerchantCode AND l.MinID = MinID AND l.IsDeleted = 0;
     INSERT INTO PayaPaymentLedger (AgentID, AgentUTIN, AssessmentRefNo, Narration, Debit, Credit, Balance, MinID, MerchantCode,
         CreatedBy)
     VALUES ((SELECT MAX(p.AgentID) FROM Payer p WHERE p.AgentUTIN = AgentUTIN), AgentUTIN, AssessmentRefNo, Narration, 0,

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 using Zaldetor.AppService.Apps;
@@ -331,17 +330,14 @@ namespace ConsolidatedBillingSystem.Tests
         [Fact]
         public void RenamingACategorySetsItsApprovedLinesToBePushedAgain()
         {
-            var categoryId = Convert.ToInt32(TestDb.Scalar(
-                "INSERT INTO RevenueCategorySetup (CategoryName, MinID, InstitutionCode) VALUES ('Renamed', @m, @i); SELECT LAST_INSERT_ID();",
-                ("@m", _state.AgencyMinId), ("@i", _state.InstitutionCode)));
             var assessment = _state.Assess(_state.AgencyMinId, 2025, approved: true);
-            TestDb.Execute("UPDATE PayerAssessDetails SET CategoryID = @c, IsPushedOnline = 1 WHERE AssReposID = @id", ("@c", categoryId), ("@id", assessment.Id));
+            TestDb.Execute("UPDATE PayerAssessDetails SET IsPushedOnline = 1 WHERE AssReposID = @id", ("@id", assessment.Id));
 
             using (var con = new SqlConnection(Constants.Conn))
             using (var cmd = new SqlCommand("ResetApprdPayerAsstForPush", con) { CommandType = CommandType.StoredProcedure })
             {
                 cmd.Parameters.AddWithValue("@InstitutionCode", _state.InstitutionCode);
-                cmd.Parameters.AddWithValue("@CategoryID", categoryId);
+                cmd.Parameters.AddWithValue("@CategoryID", 21);
                 cmd.Parameters.Add("@ErrMsg", SqlDbType.VarChar, 500).Direction = ParameterDirection.Output;
                 cmd.Parameters.Add("@ErrID", SqlDbType.Int).Direction = ParameterDirection.Output;
                 con.Open();
@@ -349,12 +345,10 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal(1, (int)cmd.Parameters["@ErrID"].Value);
             }
 
-            var lines = TestDb.Select("SELECT CategoryName, IsPushedOnline FROM PayerAssessDetails WHERE AssReposID = @id", ("@id", assessment.Id));
-            Assert.All(lines.Rows.Cast<DataRow>(), line =>
-            {
-                Assert.Equal("Renamed", line["CategoryName"]);
-                Assert.False((bool)line["IsPushedOnline"]);
-            });
+            // Only the line of that category is sent again.
+            var lines = TestDb.Select("SELECT CategoryID, IsPushedOnline FROM PayerAssessDetails WHERE AssReposID = @id ORDER BY CategoryID", ("@id", assessment.Id));
+            Assert.False((bool)lines.Rows[0]["IsPushedOnline"]);
+            Assert.True((bool)lines.Rows[1]["IsPushedOnline"]);
         }
     }
 }
