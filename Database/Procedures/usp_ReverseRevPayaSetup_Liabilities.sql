@@ -1,6 +1,6 @@
 -- After the board approves a reversal (PayerAssmtReversalHarmApp), for each line of the request: a reversed line's
 -- unpaid liabilities go back onto the payer's setup of that rate with the agency, for the next assessment to carry.
--- ErrID 1: done; 0: the line is not reversed, nothing to do.
+-- The page calls it for every line it lists; a line not reversed is left as it is. ErrID 1 either way.
 CREATE OR REPLACE PROCEDURE usp_ReverseRevPayaSetup_Liabilities(IN AgentID BIGINT, IN ResdespID BIGINT, IN MinID INT,
     IN AssItemRefNo VARCHAR(50), IN ReversalTypeId INT, IN CreatedBy VARCHAR(100), OUT ErrMsg VARCHAR(500), OUT ErrID INT)
 BEGIN
@@ -9,7 +9,7 @@ BEGIN
     WHERE d.RevenueRefNo = AssItemRefNo AND d.AgentID = AgentID AND d.MinID = MinID AND d.IsReversed = 1
     ORDER BY d.PayerAssDetailID DESC LIMIT 1;
     IF vUnpaid IS NULL THEN
-        SET ErrID = 0, ErrMsg = CONCAT('Assessment line ', IFNULL(AssItemRefNo, ''), ' is not reversed');
+        SET ErrID = 1, ErrMsg = CONCAT('Assessment line ', IFNULL(AssItemRefNo, ''), ' is not reversed; nothing to restore');
     ELSE
         UPDATE RevenuePayerSetup rps
         SET rps.UnpaidLiabilities = vUnpaid, rps.Total = IFNULL(rps.Amount, 0) + vUnpaid,
