@@ -17,7 +17,8 @@ namespace ConsolidatedBillingSystem.Tests
     /// </summary>
     internal sealed class AssessmentState
     {
-        public readonly int InstitutionCode = new Random(Guid.NewGuid().GetHashCode()).Next(10000, 99999);
+        private static int _lastCode = new Random().Next(10000, 80000);
+        public readonly int InstitutionCode = System.Threading.Interlocked.Increment(ref _lastCode);
         public readonly long BoardMinId, AgencyMinId;
         public readonly string BoardUser, AgencyUser;
 
