@@ -249,7 +249,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     LblMsg.Visible = true;
                     LblMsg.ForeColor = System.Drawing.Color.Red;
 
-                    Response.Redirect("~/AgencyRevMapDetails");
+                    Response.Redirect("~/AgencyRevMapDetails", false);
 
                     //clear our repeater
                     VwRevenueListRepeater.DataSource = null;
