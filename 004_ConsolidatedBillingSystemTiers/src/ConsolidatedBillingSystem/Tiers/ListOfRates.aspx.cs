@@ -32,7 +32,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 PlaceHodaMDANo.Visible = false;
                 lbl_InstitutionCode.Text = Convert.ToString(Session["InstitutionCode"]);
-                BindAllMDAWithRate();
+                BindTaxYearOnline();
             }
         }
 
