@@ -18,8 +18,8 @@ namespace ConsolidatedBillingSystem.Tiers
 
 
         /// <summary>
-        /// Rates are bound only when an institution code is in session; the agency id itself is
-        /// read from MinId.
+        /// Rates are bound only when an institution code is in session; the agency is the one chosen
+        /// on ~/Rates (RateMinId), else the user's own (MinID).
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -27,7 +27,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 if (!String.IsNullOrEmpty(Convert.ToString(Session["InstitutionCode"])))
                 {
-                    lblMinId.Text = Convert.ToString(Session["MinId"]);
+                    lblMinId.Text = Convert.ToString(Session["RateMinId"] ?? Session["MinID"]);
                     DetailsOfRates();
                 }
             }

@@ -129,7 +129,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     // The id is stored only for the ViewDetails command, yet every command still
                     // redirects to the details page below.
-                    Session["MinId"] = MinId;
+                    Session["RateMinId"] = MinId;
                 }
             }
             catch (Exception ex)
