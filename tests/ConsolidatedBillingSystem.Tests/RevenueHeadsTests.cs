@@ -101,7 +101,7 @@ namespace ConsolidatedBillingSystem.Tests
             var revenue = RevenueData.NewRevenue("Signage " + RevenueData.Unique(), 1);
             var category = RevenueData.NewCategory(revenue, 1, "Billboards", "Up to 10 sqm", "Above 10 sqm");
             var subCategory = Convert.ToInt32(TestDb.Scalar("SELECT CategTypeID FROM RevenueCategrpDetails WHERE CategoryID = @Id AND CategoryGrpName = 'Above 10 sqm'", ("@Id", category)));
-            TestDb.Execute("INSERT INTO PayerAssessDetails (AgentUTIN, RevenueID, CategoryID, CategoryName, CategTypeID, CategoryType, Amount, MinID, InstitutionCode, IsApproved, UploadStatus) VALUES ('U1', @Rev, @Cat, 'Billboards', @Sub, 'Above 10 sqm', 100, 1, 1, 1, 1)",
+            TestDb.Execute("INSERT INTO PayerAssessDetails (AgentUTIN, RevenueID, CategoryID, CategoryName, CategTypeID, CategoryType, Amount, MinID, InstitutionCode, IsApproved, IsPushedOnline) VALUES ('U1', @Rev, @Cat, 'Billboards', @Sub, 'Above 10 sqm', 100, 1, 1, 1, 1)",
                 ("@Rev", revenue), ("@Cat", category), ("@Sub", subCategory));
             using (var site = new SiteClient())
             {
@@ -114,9 +114,9 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal("Record updated successfully", page.Text("LblGudMsg"));
                 Assert.Contains("<span class=\"subcategory\">Above 10 square metres</span>", page.Html);
             }
-            var line = TestDb.Select("SELECT CategoryType, UploadStatus FROM PayerAssessDetails WHERE CategTypeID = @Sub", ("@Sub", subCategory)).Rows[0];
+            var line = TestDb.Select("SELECT CategoryType, IsPushedOnline FROM PayerAssessDetails WHERE CategTypeID = @Sub", ("@Sub", subCategory)).Rows[0];
             Assert.Equal("Above 10 square metres", line["CategoryType"]);
-            Assert.Equal(0, Convert.ToInt32(line["UploadStatus"]));
+            Assert.Equal(0, Convert.ToInt32(line["IsPushedOnline"]));
         }
 
         [Fact]
