@@ -1,8 +1,8 @@
--- The live agencies of a state, for the agency lists of the mapping pages.
 CREATE OR REPLACE PROCEDURE SelectMinistryForMapRevenue(IN InstitutionCode INT)
 BEGIN
+    -- The live agencies of an institution, for agency pickers.
     SELECT m.MinID, m.MinName, m.MinistryCode
     FROM Ministry m
-    WHERE m.IsDeleted = 0 AND m.InstitutionCode = InstitutionCode
+    WHERE m.InstitutionCode = InstitutionCode AND m.IsDeleted = 0
     ORDER BY m.MinName;
 END
