@@ -91,7 +91,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     Session["Expiremsg"] = "For security reasons, please change your password.";
                     Session["UserName"] = username;
-                    Response.Redirect("../Security/ResetPass");
+                    Response.Redirect("~/ResetPass");
                     return;
                 }
                 // The returned user name must match the label exactly, including case, and the

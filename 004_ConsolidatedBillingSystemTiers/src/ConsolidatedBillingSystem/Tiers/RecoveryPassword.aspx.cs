@@ -194,7 +194,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 client.EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]);
 
-                client.UseDefaultCredentials = true;
                 client.Credentials = credentials;
 
                 try
@@ -290,7 +289,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 client.EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]);
 
-                client.UseDefaultCredentials = true;
                 client.Credentials = credentials;
 
                 try
