@@ -27,5 +27,14 @@ namespace ConsolidatedBillingSystem.Tests
             }
             return null;
         }
+
+        /// <summary>The body of a message as WaitFor returns it, decoded when it came base64-encoded.</summary>
+        public static string Body(string message)
+        {
+            var parts = message.Replace("\r\n", "\n").Split(new[] { "\n\n" }, 2, StringSplitOptions.None);
+            return parts[0].Contains("Content-Transfer-Encoding: base64")
+                ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(parts[1].Replace("\n", "")))
+                : parts[1];
+        }
     }
 }

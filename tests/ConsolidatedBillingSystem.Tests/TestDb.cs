@@ -50,5 +50,30 @@ namespace ConsolidatedBillingSystem.Tests
             }
             return cmd;
         }
+
+        /// <summary>
+        /// A user of the Demo State (InstitutionCode 1) whose password is stored as sign-in checks it (Base64 of
+        /// SHA-512 of salt + password); its EnabledDate (the password's age) is passwordAgeDays old. Returns its UserID.
+        /// </summary>
+        public static int AddUser(string userName, string password, int userLevelId = 6, int minId = 1, int passwordAgeDays = 0,
+            bool activated = true, bool enabled = true, bool approved = true)
+        {
+            var salt = System.Guid.NewGuid().ToString("N").Substring(0, 10);
+            string hash;
+            using (var sha = System.Security.Cryptography.SHA512.Create())
+            {
+                hash = System.Convert.ToBase64String(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(salt + password)));
+            }
+            Execute(@"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, OtherNames, Email, MinID, MinName,
+                    StateName, InstitutionCode, UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, EnabledDate, MaxAppConstant,
+                    IsApproved, MaxApprovedCount, CreatedBy, CreatedByID)
+                SELECT @UserName, @Password, @VCode, 'Test', 'User', '', @UserName, m.MinID, m.MinName, 'Demo State', 1, @UserLevelID,
+                    @ActivationCode, @IsEnabled, @IsAccountActivated, @EnabledDate, 1, @IsApproved, 1, 'admin', 1
+                FROM Ministry m WHERE m.MinID = @MinID",
+                ("@UserName", userName), ("@Password", hash), ("@VCode", salt), ("@UserLevelID", userLevelId),
+                ("@ActivationCode", System.Guid.NewGuid().ToString()), ("@IsEnabled", enabled), ("@IsAccountActivated", activated),
+                ("@EnabledDate", System.DateTime.Now.AddDays(-passwordAgeDays)), ("@IsApproved", approved), ("@MinID", minId));
+            return System.Convert.ToInt32(Scalar("SELECT UserID FROM UsersInformation WHERE UserName = @UserName", ("@UserName", userName)));
+        }
     }
 }
