@@ -195,6 +195,8 @@ sealed record ProcParam(string Name, string Mode, string DataType, string Dtd, l
             case "datetime": case "timestamp": return (4, 135, "datetime", null, SqlType.DateTime);
             case "date": return (31, 133, "date", null, SqlType.Date);
             case "time": return (32, 145, "time", null, SqlType.Time);
+            // MariaDB's UUID stands for uniqueidentifier, so SqlClient sends a Guid value (read back as its text).
+            case "uuid": return (14, 72, "uniqueidentifier", null, SqlType.NVarChar(36));
             case "binary": case "varbinary": case "tinyblob": case "blob": case "mediumblob": case "longblob":
                 { var t = SqlType.VarBinary(len); return (21, 128, "varbinary", t.Len, t); }
             default:
