@@ -287,7 +287,6 @@ namespace ConsolidatedBillingSystem.Tiers
                     var networkCredential = new NetworkCredential(ConfigurationManager.AppSettings["UserEmail"],
                         ConfigurationManager.AppSettings["Password"]);
                     smt.EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]);
-                    smt.UseDefaultCredentials = true;
                     smt.Credentials = networkCredential;
 
                     try

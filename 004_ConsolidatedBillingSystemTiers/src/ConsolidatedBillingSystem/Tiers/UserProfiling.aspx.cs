@@ -313,7 +313,6 @@ namespace ConsolidatedBillingSystem.Tiers
             SmtpClient smtp = new SmtpClient(ConfigurationManager.AppSettings["Host"], Convert.ToInt32(ConfigurationManager.AppSettings["Port"]));
             var credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["UserEmail"], ConfigurationManager.AppSettings["Password"]);
             smtp.EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]);
-            smtp.UseDefaultCredentials = true;
             smtp.Credentials = credentials;
 
             try

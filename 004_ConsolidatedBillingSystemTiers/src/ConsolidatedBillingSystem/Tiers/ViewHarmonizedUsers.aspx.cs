@@ -434,7 +434,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 var ss = HttpContext.Current.Session;
 
-                var cmd = new SqlCommand("[BindAgencyUserLevel]")
+                var cmd = new SqlCommand("[BindAgencyUserModule]")
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -732,7 +732,6 @@ namespace ConsolidatedBillingSystem.Tiers
                         Convert.ToInt32(ConfigurationManager.AppSettings["Port"]))
                     {
                         EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]),
-                        UseDefaultCredentials = true,
                         Credentials = new NetworkCredential(ConfigurationManager.AppSettings["UserEmail"],
                             ConfigurationManager.AppSettings["Password"])
                     };

@@ -367,7 +367,7 @@ namespace ConsolidatedBillingSystem.Tiers
             try
             {
                 var session = HttpContext.Current.Session;
-                var cmd = new SqlCommand("[BindAgencyUserLevel]")
+                var cmd = new SqlCommand("[BindAgencyUserModule]")
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -915,7 +915,6 @@ namespace ConsolidatedBillingSystem.Tiers
                         Convert.ToInt32(ConfigurationManager.AppSettings["Port"]))
                     {
                         EnableSsl = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableSsl"]),
-                        UseDefaultCredentials = true,
                         Credentials = new System.Net.NetworkCredential(ConfigurationManager.AppSettings["UserEmail"], ConfigurationManager.AppSettings["Password"])
                     };
 
