@@ -14,11 +14,14 @@
             <asp:Repeater ID="rptpayapayledger" runat="server" OnItemCommand="rptpayapayledger_ItemCommand">
                 <ItemTemplate>
                     <tr>
+                        <%-- The texts stay out of the view state, which would otherwise carry the whole log back. --%>
+                        <asp:PlaceHolder ID="PhLogText" runat="server" EnableViewState="false">
                         <td><%# Eval("Id") %></td>
                         <td><%# Eval("TimeStamp") %></td>
                         <td><%# Eval("Level") %></td>
                         <td><%# Server.HtmlEncode(Convert.ToString(Eval("Message"))) %></td>
                         <td><%# Server.HtmlEncode(Convert.ToString(Eval("Exception"))) %></td>
+                        </asp:PlaceHolder>
                         <td><asp:LinkButton ID="lnkDelete" runat="server" CommandName="deleteLog" CommandArgument='<%# Eval("Id") %>' Text="Delete" /></td>
                     </tr>
                 </ItemTemplate>

@@ -17,7 +17,7 @@ namespace ConsolidatedBillingSystem.Tiers
         public DataTable TableData = new DataTable();
         protected void Page_Load(object sender, EventArgs e)
         {
-            LogsData();
+            if (!IsPostBack) LogsData();
         }
         public DataTable LogsData()
         {
