@@ -198,6 +198,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     ClientScript.RegisterStartupScript(this.GetType(), "alert", "alert('Unauthorized User, Passwrod Reset Unsuccessful.');", true);
                     issueencountered = true;
                 }
+                DbConnection.Con.Close();
             }
             catch (Exception ex)
             {
@@ -208,7 +209,6 @@ namespace ConsolidatedBillingSystem.Tiers
             }
            
 
-            // On this path the shared connection is not closed after a success.
             if (issueencountered) Response.Redirect("~/Issues");
 
         }   
