@@ -53,7 +53,7 @@ namespace ConsolidatedBillingSystem.Tests
                 fields["__EVENTTARGET"] = eventTarget;
             }
             var action = new Uri(page.Url, WebUtility.HtmlDecode(page.Match("<form[^>]*action=\"([^\"]*)\"")));
-            return Read(_http.PostAsync(action, new FormUrlEncodedContent(fields)).Result);
+            return Read(_http.PostAsync(action, Form(fields)).Result);
         }
 
         /// <summary>Calls a page method ([WebMethod]) with a JSON body, as the page's script does.</summary>
@@ -84,6 +84,13 @@ namespace ConsolidatedBillingSystem.Tests
         public void Dispose()
         {
             _http.Dispose();
+        }
+
+        /// <summary>The fields as a form body; FormUrlEncodedContent refuses a value over 65,519 characters (a long list's view state).</summary>
+        private static HttpContent Form(IDictionary<string, string> fields)
+        {
+            var body = string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+            return new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
         }
     }
 
