@@ -4,6 +4,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using Xunit;
+
+// Many pages share one static connection (MyOwnDBUtility.DbConnection), so requests must not overlap.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ConsolidatedBillingSystem.Tests
 {
