@@ -1,9 +1,9 @@
--- Payers offered for setup (~/PayerCreate): the institution's payers taken on (mapped) by the agency.
+-- Payers offered for setup (~/PayerCreate): the payers the agency has taken on (mapped) in the institution.
 CREATE OR REPLACE PROCEDURE usp_BindPayer_ForSetUp(IN InstitutionCode INT, IN MinID INT)
 BEGIN
-    SELECT DISTINCT p.AgentID, p.AgentName, p.AgentUTIN
-    FROM Payer p
-    JOIN MappedPayer mp ON mp.AgentID = p.AgentID AND mp.IsDeleted = 0
-    WHERE p.IsDeleted = 0 AND p.InstitutionCode = InstitutionCode AND mp.MinID = MinID
-    ORDER BY p.AgentName;
+    SELECT mp.AgentID, MAX(mp.AgentName) AS AgentName, MAX(mp.AgentUTIN) AS AgentUTIN
+    FROM MappedPayer mp
+    WHERE mp.IsDeleted = 0 AND mp.MinID = MinID AND mp.InstitutionCode = InstitutionCode
+    GROUP BY mp.AgentID
+    ORDER BY AgentName;
 END
