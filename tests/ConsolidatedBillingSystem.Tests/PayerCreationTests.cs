@@ -9,12 +9,13 @@ namespace ConsolidatedBillingSystem.Tests
 {
     /// <summary>
     /// Payer creation (~/PayerCreate, ~/AdditionalPayerSetup): payers set up for approved rates, the setups added to
-    /// the grid one at a time and saved together, with the payer's assessment. Each test makes its own agency (in the
-    /// Demo State) with an officer, an approved annual rate at two locations and a payer the agency has taken on.
+    /// the grid one at a time and saved together, with the payer's assessment. The tests work in a state of their own
+    /// (its approval counts and signatory as the seeds give the Demo State), and each makes its own agency there with an
+    /// officer, an approved annual rate at two locations and a payer the agency has taken on.
     /// </summary>
     public class PayerCreationTests
     {
-        private const string Password = "Payer@123";
+        private static readonly Lazy<int> State = new Lazy<int>(NewState);
 
         private sealed class Agency
         {
@@ -31,7 +32,7 @@ namespace ConsolidatedBillingSystem.Tests
         public void PageMethodsOfferTheAgencysPayersAndApprovedRates()
         {
             var agency = NewAgency();
-            var unapproved = Insert("INSERT INTO RevenueSetUpDescription (RevenueID, Alias, FrequencyID, MinID, InstitutionCode, IsApproved) VALUES (@r, 'Pending', 1, @m, 1, 0)",
+            var unapproved = Insert("INSERT INTO RevenueSetUpDescription (RevenueID, Alias, FrequencyID, MinID, InstitutionCode, IsApproved) VALUES (@r, 'Pending', 1, @m, @i, 0)",
                 ("@r", agency.RevenueId), ("@m", agency.MinId));
             AddRate(agency, unapproved, agency.LocationIds[0], 900m);
             var stranger = UnmappedPayer();
@@ -164,7 +165,7 @@ namespace ConsolidatedBillingSystem.Tests
         {
             var agency = NewAgency();
             TestDb.Execute(@"INSERT INTO AssessRepository (AssReposRefNo, TaxYearID, TaxYear, AgentID, MinID, InstitutionCode, Total, IsApproved)
-                SELECT 'T1', t.TaxYearID, t.Year, @a, @m, 1, 100, 1 FROM TaxYear t WHERE t.Year = YEAR(NOW())", ("@a", agency.AgentId), ("@m", agency.MinId));
+                SELECT 'T1', t.TaxYearID, t.Year, @a, @m, @i, 100, 1 FROM TaxYear t WHERE t.Year = YEAR(NOW())", ("@a", agency.AgentId), ("@m", agency.MinId), ("@i", State.Value));
             using (var site = SignedIn(agency))
             {
                 var page = site.Post(Add(site, ChoosePayer(site, "PayerCreate", agency), agency, 0), "Btnbulk");
@@ -176,7 +177,7 @@ namespace ConsolidatedBillingSystem.Tests
         private static SiteClient SignedIn(Agency agency)
         {
             var site = new SiteClient();
-            Assert.EndsWith("/StartPage", site.SignIn(agency.User, Password).Url.AbsolutePath);
+            Assert.EndsWith("/StartPage", site.SignIn(agency.User, "Admin@123", State.Value.ToString()).Url.AbsolutePath);
             return site;
         }
 
@@ -208,6 +209,16 @@ namespace ConsolidatedBillingSystem.Tests
         private static List<DataRow> Setups(Agency agency) =>
             TestDb.Select("SELECT * FROM RevenuePayerSetup WHERE AgentID = @a ORDER BY RevPayerID", ("@a", agency.AgentId)).Rows.Cast<DataRow>().ToList();
 
+        private static int NewState()
+        {
+            var code = new Random().Next(80000, 99999);
+            TestDb.Execute(@"INSERT INTO Institution (InstitutionCode, StateName, StateID) VALUES (@i, @n, @s);
+                INSERT INTO MaxApprovalCount (InstitutionCode, AppApprovalCode, AppApprovalCount) VALUES (@i, 'PAYERSETUP', 1), (@i, 'ASSESSMENT', 1);
+                INSERT INTO SignatureSettings (InstitutionCode, SignatoryTitle, IsActive) VALUES (@i, 'Chairman', 1);",
+                ("@i", code), ("@n", "Payer State " + code), ("@s", "P" + code));
+            return code;
+        }
+
         private static Agency NewAgency()
         {
             var id = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -216,18 +227,23 @@ namespace ConsolidatedBillingSystem.Tests
                 User = "payer" + id, RevenueName = "Shop permit " + id, CategoryName = "Retail " + id, CategoryType = "Kiosk " + id,
                 LocationNames = new[] { "Ikeja " + id, "Yaba " + id }, PayerName = "ADE STORES " + id.ToUpperInvariant()
             };
-            agency.MinId = Insert("INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, QuantityBase, NonAssBaseSetUp, AssessmentTypeId) VALUES (@n, 'PC', 1, 1, 1, 1)",
+            agency.MinId = Insert("INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, QuantityBase, NonAssBaseSetUp, AssessmentTypeId) VALUES (@n, 'PC', @i, 1, 1, 1)",
                 ("@n", "Agency " + id));
-            TestDb.AddUser(agency.User, Password, userLevelId: 3, minId: (int)agency.MinId);
+            // An officer of the agency with the administrator's password.
+            TestDb.Execute(@"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, StateName, InstitutionCode,
+                    UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant, IsApproved,
+                    MaxApprovedCount, ApprovalCount, CreatedBy, CreatedByID)
+                SELECT @n, u.Password, u.VCode, 'Payer', 'Officer', 'officer@localhost', @m, 'Payer State', @i, 3, UUID(), 1, 1, NOW(), NOW(), 1, 1, 1, 1, 'admin', 1
+                FROM UsersInformation u WHERE u.UserID = 1", ("@n", agency.User), ("@m", agency.MinId), ("@i", State.Value));
             agency.RevenueId = Insert("INSERT INTO RevenueName (RevenueCode, RevenueName, MinID) VALUES ('SP', @n, @m)", ("@n", agency.RevenueName), ("@m", agency.MinId));
-            agency.CategoryId = Insert("INSERT INTO RevenueCategorySetup (CategoryName, RevenueID, MinID, InstitutionCode) VALUES (@n, @r, @m, 1)",
+            agency.CategoryId = Insert("INSERT INTO RevenueCategorySetup (CategoryName, RevenueID, MinID, InstitutionCode) VALUES (@n, @r, @m, @i)",
                 ("@n", agency.CategoryName), ("@r", agency.RevenueId), ("@m", agency.MinId));
-            agency.CategTypeId = Insert("INSERT INTO RevenueCategrpDetails (CategoryGrpName, CategoryID, RevenueID, MinID, InstitutionCode) VALUES (@n, @c, @r, @m, 1)",
+            agency.CategTypeId = Insert("INSERT INTO RevenueCategrpDetails (CategoryGrpName, CategoryID, RevenueID, MinID, InstitutionCode) VALUES (@n, @c, @r, @m, @i)",
                 ("@n", agency.CategoryType), ("@c", agency.CategoryId), ("@r", agency.RevenueId), ("@m", agency.MinId));
             agency.LocationIds = agency.LocationNames.Select(name => Insert(
-                "INSERT INTO RevenueLocation (LocationName, RevenueID, RevenueName, MinID, InstitutionCode, IsApproved) VALUES (@n, @r, @rn, @m, 1, 1)",
+                "INSERT INTO RevenueLocation (LocationName, RevenueID, RevenueName, MinID, InstitutionCode, IsApproved) VALUES (@n, @r, @rn, @m, @i, 1)",
                 ("@n", name), ("@r", agency.RevenueId), ("@rn", agency.RevenueName), ("@m", agency.MinId))).ToArray();
-            agency.RevdespId = Insert("INSERT INTO RevenueSetUpDescription (RevenueID, Alias, FrequencyID, MinID, InstitutionCode, IsApproved) VALUES (@r, @n, 2, @m, 1, 1)",
+            agency.RevdespId = Insert("INSERT INTO RevenueSetUpDescription (RevenueID, Alias, FrequencyID, MinID, InstitutionCode, IsApproved) VALUES (@r, @n, 2, @m, @i, 1)",
                 ("@r", agency.RevenueId), ("@n", agency.RevenueName), ("@m", agency.MinId));
             agency.RevLocIds = new[] { 0, 1 }.Select(i => AddRate(agency, agency.RevdespId, agency.LocationIds[i], agency.Amounts[i])).ToArray();
             agency.AgentId = NewPayer(agency);
@@ -238,10 +254,10 @@ namespace ConsolidatedBillingSystem.Tests
         private static long AddRate(Agency agency, long revdespId, long locationId, decimal amount)
         {
             var catType = Insert(@"INSERT INTO RevenueCatTypeSetupDetails (RevdespID, RevenueID, CategoryID, CategoryName, CategTypeID, CategoryType, MinID, InstitutionCode)
-                VALUES (@d, @r, @c, @cn, @t, @tn, @m, 1)", ("@d", revdespId), ("@r", agency.RevenueId), ("@c", agency.CategoryId), ("@cn", agency.CategoryName),
+                VALUES (@d, @r, @c, @cn, @t, @tn, @m, @i)", ("@d", revdespId), ("@r", agency.RevenueId), ("@c", agency.CategoryId), ("@cn", agency.CategoryName),
                 ("@t", agency.CategTypeId), ("@tn", agency.CategoryType), ("@m", agency.MinId));
             return Insert(@"INSERT INTO RevenueLocationSetupDetails (RevdespID, RevCatTypeID, RevenueID, CategoryID, CategTypeID, LocationID, Amount, MinID, InstitutionCode, IsApproved)
-                VALUES (@d, @ct, @r, @c, @t, @l, @a, @m, 1, 1)", ("@d", revdespId), ("@ct", catType), ("@r", agency.RevenueId), ("@c", agency.CategoryId),
+                VALUES (@d, @ct, @r, @c, @t, @l, @a, @m, @i, 1)", ("@d", revdespId), ("@ct", catType), ("@r", agency.RevenueId), ("@c", agency.CategoryId),
                 ("@t", agency.CategTypeId), ("@l", locationId), ("@a", amount), ("@m", agency.MinId));
         }
 
@@ -250,10 +266,10 @@ namespace ConsolidatedBillingSystem.Tests
         {
             var utin = (4000000000L + new Random().Next(1, 999999999)).ToString();
             var agentId = Insert(@"INSERT INTO Payer (AgentUTIN, AgentName, PresentAddress, PhoneNO, Email, LgaID, InstitutionCode, MerchantCode)
-                VALUES (@u, @n, '1 Allen Avenue', '08030000000', 'payer@localhost', 1, 1, '2501')", ("@u", utin), ("@n", agency.PayerName));
+                VALUES (@u, @n, '1 Allen Avenue', '08030000000', 'payer@localhost', 1, @i, 'P')", ("@u", utin), ("@n", agency.PayerName));
             TestDb.Execute(@"INSERT INTO MappedPayer (AgentID, AgentUTIN, AgentName, PresentAddress, PhoneNO, Email, LgaID, MinID, InstitutionCode, MerchantCode, Mappedby, MappedbyID)
-                VALUES (@id, @u, @n, '1 Allen Avenue', '08030000000', 'payer@localhost', 1, @m, 1, '2501', 'admin', 1)",
-                ("@id", agentId), ("@u", utin), ("@n", agency.PayerName), ("@m", agency.MinId));
+                VALUES (@id, @u, @n, '1 Allen Avenue', '08030000000', 'payer@localhost', 1, @m, @i, 'P', 'admin', 1)",
+                ("@id", agentId), ("@u", utin), ("@n", agency.PayerName), ("@m", agency.MinId), ("@i", State.Value));
             return agentId;
         }
 
@@ -261,11 +277,12 @@ namespace ConsolidatedBillingSystem.Tests
         private static string UnmappedPayer()
         {
             var name = "STRANGER " + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
-            TestDb.Execute("INSERT INTO Payer (AgentUTIN, AgentName, InstitutionCode) VALUES ('4000000000', @n, 1)", ("@n", name));
+            TestDb.Execute("INSERT INTO Payer (AgentUTIN, AgentName, InstitutionCode) VALUES ('4000000000', @n, @i)", ("@n", name), ("@i", State.Value));
             return name;
         }
 
+        /// <summary>Runs the insert with the state's code as @i; returns the new row's id.</summary>
         private static long Insert(string sql, params (string, object)[] parameters) =>
-            Convert.ToInt64(TestDb.Scalar(sql + "; SELECT LAST_INSERT_ID();", parameters));
+            Convert.ToInt64(TestDb.Scalar(sql + "; SELECT LAST_INSERT_ID();", parameters.Append(("@i", State.Value)).ToArray()));
     }
 }
