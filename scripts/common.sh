@@ -64,7 +64,7 @@ start_remote_services() {
 }
 
 start_mail() {
-    mkdir -p "$RUN/mail"
+    mkdir -p "$RUN/mail/tmp" "$RUN/mail/new" "$RUN/mail/cur"
     /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/mail" >"$RUN/mail.log" 2>&1 &
     wait_port 2525
 }

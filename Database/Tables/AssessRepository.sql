@@ -1,5 +1,6 @@
 -- An assessment of a payer by an agency for a tax year (header; its lines are PayerAssessDetails).
 -- Total = TotalAmount + UnpaidLiabilities. HarmID/IsHarmGenerated: consolidated into a HarmonizedGen notice.
+-- IsPushedForPayment: opened for payment at the payment validation service (ServiceScheduler).
 CREATE TABLE AssessRepository (
     AssReposID BIGINT NOT NULL AUTO_INCREMENT,
     AssReposRefNo VARCHAR(50),
@@ -49,5 +50,6 @@ CREATE TABLE AssessRepository (
     DeletedBy VARCHAR(100),
     DateDeleted DATETIME,
     IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    IsPushedForPayment TINYINT(1) NOT NULL DEFAULT 0,
     PRIMARY KEY (AssReposID)
 );

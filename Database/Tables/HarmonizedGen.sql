@@ -1,4 +1,5 @@
 -- A harmonized demand notice: a payer's approved assessments of one tax year, across agencies.
+-- ReminderDate: when a reminder of the notice was last printed (ServiceScheduler.InsertReminderDate).
 CREATE TABLE HarmonizedGen (
     HarmID INT NOT NULL AUTO_INCREMENT,
     HAssRefNo VARCHAR(50),
@@ -20,5 +21,6 @@ CREATE TABLE HarmonizedGen (
     DeletedBy VARCHAR(100),
     DateDeleted DATETIME,
     IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    ReminderDate DATETIME,
     PRIMARY KEY (HarmID)
 );

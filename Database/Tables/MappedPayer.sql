@@ -1,5 +1,7 @@
 -- A payer taken on (mapped) by an agency (entity Mappedpayer; its Telephone/Address are PhoneNO/PresentAddress here,
 -- the names the inline SQL reads).
+-- IsPushedOnline/DatePushedOnline: last sent to the online service (ServiceScheduler); an edit after that
+-- (DateModified later) or IsPushedOnline = 0 sends it again.
 CREATE TABLE MappedPayer (
     MappedPayaID INT NOT NULL AUTO_INCREMENT,
     AgentID BIGINT,
@@ -24,5 +26,7 @@ CREATE TABLE MappedPayer (
     DeletedBy VARCHAR(100),
     DateDeleted DATETIME,
     IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    IsPushedOnline TINYINT(1) NOT NULL DEFAULT 0,
+    DatePushedOnline DATETIME,
     PRIMARY KEY (MappedPayaID)
 );

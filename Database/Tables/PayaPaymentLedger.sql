@@ -1,4 +1,5 @@
 -- The payer ledger: assessments are debits, normalised payments and reversals credits.
+-- PaymentRefNumber/ReceiptNo/PaymentDate: a payment taken from the collection system (ServiceScheduler).
 CREATE TABLE PayaPaymentLedger (
     PPayID BIGINT NOT NULL AUTO_INCREMENT,
     AgentID BIGINT,
@@ -16,5 +17,8 @@ CREATE TABLE PayaPaymentLedger (
     DeletedBy VARCHAR(100),
     DateDeleted DATETIME,
     IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    PaymentRefNumber VARCHAR(100),
+    ReceiptNo VARCHAR(100),
+    PaymentDate DATETIME,
     PRIMARY KEY (PPayID)
 );

@@ -1,5 +1,6 @@
 -- One revenue line of an assessment. Total_Liabilities = Amount + UnpaidLiabilities;
 -- OutStandingLiabilities = Total_Liabilities - AmountPaid (the pages sum it with Field<decimal>).
+-- IsPushedOnline / IsReversalPushedOnline: the item (its reversal) reached the online service (ServiceScheduler).
 CREATE TABLE PayerAssessDetails (
     PayerAssDetailID BIGINT NOT NULL AUTO_INCREMENT,
     AssReposID BIGINT,
@@ -66,5 +67,7 @@ CREATE TABLE PayerAssessDetails (
     DeletedBy VARCHAR(100),
     DateDeleted DATETIME,
     IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    IsPushedOnline TINYINT(1) NOT NULL DEFAULT 0,
+    IsReversalPushedOnline TINYINT(1) NOT NULL DEFAULT 0,
     PRIMARY KEY (PayerAssDetailID)
 );
