@@ -2,7 +2,8 @@
 // not use: only HttpConfiguration.EnableCors(), which here registers a message handler that lets
 // any origin call the Web API. A preflight OPTIONS request (one with an Origin and an
 // Access-Control-Request-Method header) is answered at once with 200 and the allow headers; any
-// other request that carries an Origin header gets Access-Control-Allow-Origin on its answer.
+// other request that carries an Origin header gets Access-Control-Allow-Origin on its answer, unless
+// the System.Web response already carries one.
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -67,7 +68,8 @@ namespace System.Web.Http
             }
 
             var response = await base.SendAsync(request, cancellationToken);
-            if (!response.Headers.Contains(AllowOrigin))
+            // Not twice: the web application may have set it on the System.Web response already.
+            if (!response.Headers.Contains(AllowOrigin) && HttpContext.Current?.Response.Headers[AllowOrigin] == null)
             {
                 response.Headers.Add(AllowOrigin, origin);
             }

@@ -15,7 +15,8 @@ namespace ConsolidatedBillingSystem
             Application["SiteVisitedCounter"] = 0;
             Application["OnlineUserCounter"] = 0;
             #region List all page here for rOUTING
-            RouteTable.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
+            RouteTable.Routes.MapHttpRoute("ActionApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
+            GlobalConfiguration.Configure(App_Start.WebApiConfig.Register);
 
             #endregion
 

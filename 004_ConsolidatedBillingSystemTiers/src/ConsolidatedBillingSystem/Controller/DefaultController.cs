@@ -27,9 +27,7 @@ namespace ConsolidatedBillingSystem.Controller
 
         public IHttpActionResult GetProduct(int id)
         {
-            // The lookup compares AgentId with the id, not AgentUtin. The sample entries set only
-            // AgentUtin and AgentName. The first match wins if several entries share an AgentId.
-            var product = _products.FirstOrDefault((p) => p.AgentId == id);
+            var product = _products.FirstOrDefault((p) => p.AgentUtin == id.ToString());
             if (product == null)
             {
                 // No match gives a 404 response.
