@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="DtServerSides.asmx.cs" Class="ConsolidatedBillingSystem.WebServices.DtServerSides" %>
