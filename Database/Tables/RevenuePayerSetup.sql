@@ -1,5 +1,9 @@
 -- A payer set up for a revenue rate (revenue, category, location, amount) in a tax year. Action says what
 -- awaits approval (usp_RevenuePayerSetupApproval returns it); Disabled marks payers disabled for assessment.
+-- Action: NULL or 'New Entry' (new, awaiting approval), 'Approved'; a modification (SetupPayerForAssemt) is a new
+-- row 'New Entry For Modification' whose PreviousRevPayerID is the row it replaces ('Modification Requested',
+-- IsDeleted = 1 meanwhile); 'New Entry For Deletion' (IsDeleted = 1) awaits a deletion's approval; rows that
+-- ended are IsDeleted = 1, IsApproved = 0 with 'Modified', 'Deleted' or 'Disapproved' (DisapproveComment).
 CREATE TABLE RevenuePayerSetup (
     RevPayerID BIGINT NOT NULL AUTO_INCREMENT,
     AgentID BIGINT,
@@ -47,5 +51,6 @@ CREATE TABLE RevenuePayerSetup (
     LastModifiedBy VARCHAR(100),
     LastDateModified DATETIME,
     IsDeleted TINYINT(1) NOT NULL DEFAULT 0,
+    PreviousRevPayerID BIGINT,
     PRIMARY KEY (RevPayerID)
 );

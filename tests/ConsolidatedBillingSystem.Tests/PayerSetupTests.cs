@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace ConsolidatedBillingSystem.Tests
+{
+    /// <summary>
+    /// Payer setup and approval (issue 13): ~/CreatePayer, ~/CreatedRevenuePayer, ~/PayerApp, ~/PayerSetUpModificationApp,
+    /// ~/DisapprovedPayerSetup, ~/DisablePayer, ~/EditPayerDetails, ~/CleanDuplicate, as the signed-in administrator
+    /// (agency 1, the board).
+    /// </summary>
+    public class PayerSetupTests
+    {
+        private static SiteClient SignedIn()
+        {
+            var site = new SiteClient();
+            site.SignIn("admin", "Admin@123");
+            return site;
+        }
+
+        private static Dictionary<string, string> Fields(params (string Name, object Value)[] fields) =>
+            fields.ToDictionary(f => f.Name, f => Convert.ToString(f.Value));
+
+        /// <summary>What the page's script copies from the chosen rate's lists into the hidden fields.</summary>
+        private static Dictionary<string, string> Chosen(PayerData.Rate rate, string unpaid) => Fields(
+            ("HfRevName", rate.RevenueName), ("HfRevNameValue", rate.RevenueId), ("Hfcatname", rate.CategoryName), ("HfcatnameValue", rate.CategoryId),
+            ("Hfcatgrpname", rate.CategoryType), ("HfcatgrpnameValue", rate.CategTypeId), ("HfselectedDdlLocal", rate.LocationName),
+            ("HfselectedDdlLocalValue", rate.LocationId), ("HfDdlFreName", rate.RevenueName + " - Annual"), ("HfDdlFreNameValue", rate.RevdespId),
+            ("HfDdlAmount", rate.Amount.ToString("0.00")), ("HfDdlAmountValue", rate.RevLocId), ("HfAmtbyQuatity", rate.Amount.ToString("0.00")),
+            ("txtAmount", unpaid));
+
+        /// <summary>~/CreatePayer with the payer chosen and the setup shown by the rate's revenue name opened for modification.</summary>
+        private static SitePage OpenSetup(SiteClient site, PayerData.Payer payer, PayerData.Rate rate)
+        {
+            var page = site.Get("CreatePayer");
+            page = site.Post(page, null, Fields(("DdlPayer", payer.AgentId)), "DdlPayer");
+            Assert.Contains(rate.RevenueName, page.Html);
+            return site.Post(page, null, null, PayerData.LinkTarget(page, "lnkEdit", rate.RevenueName));
+        }
+
+        private static SitePage Tick(SiteClient site, string route, string payerName, string button, string reason = null)
+        {
+            var page = site.Get(route);
+            var item = PayerData.ItemPrefix(page, payerName);
+            var fields = Fields((item + "cbSelect", "on"));
+            if (reason != null) fields[item + "TxtReason"] = reason;
+            return site.Post(page, button, fields);
+        }
+
+        [Fact]
+        public void ModifyingASetupSavesTheNewVersionForApproval()
+        {
+            var rate = PayerData.NewRate(1, 1000m);
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, rate, 1, true);
+            PayerData.NewAssessment(payer, setup, 1, 1000m);
+            using (var site = SignedIn())
+            {
+                var page = OpenSetup(site, payer, rate);
+                Assert.Equal("You are now in modification mode", page.Text("LblEditMsg"));
+
+                page = site.Post(page, "Btnupdate", Chosen(rate, "750"));
+                Assert.Equal("Payer modification successful.", page.Text("LblGudMsg"));
+            }
+            Assert.Equal("Modification Requested", PayerData.Setup(setup)["Action"]);
+            var modified = TestDb.Select("SELECT * FROM RevenuePayerSetup WHERE PreviousRevPayerID = @id", ("@id", setup)).Rows.Cast<System.Data.DataRow>().Single();
+            Assert.Equal("New Entry For Modification", modified["Action"]);
+            Assert.Equal(750m, modified["UnpaidLiabilities"]);
+            Assert.Equal(1750m, modified["Total"]);
+            Assert.Equal(false, modified["IsApproved"]);
+        }
+
+        [Fact]
+        public void AnUnchangedSetupIsNotSavedAgain()
+        {
+            var rate = PayerData.NewRate(1, 400m);
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, rate, 1, true, 100m);
+            PayerData.NewAssessment(payer, setup, 1, 400m, 100m);
+            using (var site = SignedIn())
+            {
+                var page = site.Post(OpenSetup(site, payer, rate), "Btnupdate", Chosen(rate, "100"));
+                Assert.Equal("Selected setup combination already exist against this Payer, Please check your entries and try again.", page.Text("lblBadMessage"));
+            }
+            Assert.Equal("Approved", PayerData.Setup(setup)["Action"]);
+        }
+
+        [Fact]
+        public void DeletingASetupAwaitsTheCheckersApproval()
+        {
+            var rate = PayerData.NewRate(1, 300m);
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, rate, 1, true);
+            PayerData.NewAssessment(payer, setup, 1, 300m);
+            using (var site = SignedIn())
+            {
+                var page = site.Post(OpenSetup(site, payer, rate), "BtnDelete");
+                Assert.Equal("Payer record deleted successfully but pending checker's approval", page.Text("LblGudMsg"));
+            }
+            var row = PayerData.Setup(setup);
+            Assert.Equal("New Entry For Deletion", row["Action"]);
+            Assert.Equal(true, row["IsDeleted"]);
+        }
+
+        [Fact]
+        public void TheBoardRemovesAnAgencysSetupInTheCleanUp()
+        {
+            var rate = PayerData.NewRate(2, 500m);
+            var payer = PayerData.NewPayer(2);
+            var kept = PayerData.NewSetup(payer, rate, 2, true);
+            var removed = PayerData.NewSetup(payer, PayerData.NewRate(2, 250m), 2, true);
+            using (var site = SignedIn())
+            {
+                var page = site.Get("CreatedRevenuePayer");
+                page = site.Post(page, null, Fields(("ddlMinId", 2)), "ddlMinId");
+                page = site.Post(page, null, Fields(("DdlPayer", payer.AgentId)), "DdlPayer");
+                Assert.Equal(payer.Utin, page.Text("ChosenAgentUtin"));
+                page = site.Post(page, null, null, PayerData.LinkTarget(page, "lnkDelete", "250.00"));
+                Assert.Equal("Payer setup removed successfully.", page.Text("LblGudMsg"));
+            }
+            Assert.Equal(true, PayerData.Setup(removed)["IsDeleted"]);
+            Assert.Equal(false, PayerData.Setup(kept)["IsDeleted"]);
+        }
+
+        [Fact]
+        public void TheCheckerApprovesTwoPayersSetups()
+        {
+            var rate = PayerData.NewRate(1, 800m);
+            var first = PayerData.NewPayer(1);
+            var second = PayerData.NewPayer(1);
+            var firstSetup = PayerData.NewSetup(first, rate, 1, false);
+            var secondSetup = PayerData.NewSetup(second, rate, 1, false);
+            using (var site = SignedIn())
+            {
+                var page = site.Get("PayerApp");
+                Assert.Contains(rate.LocationName, page.Html);
+                var fields = Fields((PayerData.ItemPrefix(page, first.Name) + "cbSelect", "on"), (PayerData.ItemPrefix(page, second.Name) + "cbSelect", "on"));
+                page = site.Post(page, "Btnapprd", fields);
+                Assert.Equal("Payer setup approved successfully.", page.Text("LblGudMsg"));
+                Assert.DoesNotContain(first.Name, page.Html);
+            }
+            Assert.Equal(true, PayerData.Setup(firstSetup)["IsApproved"]);
+            Assert.Equal(true, PayerData.Setup(secondSetup)["IsApproved"]);
+            Assert.Equal(2L, Convert.ToInt64(TestDb.Scalar("SELECT COUNT(*) FROM ApprovalDetails WHERE AgentID IN (@a, @b) AND ApprovalStatus = 1 AND ModuleID = 3",
+                ("@a", first.AgentId), ("@b", second.AgentId))));
+        }
+
+        [Fact]
+        public void ASetupNeedingTwoApprovalsStaysPendingAfterTheFirst()
+        {
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, PayerData.NewRate(1, 90m), 1, false, 0, 2);
+            using (var site = SignedIn())
+            {
+                var page = Tick(site, "PayerApp", payer.Name, "Btnapprd");
+                Assert.Equal("Approval recorded; the payer setup awaits a further approval.", page.Text("LblGudMsg"));
+                // The same checker does not get it again.
+                Assert.DoesNotContain(payer.Name, site.Get("PayerApp").Html);
+            }
+            var row = PayerData.Setup(setup);
+            Assert.Equal(false, row["IsApproved"]);
+            Assert.Equal(1, row["ApprovalCount"]);
+        }
+
+        [Fact]
+        public void ApprovingWithoutASelectionIsRefused()
+        {
+            PayerData.NewSetup(PayerData.NewPayer(1), PayerData.NewRate(1, 50m), 1, false);
+            using (var site = SignedIn())
+            {
+                var page = site.Post(site.Get("PayerApp"), "Btnapprd");
+                Assert.Equal("Please make a valid selection.", page.Text("LblMsg"));
+            }
+        }
+
+        [Fact]
+        public void ADisapprovedSetupNeedsAReasonAndIsListedAsDisapproved()
+        {
+            var rate = PayerData.NewRate(1, 60m);
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, rate, 1, false);
+            using (var site = SignedIn())
+            {
+                var page = Tick(site, "PayerApp", payer.Name, "Btndisapprd", " ");
+                Assert.Equal("Please add a reason for disapproving respectively", page.Text("LblMsg"));
+                Assert.Equal(false, PayerData.Setup(setup)["IsDeleted"]);
+
+                page = Tick(site, "PayerApp", payer.Name, "Btndisapprd", "Wrong location");
+                Assert.Equal("Payer setup disapproved.", page.Text("LblGudMsg"));
+
+                page = site.Get("DisapprovedPayerSetup");
+                Assert.Contains("api/welvavan/listofDisapproveRevenuePayerSetup?sentMinId=null", page.Html);
+                var list = site.Get("api/welvavan/listofDisapproveRevenuePayerSetup?sentMinId=null").Html;
+                Assert.Contains(payer.Name, list);
+                Assert.Contains("Wrong location", list);
+                Assert.DoesNotContain(payer.Name, site.Get("api/welvavan/listofDisapproveRevenuePayerSetup?sentMinId=2").Html);
+            }
+            var row = PayerData.Setup(setup);
+            Assert.Equal("Disapproved", row["Action"]);
+            Assert.Equal("Wrong location", row["DisapproveComment"]);
+        }
+
+        [Fact]
+        public void AnApprovedModificationReplacesTheSetupAndReclassifiesTheAssessment()
+        {
+            var rate = PayerData.NewRate(1, 1000m);
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, rate, 1, true);
+            var line = PayerData.NewAssessment(payer, setup, 1, 1000m);
+            using (var site = SignedIn())
+            {
+                site.Post(OpenSetup(site, payer, rate), "Btnupdate", Chosen(rate, "250"));
+                var page = Tick(site, "PayerSetUpModificationApp", payer.Name, "Btnapprd");
+                Assert.Equal("Payer setup modification approved successfully.", page.Text("LblGudMsg"));
+                Assert.Equal("1 assessment line(s) of the payer reclassified.", page.Text("LblMsg"));
+            }
+            Assert.Equal("Modified", PayerData.Setup(setup)["Action"]);
+            var replacement = Convert.ToInt64(TestDb.Scalar("SELECT RevPayerID FROM RevenuePayerSetup WHERE PreviousRevPayerID = @id AND IsApproved = 1", ("@id", setup)));
+            var assessed = TestDb.Select("SELECT d.RevPayerID, d.UnpaidLiabilities, d.Total_Liabilities, a.Total FROM PayerAssessDetails d JOIN AssessRepository a ON a.AssReposID = d.AssReposID WHERE d.PayerAssDetailID = @id",
+                ("@id", line)).Rows[0];
+            Assert.Equal(replacement, Convert.ToInt64(assessed["RevPayerID"]));
+            Assert.Equal(1250m, assessed["Total_Liabilities"]);
+            Assert.Equal(1250m, assessed["Total"]);
+        }
+
+        [Fact]
+        public void ADisapprovedDeletionLeavesTheSetupLive()
+        {
+            var rate = PayerData.NewRate(1, 70m);
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, rate, 1, true);
+            PayerData.NewAssessment(payer, setup, 1, 70m);
+            using (var site = SignedIn())
+            {
+                site.Post(OpenSetup(site, payer, rate), "BtnDelete");
+                var page = Tick(site, "PayerSetUpModificationApp", payer.Name, "Btndisapprd", "Still trading");
+                Assert.Equal("Payer setup deletion disapproved.", page.Text("LblGudMsg"));
+            }
+            var row = PayerData.Setup(setup);
+            Assert.Equal(false, row["IsDeleted"]);
+            Assert.Equal("Approved", row["Action"]);
+        }
+    }
+}
