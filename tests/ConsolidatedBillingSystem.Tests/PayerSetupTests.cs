@@ -241,5 +241,84 @@ namespace ConsolidatedBillingSystem.Tests
             Assert.Equal(false, row["IsDeleted"]);
             Assert.Equal("Approved", row["Action"]);
         }
+
+        [Fact]
+        public void APayerIsDisabledForAssessmentWithAReason()
+        {
+            var payer = PayerData.NewPayer(1);
+            var first = PayerData.NewSetup(payer, PayerData.NewRate(1, 1200m), 1, true, 300m);
+            var second = PayerData.NewSetup(payer, PayerData.NewRate(1, 500m), 1, true);
+            using (var site = SignedIn())
+            {
+                var page = site.Get("DisablePayer");
+                page = site.Post(page, null, Fields(("DdlTaxAgent", payer.AgentId)), "DdlTaxAgent");
+                Assert.Equal("2,000.00", page.Match("lblunpaid\">([^<]*)<"));
+
+                page = site.Post(page, "BtnSave", Fields(("TxtReason", "")));
+                Assert.Equal("Please give detail reasons for disabling the selected tax payer", page.Text("LblMsg"));
+                Assert.Equal(false, PayerData.Setup(first)["Disabled"]);
+
+                page = site.Post(page, "BtnSave", Fields(("TxtReason", "Business closed")));
+                Assert.Equal("Payer successfully disable for assessment", page.Text("LblGudMsg"));
+                Assert.DoesNotContain(payer.Name, page.Html);
+            }
+            Assert.Equal(true, PayerData.Setup(first)["Disabled"]);
+            Assert.Equal("Business closed", PayerData.Setup(second)["ReversalComment"]);
+        }
+
+        [Fact]
+        public void APayersDetailsAreFoundByUtinAndCorrectedLocally()
+        {
+            var payer = PayerData.NewPayer(1);
+            var setup = PayerData.NewSetup(payer, PayerData.NewRate(1, 100m), 1, true);
+            var newName = PayerData.Unique("Renamed").ToUpperInvariant();
+            using (var site = SignedIn())
+            {
+                var page = site.Post(site.Get("EditPayerDetails"), "btnSearch", Fields(("txtPayerUtin", payer.Utin)));
+                Assert.Equal(payer.Name, page.Fields["txtPayerName"]);
+                Assert.Equal("1 Test Street", page.Text("lblAddress"));
+                Assert.Equal("Central", page.Text("lblLgaName"));
+                Assert.Contains("selected=\"selected\" value=\"1\">Central", page.Html);
+
+                page = site.Post(page, "BtnUpdates", Fields(("txtPayerName", newName), ("txtPhone", "08099999999"), ("DdlLga", "2")));
+                Assert.Equal("Payer details updated successfully.", page.Text("LblMsg"));
+            }
+            var mapped = TestDb.Select("SELECT AgentName, PhoneNO, LgaID FROM MappedPayer WHERE AgentUTIN = @u", ("@u", payer.Utin)).Rows[0];
+            Assert.Equal(newName, mapped["AgentName"]);
+            Assert.Equal("08099999999", mapped["PhoneNO"]);
+            Assert.Equal(2, mapped["LgaID"]);
+            Assert.Equal(newName, TestDb.Scalar("SELECT AgentName FROM Payer WHERE AgentUTIN = @u", ("@u", payer.Utin)));
+            Assert.Equal(newName, PayerData.Setup(setup)["AgentName"]);
+        }
+
+        [Fact]
+        public void SearchingWithoutAUtinAsksForOne()
+        {
+            using (var site = SignedIn())
+            {
+                Assert.Equal("Please enter a vlaid Payer Utin", site.Post(site.Get("EditPayerDetails"), "btnSearch").Text("LblMsg"));
+                Assert.Equal("Please enter a vlaid Payer Utin", site.Post(site.Get("CleanDuplicate"), "btnSearch").Text("LblMsg"));
+            }
+        }
+
+        [Fact]
+        public void ADuplicatedUnpaidAssessmentLineIsDisabled()
+        {
+            var payer = PayerData.NewPayer(2);
+            var setup = PayerData.NewSetup(payer, PayerData.NewRate(2, 400m), 2, true);
+            var line = PayerData.NewAssessment(payer, setup, 2, 400m, 0, "RV-DUP-1");
+            var repos = Convert.ToInt64(TestDb.Scalar("SELECT AssReposID FROM PayerAssessDetails WHERE PayerAssDetailID = @id", ("@id", line)));
+            var duplicate = PayerData.AddLine(payer, repos, "x", setup, 2, 400m, 0, "RV-DUP-2");
+            TestDb.Execute("UPDATE AssessRepository SET TotalAmount = 800, Total = 800 WHERE AssReposID = @id", ("@id", repos));
+            using (var site = SignedIn())
+            {
+                var page = site.Post(site.Get("CleanDuplicate"), "btnSearch", Fields(("DdlMin", 2), ("txtPayerUtin", payer.Utin)));
+                Assert.Contains("RV-DUP-1", page.Html);
+                page = site.Post(page, null, null, PayerData.LinkTarget(page, "lnkDelete", "RV-DUP-2"));
+                Assert.DoesNotContain("RV-DUP-2", page.Html);
+            }
+            Assert.Equal(true, TestDb.Scalar("SELECT IsDeleted FROM PayerAssessDetails WHERE PayerAssDetailID = @id", ("@id", duplicate)));
+            Assert.Equal(400m, TestDb.Scalar("SELECT Total FROM AssessRepository WHERE AssReposID = @id", ("@id", repos)));
+        }
     }
 }

@@ -407,7 +407,7 @@ namespace Zaldetor.DataAccess.Entity
 
         /// <summary>
         /// Payers currently in the revenue payer setup for a ministry, listed so they can be
-        /// disabled. Only AgentID, read as int, and AgentName are filled.
+        /// disabled. Only AgentID and AgentName are filled.
         /// </summary>
         public List<Payer> Payer_ListByInstsApprovedForDisable(Payer cPayer)
         {
@@ -422,7 +422,7 @@ namespace Zaldetor.DataAccess.Entity
                     {
                         lstPayer.Add(new Payer()
                         {
-                            AgentId = GetSqlParameterValue<int>("AgentID"),                            
+                            AgentId = GetSqlParameterValue<long>("AgentID"),                            
                             AgentName = GetSqlParameterValue<string>("AgentName")
                         });
 

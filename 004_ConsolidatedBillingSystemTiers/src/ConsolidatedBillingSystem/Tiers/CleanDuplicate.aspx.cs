@@ -111,7 +111,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     CommandType = CommandType.StoredProcedure
                 };
                 cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToInt32(Session["InstitutionCode"]));
-                cmd.Parameters.AddWithValue("@MinID", Convert.ToInt64(Session["MinID"]));
+                cmd.Parameters.AddWithValue("@MinID", Convert.ToInt64(DdlMin.SelectedValue));
                 cmd.Parameters.AddWithValue("@AgentUtin", Convert.ToString(Session["AgentUtin"]));
                 DataTable res = StoreProcedureHandler.SqlSelect(cmd, Constants.Conn);
                 if (res != null && res.Rows.Count > 0)

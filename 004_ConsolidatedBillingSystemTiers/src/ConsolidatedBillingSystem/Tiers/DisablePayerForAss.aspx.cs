@@ -92,7 +92,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 LblMsg.Visible = true;
                 return;
             }
-            var agentID = 0; var parsed2 = int.TryParse(DdlTaxAgent.SelectedValue,
+            long agentID = 0; var parsed2 = long.TryParse(DdlTaxAgent.SelectedValue,
                 out agentID);
             var InstCode = Convert.ToInt32(Session["InstitutionCode"]);
             var MinID = Convert.ToInt64(Session["MinID"]);
@@ -241,10 +241,10 @@ namespace ConsolidatedBillingSystem.Tiers
 
         protected void DdlTaxAgent_OnSelectedIndexChanged(object sender, EventArgs e)
         {
-            int agentId;
+            long agentId;
             // A non-numeric value, such as the placeholder item, clears the list instead of
             // querying.
-            if (!int.TryParse(DdlTaxAgent.SelectedValue, out agentId))
+            if (!long.TryParse(DdlTaxAgent.SelectedValue, out agentId))
             {
                 rptRevenuePaya.DataSource = null;
                 rptRevenuePaya.DataBind();

@@ -3,7 +3,7 @@
 <html>
 <head runat="server"><title>Edit payer details</title></head>
 <body>
-    <form id="form1" runat="server">
+    <form id="formPage" runat="server">
         <div id="Form1" runat="server">
             <asp:Label ID="LblMsg" runat="server" />
             <asp:Label ID="LblGudMsg" runat="server" />
