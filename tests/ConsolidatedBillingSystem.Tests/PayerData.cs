@@ -48,8 +48,8 @@ namespace ConsolidatedBillingSystem.Tests
             return rate;
         }
 
-        /// <summary>A registered payer with a random AgentID (as the registration pages give), mapped to the agency.</summary>
-        public static Payer NewPayer(int minId, string name = null)
+        /// <summary>A registered payer with a random AgentID (as the registration pages give), mapped to the agency if one is given.</summary>
+        public static Payer NewPayer(int? minId, string name = null)
         {
             var payer = new Payer
             {
@@ -59,8 +59,35 @@ namespace ConsolidatedBillingSystem.Tests
             };
             TestDb.Execute(@"INSERT INTO Payer (AgentID, AgentUTIN, AgentName, PresentAddress, PhoneNO, Email, LgaID, InstitutionCode, MerchantCode)
                 VALUES (@id, @u, @n, '1 Test Street', '08030000000', 'payer@localhost', 1, 1, '2501')", ("@id", payer.AgentId), ("@u", payer.Utin), ("@n", payer.Name));
-            Map(payer, minId);
+            if (minId != null)
+            {
+                Map(payer, minId.Value);
+            }
             return payer;
+        }
+
+        /// <summary>A payer registered at the central registry (the registration service's own database), of the business type.</summary>
+        public static Payer NewRegistryPayer(int businessTypeId)
+        {
+            var payer = new Payer { Utin = (3000000000L + new Random().Next(1, 999999999)).ToString(), Name = Unique("Registry").ToUpperInvariant() };
+            TestDb.Execute(@"INSERT INTO CMBS_Service.Registration (TaxAgentTIN, OrganizationName, PayerType, Address, Phone, Email, LgaID, LgaName,
+                    BusinessTypeID, BusinessTypeName, MerchantCode, InstitutionCode, AppName)
+                VALUES (@u, @n, 'Organization', '5 Registry Road', '08031111111', 'registry@localhost', 2, 'North', @b, 'Trading', '2501', 1, 'CMBS')",
+                ("@u", payer.Utin), ("@n", payer.Name), ("@b", businessTypeId.ToString()));
+            return payer;
+        }
+
+        /// <summary>A user of the agency (not the board), signing in with the administrator's password; returns the user name.</summary>
+        public static string NewAgencyUser(int minId)
+        {
+            var userName = Unique("officer").Replace(" ", "");
+            TestDb.Execute(@"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, MinName, StateName, InstitutionCode,
+                    UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant, IsApproved, MaxApprovedCount,
+                    ApprovalCount, CreatedBy, CreatedByID)
+                SELECT @n, u.Password, u.VCode, 'Agency', 'Officer', 'officer@localhost', m.MinID, m.MinName, u.StateName, u.InstitutionCode,
+                    3, UUID(), 1, 1, NOW(), NOW(), 1, 1, 1, 1, 'admin', 1
+                FROM UsersInformation u JOIN Ministry m ON m.MinID = @m WHERE u.UserID = 1", ("@n", userName), ("@m", minId));
+            return userName;
         }
 
         public static long Map(Payer payer, int minId)

@@ -191,7 +191,7 @@ WHERE   MappedPayaID IS NULL AND  Payer.AgentName IS NOT NULL ORDER BY AgentName
         {
             var mappedpayer = new Zaldetor.Core.Entity.Mappedpayer()
             {
-                AgentId = Convert.ToInt32(Lblpayaid.Text),
+                AgentId = Convert.ToInt64(Lblpayaid.Text),
                 AgentName = Lblpayaname.Text,
                 AgentUtin = Lblpayautin.Text,
                 Coybustypecode = Convert.ToInt32(Lblbuscoyid.Text),

@@ -1,0 +1,13 @@
+CREATE OR REPLACE PROCEDURE UpdateRevenuePayaSetupWithCentralRegistrationDetails(IN InstitutionCode INT,
+    IN AgentUtin VARCHAR(50), OUT ErrMsg VARCHAR(500), OUT ErrID INT)
+BEGIN
+    -- After a mapped payer took the registry's details (ViewAbsorbPayer): its setups take its name and e-mail.
+    -- ErrID > 0: done.
+    UPDATE RevenuePayerSetup rps
+    JOIN MappedPayer mp ON mp.MappedPayaID = (SELECT MAX(x.MappedPayaID) FROM MappedPayer x
+                                              WHERE x.AgentUTIN = AgentUtin AND x.InstitutionCode = InstitutionCode
+                                                AND x.IsDeleted = 0)
+    SET rps.AgentName = mp.AgentName, rps.Email = mp.Email
+    WHERE rps.AgentUTIN = AgentUtin AND rps.InstitutionCode = InstitutionCode;
+    SET ErrID = 1, ErrMsg = CONCAT(ROW_COUNT(), ' payer setup(s) updated.');
+END
