@@ -26,7 +26,7 @@ namespace ConsolidatedBillingSystem.Tests
         private static Dictionary<string, string> Chosen(PayerData.Rate rate, string unpaid) => Fields(
             ("HfRevName", rate.RevenueName), ("HfRevNameValue", rate.RevenueId), ("Hfcatname", rate.CategoryName), ("HfcatnameValue", rate.CategoryId),
             ("Hfcatgrpname", rate.CategoryType), ("HfcatgrpnameValue", rate.CategTypeId), ("HfselectedDdlLocal", rate.LocationName),
-            ("HfselectedDdlLocalValue", rate.LocationId), ("HfDdlFreName", rate.RevenueName + " - Annual"), ("HfDdlFreNameValue", rate.RevdespId),
+            ("HfselectedDdlLocalValue", rate.LocationId), ("HfDdlFreName", "Annual"), ("HfDdlFreNameValue", rate.RevdespId),
             ("HfDdlAmount", rate.Amount.ToString("0.00")), ("HfDdlAmountValue", rate.RevLocId), ("HfAmtbyQuatity", rate.Amount.ToString("0.00")),
             ("txtAmount", unpaid));
 
