@@ -62,6 +62,10 @@ namespace ConsolidatedBillingSystem.Tests
 
                 page = site.Post(page, "Btnupdate", Chosen(rate, "750"));
                 Assert.Equal("Payer modification successful.", page.Text("LblGudMsg"));
+
+                // Until the checker decides, neither version is offered for modification.
+                page = site.Post(site.Get("CreatePayer"), null, Fields(("DdlPayer", payer.AgentId)), "DdlPayer");
+                Assert.DoesNotContain(rate.RevenueName, page.Html);
             }
             Assert.Equal("Modification Requested", PayerData.Setup(setup)["Action"]);
             var modified = TestDb.Select("SELECT * FROM RevenuePayerSetup WHERE PreviousRevPayerID = @id", ("@id", setup)).Rows.Cast<System.Data.DataRow>().Single();
