@@ -71,7 +71,10 @@ start_mail() {
 
 start_site() {
     mkdir -p "$RUN/nginx/tmp"
-    fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:9000 >"$RUN/site.log" 2>&1 &
+    # Mono's OleDbConnection (UploadAssessments) throws from its finalizer as well as its constructor; Mono's
+    # configuration plus the legacy unhandled-exception policy keeps that finalizer from ending the site.
+    sed 's|</configuration>|<runtime><legacyUnhandledExceptionPolicy enabled="1"/></runtime></configuration>|' /etc/mono/config >"$RUN/mono.config"
+    MONO_OPTIONS="--config $RUN/mono.config" fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:9000 >"$RUN/site.log" 2>&1 &
     echo $! >"$RUN/site.pid"
     nginx -p "$RUN/nginx/" -c "$ROOT/scripts/nginx.conf"
     wait_port 9000
