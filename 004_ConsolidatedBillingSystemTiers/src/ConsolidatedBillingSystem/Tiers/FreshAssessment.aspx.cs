@@ -590,10 +590,10 @@ namespace ConsolidatedBillingSystem.Tiers
                 else
                 {
                     //success
-                    TxtLocAdd.Text = response.ResponseObject.Address;
-                    LblgaId.Text = (response.ResponseObject.LgaId).ToString();
-                    LblEmail.Text = response.ResponseObject.Email;
-                    LblPhone.Text = response.ResponseObject.Phone;
+                    TxtLocAdd.Text = resultsFetch.ResponseObject.Address;
+                    LblgaId.Text = (resultsFetch.ResponseObject.LgaId).ToString();
+                    LblEmail.Text = resultsFetch.ResponseObject.Email;
+                    LblPhone.Text = resultsFetch.ResponseObject.Phone;
                 }
             }
             catch (Exception httpRequestException)

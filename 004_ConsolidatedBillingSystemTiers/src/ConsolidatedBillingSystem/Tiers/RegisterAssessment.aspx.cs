@@ -393,11 +393,11 @@ namespace ConsolidatedBillingSystem.Tiers
                     return ms;
                 }
 
-                LlocAdd.Text = jsonDataResult.ResponseObject.Address;
-                LblgaId.Text = jsonDataResult.ResponseObject.LgaId.ToString();
-                LblEmail.Text = jsonDataResult.ResponseObject.Email;
-                LblPhone.Text = jsonDataResult.ResponseObject.Phone;
-                TxtUtin.Text = jsonDataResult.ResponseObject.PayerUtin;
+                LlocAdd.Text = fectcepayer.ResponseObject.Address;
+                LblgaId.Text = fectcepayer.ResponseObject.LgaId.ToString();
+                LblEmail.Text = fectcepayer.ResponseObject.Email;
+                LblPhone.Text = fectcepayer.ResponseObject.Phone;
+                TxtUtin.Text = fectcepayer.ResponseObject.PayerUtin;
 
             }
             catch (Exception ex)
