@@ -5,7 +5,8 @@
 -- location and rate come from its RevenuePayerSetup row (RevPayerID). The header's reference is the state's
 -- two-digit prefix, the tax year's last two digits and the assessment's number (e.g. 2526000012), an item's the
 -- header's and its line number (252600001201). ErrID 0 (what AssessRepository.Status reads as success) with the
--- reference in ErrMsg, or -1 with the reason.
+-- reference in ErrMsg, or -1 with the reason (the payer already has a live assessment by the agency in the year, or
+-- there is no item).
 CREATE OR REPLACE PROCEDURE usp_AssResposDetails_Insert(IN AssTaxYearID VARCHAR(50), IN AssTaxYear VARCHAR(50),
     IN `Date` VARCHAR(50), IN AssAgentID VARCHAR(100), IN AgentUTIN VARCHAR(100), IN AgentName VARCHAR(200),
     IN PhoneNO VARCHAR(50), IN Email VARCHAR(200), IN AssTotal DECIMAL(18,2), IN AssMinID VARCHAR(50),
@@ -26,7 +27,10 @@ BEGIN
         SET ErrID = -1;
     END;
 
-    IF IFNULL(JSON_LENGTH(AssResposDetailType_Temp), 0) = 0 THEN
+    IF EXISTS (SELECT 1 FROM AssessRepository a
+               WHERE a.AgentID = AssAgentID AND a.TaxYearID = AssTaxYearID AND a.MinID = AssMinID AND a.IsDeleted = 0) THEN
+        SET ErrID = -1, ErrMsg = 'Payer already assessed for this tax year.';
+    ELSEIF IFNULL(JSON_LENGTH(AssResposDetailType_Temp), 0) = 0 THEN
         SET ErrID = -1, ErrMsg = 'No revenue item to assess.';
     ELSE
         SET maxCount = IFNULL(NULLIF(CAST(AssMaxAppConstant AS SIGNED), 0),
@@ -43,7 +47,7 @@ BEGIN
             maxCount, maxCount, 0, AssCreatedby, AssCreatedByID
         FROM (SELECT 1 AS one) d LEFT JOIN Ministry m ON m.MinID = AssMinID;
         SET newId = LAST_INSERT_ID();
-        SET refNo = CONCAT(LEFT(IFNULL(MerchantCode, ''), 2), RIGHT(IFNULL(AssTaxYear, ''), 2), LPAD(newId, 6, '0'));
+        SET refNo = CONCAT(LEFT(IFNULL(MerchantCode, ''), 2), RIGHT(IFNULL(AssTaxYear, ''), 2), IF(newId < 1000000, LPAD(newId, 6, '0'), newId));
         UPDATE AssessRepository a SET a.AssReposRefNo = refNo, a.ParentRefNo = refNo WHERE a.AssReposID = newId;
 
         INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentID, AgentUTIN, FinalUTIN, AgentName, PhoneNO,
@@ -56,7 +60,7 @@ BEGIN
             IFNULL(j.RevenueName, rps.RevenueName), rn.RevenueCode, j.AliasName, IFNULL(rps.RevdespID, j.RevdespID),
             rps.CategoryID, rps.CategoryName, rps.CategTypeID, rps.CategoryType, rps.LocationID,
             COALESCE(loc.LocationName, rps.Location), rps.RevLocID, IFNULL(rps.RevLocAddress, RevLocAddress),
-            CONCAT(refNo, LPAD(j.n, 2, '0')), IFNULL(rps.Quantity, 1), IFNULL(j.Amount, 0), IFNULL(j.Unpaid, 0),
+            CONCAT(refNo, IF(j.n < 100, LPAD(j.n, 2, '0'), j.n)), IFNULL(rps.Quantity, 1), IFNULL(j.Amount, 0), IFNULL(j.Unpaid, 0),
             IFNULL(j.Amount, 0) + IFNULL(j.Unpaid, 0), 0, IFNULL(j.Amount, 0) + IFNULL(j.Unpaid, 0),
             AssTaxYearID, AssTaxYear, AssMinID, AssInstitutionCode, MerchantCode, NULLIF(GetSignatureSettings, 0), 0,
             maxCount, 0, AssCreatedby, AssCreatedByID

@@ -47,7 +47,7 @@ BEGIN
         LEFT JOIN MappedPayer mp ON mp.MappedPayaID = (SELECT MAX(x.MappedPayaID) FROM MappedPayer x
                                                        WHERE x.AgentID = AssAgentID AND x.MinID = AssMinID);
         SET newId = LAST_INSERT_ID();
-        SET refNo = CONCAT(LEFT(IFNULL(MerchantCode, ''), 2), RIGHT(IFNULL(AssTaxYear, ''), 2), LPAD(newId, 6, '0'));
+        SET refNo = CONCAT(LEFT(IFNULL(MerchantCode, ''), 2), RIGHT(IFNULL(AssTaxYear, ''), 2), IF(newId < 1000000, LPAD(newId, 6, '0'), newId));
 
         INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentID, AgentUTIN, FinalUTIN, AgentName, PhoneNO,
             Email, RevenueID, RevenueName, RevenueCode, Alias, CategoryName, CategoryType, RevLocAddress, RevenueRefNo,
@@ -56,7 +56,7 @@ BEGIN
             ApprovalCount, Createdby, CreatedByID)
         SELECT newId, refNo, a.AgentID, a.AgentUTIN, a.AgentUTIN, a.AgentName, a.PhoneNO, a.Email, r.RevenueID,
             IFNULL(r.RevenueName, rn.RevenueName), rn.RevenueCode, r.AliasName, r.CategoryName, r.CategoryType,
-            a.RevLocAddress, IFNULL(NULLIF(r.RefIdentity, ''), CONCAT(refNo, LPAD(r.n, 2, '0'))), 1, r.Amount, r.Unpaid,
+            a.RevLocAddress, IFNULL(NULLIF(r.RefIdentity, ''), CONCAT(refNo, IF(r.n < 100, LPAD(r.n, 2, '0'), r.n))), 1, r.Amount, r.Unpaid,
             r.Amount + r.Unpaid, 0, r.Amount + r.Unpaid, a.TaxYearID, a.TaxYear, a.MinID, a.InstitutionCode,
             a.MerchantCode, a.SignatureSettings, 0, maxCount, 0, a.Createdby, a.CreatedByID
         FROM (SELECT j.n, j.RevenueID, j.RevenueName, j.AliasName, IFNULL(CAST(j.p3 AS DECIMAL(18,2)), 0) AS Amount,

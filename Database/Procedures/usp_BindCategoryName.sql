@@ -1,11 +1,8 @@
--- Page methods PopulateCategory (RevCatTypeSetupServices.RevenueCatategory_Bind): the categories of a revenue head
--- that have an approved rate.
 CREATE OR REPLACE PROCEDURE usp_BindCategoryName(IN MinID INT, IN InstitutionCode INT, IN RevenueID INT)
 BEGIN
+    -- Categories of a revenue head with an approved rate in the agency (RevCatTypeSetupServices.RevenueCatategory_Bind).
     SELECT DISTINCT v.CategoryID, v.CategoryName
     FROM VwRevCatTypeLocComp v
-    WHERE v.RevenueID = RevenueID AND v.MinID = MinID
-      AND (InstitutionCode IS NULL OR v.InstitutionCode = InstitutionCode)
-      AND v.IsApproved = 1 AND v.IsApprovedForLocal = 1 AND v.IsDeleted = 0
+    WHERE v.MinID = MinID AND v.IsApproved = 1 AND v.IsApprovedForLocal = 1 AND v.IsDeleted = 0 AND v.RevenueID = RevenueID
     ORDER BY v.CategoryName;
 END

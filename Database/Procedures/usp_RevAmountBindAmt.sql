@@ -1,17 +1,11 @@
--- Page methods PopulateAmountName, DaRevLocSetUpDetails.RevLocatSetupDetails_BindAmt: the approved amounts (RevLocID)
--- of a revenue head, narrowed by whichever of category, category type, location and rate setup are given.
--- FrequencyID holds the value of the page's frequency list, which is the rate setup's RevdespID.
 CREATE OR REPLACE PROCEDURE usp_RevAmountBindAmt(IN InstitutionCode INT, IN MinID INT, IN CategoryID INT,
     IN CategTypeID INT, IN RevenueID INT, IN LocationID INT, IN FrequencyID INT)
 BEGIN
-    SELECT v.RevLocID, v.Amount, v.RevenueID, v.RevCatTypeID, v.RevdespID, v.IsApprovedForLocal AS IsApproved,
-           v.LocationID, v.LocationName
+    -- The approved amount (RevLocID) of a rate at a location. FrequencyID carries the rate setup (RevdespID): the
+    -- pages send the value of their frequency list, which usp_SelectFrequencyInterpret fills with RevdespID.
+    SELECT v.RevLocID, v.Amount
     FROM VwRevCatTypeLocComp v
-    WHERE v.RevenueID = RevenueID AND v.MinID = MinID AND v.InstitutionCode = InstitutionCode
-      AND (CategoryID IS NULL OR v.CategoryID = CategoryID)
-      AND (CategTypeID IS NULL OR v.CategTypeID = CategTypeID)
-      AND (LocationID IS NULL OR v.LocationID = LocationID)
-      AND (FrequencyID IS NULL OR v.RevdespID = FrequencyID)
-      AND v.IsApproved = 1 AND v.IsApprovedForLocal = 1 AND v.IsDeleted = 0
+    WHERE v.MinID = MinID AND v.IsApproved = 1 AND v.IsApprovedForLocal = 1 AND v.IsDeleted = 0 AND v.RevenueID = RevenueID AND v.CategoryID = CategoryID
+      AND IFNULL(v.CategTypeID, 0) = IFNULL(CategTypeID, 0) AND v.LocationID = LocationID AND v.RevdespID = FrequencyID
     ORDER BY v.RevLocID;
 END

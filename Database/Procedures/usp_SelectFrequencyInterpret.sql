@@ -1,15 +1,13 @@
--- Page methods PopulateFrequencyName: the rate setups (RevdespID) with an approved amount for a revenue head,
--- category, category type and location. FrequencyInterpretation is the frequency's name (One-Off, Annual,
--- Renewal), which ReAssessPayer compares with the appSettings OneOffFee, AnnualFee and RenewalFee.
 CREATE OR REPLACE PROCEDURE usp_SelectFrequencyInterpret(IN InstitutionCode INT, IN MinID INT, IN CategoryID INT,
     IN CategTypeID INT, IN RevenueID INT, IN LocationID INT)
 BEGIN
-    SELECT DISTINCT v.RevdespID, v.FrequencyName AS FrequencyInterpretation, v.FrequencyID, v.Alias
+    -- The rate setups (RevdespID) with an approved amount at the location, named by their frequency; the pages keep
+    -- that name as the payer setup's Alias, and ReAssessPayer compares it with the appSettings OneOffFee, AnnualFee
+    -- and RenewalFee (One-Off, Annual, Renewal) to charge the reversed years.
+    SELECT DISTINCT v.RevdespID, v.FrequencyName AS FrequencyInterpretation,
+           v.Alias, v.FrequencyID, v.FrequencyName
     FROM VwRevCatTypeLocComp v
-    WHERE v.RevenueID = RevenueID AND v.MinID = MinID AND v.InstitutionCode = InstitutionCode
-      AND (CategoryID IS NULL OR v.CategoryID = CategoryID)
-      AND (CategTypeID IS NULL OR v.CategTypeID = CategTypeID)
-      AND (LocationID IS NULL OR v.LocationID = LocationID)
-      AND v.IsApproved = 1 AND v.IsApprovedForLocal = 1 AND v.IsDeleted = 0
-    ORDER BY v.FrequencyID;
+    WHERE v.MinID = MinID AND v.IsApproved = 1 AND v.IsApprovedForLocal = 1 AND v.IsDeleted = 0 AND v.RevenueID = RevenueID AND v.CategoryID = CategoryID
+      AND IFNULL(v.CategTypeID, 0) = IFNULL(CategTypeID, 0) AND v.LocationID = LocationID
+    ORDER BY v.RevdespID;
 END
