@@ -85,6 +85,20 @@ namespace ConsolidatedBillingSystem.Tests
         {
             _http.Dispose();
         }
+
+        /// <summary>Posts the page's form as multipart/form-data, as a form with a file field does, with a file in that field.</summary>
+        public SitePage PostFile(SitePage page, string button, string fileField, string fileName, byte[] content)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (var field in page.Fields)
+            {
+                form.Add(new StringContent(field.Value), field.Key);
+            }
+            form.Add(new StringContent(page.ButtonText(button)), button);
+            form.Add(new ByteArrayContent(content), fileField, fileName);
+            var action = new Uri(page.Url, WebUtility.HtmlDecode(page.Match("<form[^>]*action=\"([^\"]*)\"")));
+            return Read(_http.PostAsync(action, form).Result);
+        }
     }
 
     public sealed class SitePage
