@@ -64,14 +64,17 @@ start_remote_services() {
 }
 
 start_mail() {
-    mkdir -p "$RUN/mail/tmp" "$RUN/mail/new" "$RUN/mail/cur"
+    mkdir -p "$RUN/mail/cur" "$RUN/mail/new" "$RUN/mail/tmp"   # a Maildir: aiosmtpd makes none in a folder that exists
     /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$RUN/mail" >"$RUN/mail.log" 2>&1 &
     wait_port 2525
 }
 
 start_site() {
     mkdir -p "$RUN/nginx/tmp"
-    fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:9000 >"$RUN/site.log" 2>&1 &
+    # Mono's OleDbConnection (UploadAssessments) throws from its finalizer as well as its constructor; Mono's
+    # configuration plus the legacy unhandled-exception policy keeps that finalizer from ending the site.
+    sed 's|</configuration>|<runtime><legacyUnhandledExceptionPolicy enabled="1"/></runtime></configuration>|' /etc/mono/config >"$RUN/mono.config"
+    MONO_OPTIONS="--config $RUN/mono.config" fastcgi-mono-server4 /applications=/:"$WEBROOT" /socket=tcp:127.0.0.1:9000 >"$RUN/site.log" 2>&1 &
     echo $! >"$RUN/site.pid"
     nginx -p "$RUN/nginx/" -c "$ROOT/scripts/nginx.conf"
     wait_port 9000
