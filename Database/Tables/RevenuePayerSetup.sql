@@ -54,3 +54,6 @@ CREATE TABLE RevenuePayerSetup (
     PreviousRevPayerID BIGINT,
     PRIMARY KEY (RevPayerID)
 );
+-- The payer-creation pages bulk-copy setups without InstitutionCode; it is the agency's state.
+CREATE TRIGGER RevenuePayerSetup_InstitutionCode BEFORE INSERT ON RevenuePayerSetup FOR EACH ROW
+    SET NEW.InstitutionCode = IFNULL(NEW.InstitutionCode, (SELECT m.InstitutionCode FROM Ministry m WHERE m.MinID = NEW.MinID));
