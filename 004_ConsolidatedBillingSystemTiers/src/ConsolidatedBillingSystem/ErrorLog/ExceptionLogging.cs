@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
-using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Net.Mail;
 using System.Text;
 using ConsolidatedBillingSystem.EmailProvider;
+using ConsolidatedBillingSystem.MDAServicePusher;
+using Zaldetor.Core.Entity;
 using Zaldetor.DataAccess.Utils;
 
 namespace ConsolidatedBillingSystem.ErrorLog
@@ -32,29 +35,34 @@ namespace ConsolidatedBillingSystem.ErrorLog
         }
 
         /// <summary>
-        /// Mails a payer the demand notices generated for it: reference, tax year and amount of each.
+        /// Mails a payer the demand notices generated for it: reference, tax year and amount of each. The notices are
+        /// the online service's (api/Harmonized made them); the payer's e-mail address is the one registered here.
         /// </summary>
         public static void SendDemandNotice(string institutionCode, string payerUtin)
         {
-            var cmd = new SqlCommand("SELECT AgentName, Email, HAssRefNo, TaxYear, Total FROM VwHarmonizedAssesGenerated WHERE AgentUTIN = @AgentUTIN AND InstitutionCode = @InstitutionCode AND IsDeleted = 0 ORDER BY TaxYear");
+            var service = new HttpServiceWrapper(Global.Configs.ZaldetorWebUrl);
+            var notices = service.GetRemoteService<List<HarmonizedDl>>("api/SelectHarmGeneratedYear/" + institutionCode)
+                .SelectMany(year => service.GetRemoteService<List<HarmonizedDl>>("api/DisplayHarmonizedGenerated/" + institutionCode + "/" + year.TaxYear))
+                .Where(notice => notice.AgentUtin == payerUtin).OrderBy(notice => notice.TaxYear).ToList();
+            var cmd = new SqlCommand("SELECT COALESCE(MAX(NULLIF(p.Email, '')), (SELECT MAX(NULLIF(m.Email, '')) FROM MappedPayer m WHERE m.AgentUTIN = @AgentUTIN AND m.InstitutionCode = @InstitutionCode)) FROM Payer p WHERE p.AgentUTIN = @AgentUTIN AND p.InstitutionCode = @InstitutionCode");
             cmd.Parameters.AddWithValue("@AgentUTIN", payerUtin);
             cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToInt32(institutionCode));
-            var notices = MyOwnDbUtility.DbUtils.SqlSelect(cmd);
-            if (notices.Rows.Count == 0 || string.IsNullOrWhiteSpace(Convert.ToString(notices.Rows[0]["Email"])))
+            var email = Convert.ToString(MyOwnDbUtility.DbUtils.SqlSelect(cmd).Rows[0][0]);
+            if (notices.Count == 0 || string.IsNullOrWhiteSpace(email))
             {
                 throw new InvalidOperationException("No demand notice or e-mail address for payer " + payerUtin);
             }
 
             var body = new StringBuilder();
-            body.AppendLine("Dear " + notices.Rows[0]["AgentName"] + ",");
+            body.AppendLine("Dear " + notices[0].AgentName + ",");
             body.AppendLine("Your demand notices (UTIN " + payerUtin + "):");
-            foreach (DataRow notice in notices.Rows)
+            foreach (var notice in notices)
             {
-                body.AppendLine($"{notice["HAssRefNo"]}  Tax year {notice["TaxYear"]}  Amount {Convert.ToDecimal(notice["Total"]):N2}");
+                body.AppendLine($"{notice.HAssRefNo}  Tax year {notice.TaxYear}  Amount {notice.TotalLiabilities:N2}");
             }
 
             var sender = ConfigurationManager.AppSettings["UserEmail"];
-            MailSender.Send(new MailMessage(sender, Convert.ToString(notices.Rows[0]["Email"]), "Demand Notice", body.ToString()));
+            MailSender.Send(new MailMessage(sender, email, "Demand Notice", body.ToString()));
         }
     }
 }
