@@ -84,7 +84,7 @@ namespace ConsolidatedBillingSystem
                 string harmId = Request.Params["harmId"];
                 string selectedYear = Request.Params["selectedYear"];
                 lblselectedYear.Text = selectedYear;
-                LblgeturlInstcode.Text = Convert.ToString("28");
+                LblgeturlInstcode.Text = Convert.ToString(Session["InstitutionCode"]);
                 lblHarmID.Text = harmId;
                 lbl_InstitutionCode.Text = LblgeturlInstcode.Text;
                 LblMinID.Text = "";
