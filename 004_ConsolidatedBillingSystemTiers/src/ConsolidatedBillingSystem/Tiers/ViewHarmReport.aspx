@@ -25,6 +25,7 @@
             Outstanding: <asp:Label ID="Lblbalances" runat="server" /> (<asp:Label ID="Lblbalancount" runat="server" /> unpaid)
         </asp:PlaceHolder>
         <asp:HiddenField ID="hfSelectedPayer" runat="server" />
+        <asp:Button ID="Btnreset" runat="server" Text="Reset" OnClick="Btnreset_Click" />
         <table id="notices"></table>
         <asp:Button ID="lblSendMail" runat="server" Text="Mail notices" OnClientClick="return choose('mail');" OnClick="lblSendMail_Click" />
         <asp:Button ID="BtnInitiateClickAction" runat="server" Text="Print notice" OnClientClick="return choose('one');" OnClick="BtnInitiateClickAction_Click" />
