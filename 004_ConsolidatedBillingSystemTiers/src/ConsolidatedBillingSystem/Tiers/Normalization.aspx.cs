@@ -238,7 +238,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     PanelReceiptDetails.Visible = false;
                     PanelBulkPayRefNo.Visible = false;
                     lblHarmRefNo.Text = payerList.First().HAssRefNo;
-                    PanelBulkPayRefNo.Visible = false;
+                    PanelBulkPayRefNo.Visible = true;
                     PanelAppdPayer.Enabled = true;
                     BtnSave.Visible = true;
                     BtnSingleSave.Visible = false;
@@ -410,6 +410,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         {
                             LblMsg.ForeColor = Color.Red;
                             LblMsg.Text = message;
+                            LblMsg.Visible = true;
                         }
                     }
                 }
@@ -506,6 +507,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         {
                             LblMsg.ForeColor = Color.Red;
                             LblMsg.Text = message;
+                            LblMsg.Visible = true;
                         }
                     }
                 }
@@ -526,14 +528,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
         protected void BtnSingleSave_Click(object sender, EventArgs e)
         {
-            if (lblHarmRefNo.Text == "")
-            {
-                ConfirmIndividualPayment();
-            }
-            else
-            {
-                ConfirmBulkPayment();
-            }
+            ConfirmIndividualPayment();
         }
 
         #region --Insert payment history--
