@@ -387,7 +387,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 }
 
-                this.VwSumHarmonizedRepeater.DataSource = null;
+                this.VwSumHarmonizedRepeater.DataSource = model;
                 this.VwSumHarmonizedRepeater.DataBind();
                 // With no rows bound, the empty-row marker sits in the repeater's last child,
                 // which is the footer, so that is where trEmpty is looked up.
