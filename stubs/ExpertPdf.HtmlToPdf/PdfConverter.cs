@@ -29,7 +29,18 @@ namespace ExpertPdf.HtmlToPdf
             else
             {
                 using (var client = new WebClient { Encoding = Encoding.UTF8 })
-                    html = client.DownloadString(uri);
+                {
+                    try
+                    {
+                        html = client.DownloadString(uri);
+                    }
+                    catch (WebException e) when (e.Response != null)
+                    {
+                        // A page that answers with an error status is rendered as the browser shows it.
+                        using (var reader = new StreamReader(e.Response.GetResponseStream(), Encoding.UTF8))
+                            html = reader.ReadToEnd();
+                    }
+                }
             }
             return TextPdf(HtmlText(html));
         }
