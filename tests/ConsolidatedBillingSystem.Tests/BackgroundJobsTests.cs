@@ -66,7 +66,7 @@ namespace ConsolidatedBillingSystem.Tests
             var online = TestDb.Select("SELECT ItemRefNo, MinCode, MerchantCode, AgentUTIN, TotalLiabilities, IsDeleted FROM CMBS_Service.dbo.Assessment_Items WHERE AssReposRefNo = @r ORDER BY ItemRefNo", ("@r", refNo));
             Assert.Equal(2, online.Rows.Count);
             Assert.Equal(refNo + "-1", online.Rows[0]["ItemRefNo"]);
-            Assert.Equal("BIR", online.Rows[0]["MinCode"]);
+            Assert.Equal("101", online.Rows[0]["MinCode"]);
             Assert.Equal("1", online.Rows[0]["MerchantCode"]);
             Assert.Equal(2000m, online.Rows[1]["TotalLiabilities"]);
             Assert.Equal(false, online.Rows[1]["IsDeleted"]);
@@ -97,7 +97,7 @@ namespace ConsolidatedBillingSystem.Tests
 
             Trigger(PushMappedPayers);
             WaitUntil(() => Count("SELECT COUNT(*) FROM MappedPayer WHERE AgentUTIN = @v AND IsPushedOnline = 1", utin) == 1);
-            Assert.Equal("2 Map Street", TestDb.Scalar("SELECT PresentAddress FROM CMBS_Service.dbo.MappedPayer WHERE AgentUtin = @u AND MinCode = 'MOC'", ("@u", utin)));
+            Assert.Equal("2 Map Street", TestDb.Scalar("SELECT PresentAddress FROM CMBS_Service.dbo.MappedPayer WHERE AgentUtin = @u AND MinCode = '102'", ("@u", utin)));
 
             TestDb.Execute("UPDATE MappedPayer SET PresentAddress = '9 New Street', DateModified = DATE_ADD(NOW(), INTERVAL 1 SECOND) WHERE AgentUTIN = @u", ("@u", utin));
             Trigger(PushMappedPayers);
@@ -177,7 +177,7 @@ namespace ConsolidatedBillingSystem.Tests
             }
         }
 
-        /// <summary>An approved assessment of agency 1 (BIR) with two items, refNo-1 (1000) and refNo-2 (2000).</summary>
+        /// <summary>An approved assessment of agency 1 (code 101) with two items, refNo-1 (1000) and refNo-2 (2000).</summary>
         private static string NewApprovedAssessment()
         {
             var refNo = "ASS-" + Guid.NewGuid().ToString("N").Substring(0, 12);

@@ -228,9 +228,9 @@ namespace ConsolidatedBillingSystem.Tests
         {
             var utin = (4000000000L + new Random().Next(1, 999999999)).ToString();
             var year = DateTime.Now.Year.ToString();
-            TestDb.Execute("INSERT INTO CMBS_Service.MappedPayer (AgentUtin, MinCode, AgentName) VALUES (@u, 'BIR', 'X'), (@u, 'MOC', 'X')", ("@u", utin));
+            TestDb.Execute("INSERT INTO CMBS_Service.MappedPayer (AgentUtin, MinCode, AgentName) VALUES (@u, '101', 'X'), (@u, '102', 'X')", ("@u", utin));
             TestDb.Execute(@"INSERT INTO CMBS_Service.Assessment_Items (ItemRefNo, AssReposRefNo, MinCode, MerchantCode, TaxYear, AgentUTIN, TotalLiabilities, IsApproved)
-                VALUES (@r, @r, 'BIR', '1', @y, @u, 100, 1)", ("@r", "IT" + utin), ("@y", year), ("@u", utin));
+                VALUES (@r, @r, '101', '1', @y, @u, 100, 1)", ("@r", "IT" + utin), ("@y", year), ("@u", utin));
             using (var site = SignedIn())
             {
                 var page = site.Get("PayerAwaitingAssessments");
