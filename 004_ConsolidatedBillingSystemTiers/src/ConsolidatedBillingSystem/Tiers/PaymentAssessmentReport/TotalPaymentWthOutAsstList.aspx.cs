@@ -77,10 +77,9 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
             UserLevelId();
         }
         /// <summary>
-        /// Fetches payments made without an assessment for the merchant and year. Only the count
-        /// label is set; LblPayAmt is never written here, although the total is computed. Returns
-        /// the reason phrase on an HTTP failure, an empty JSON array on success, and null
-        /// otherwise.
+        /// Fetches payments made without an assessment for the merchant and year and shows their
+        /// count and total. Returns the reason phrase on an HTTP failure, an empty JSON array on
+        /// success, and null otherwise.
         /// </summary>
         public string TotalPaymentInCollection()
         {
@@ -115,6 +114,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                     VwSumHarmonizedRepeater.DataSource = result.RecordResponseObject;
                     VwSumHarmonizedRepeater.DataBind();
                     LblAmtCount.Text = string.Format("{0:n0}", Convert.ToInt32(countofMdaNo));
+                    LblPayAmt.Text = sumofPayAmt > 0 ? sumofPayAmt.ToString("N") : "0.00";
                     string assessmentDetails = JsonConvert.SerializeObject(assessmentDeatilList); return assessmentDetails;
                 }
             }
@@ -172,6 +172,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                     VwSumHarmonizedRepeater.DataSource = result.RecordResponseObject;
                     VwSumHarmonizedRepeater.DataBind();
                     LblAmtCount.Text = string.Format("{0:n0}", Convert.ToInt32(countofMdaNo));
+                    LblPayAmt.Text = sumofPayAmt > 0 ? sumofPayAmt.ToString("N") : "0.00";
                     string assessmentDetails = JsonConvert.SerializeObject(assessmentDeatilList); return assessmentDetails;
                 }
             }
