@@ -331,6 +331,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         lblOutstandingPaymentsCount.Text = string.Format("{0:n0}", Convert.ToInt64(value3.ToString()));
                     }
                 }
+                UserLevelId();
             }
             catch (Exception ex)
             {
