@@ -121,7 +121,10 @@ namespace ConsolidatedBillingSystem.Tests
         private readonly ReportState _state = new ReportState();
         private static readonly int Year = ReportState.Year;
 
-        /// <summary>The year the dashboard and the assessment lists open on: the second of BindTaxYear's (latest first).</summary>
+        /// <summary>
+        /// The year the dashboard and the assessment lists open on: the second of BindTaxYear's (latest first). The tests
+        /// choose another year, as a change of the list is what runs its handler.
+        /// </summary>
         private static readonly int StartYear = Convert.ToInt32(TestDb.Scalar("SELECT Year FROM TaxYear WHERE IsDeleted = 0 ORDER BY Year DESC LIMIT 1, 1"));
 
         private static SitePage ChooseYear(SiteClient site, string path, int year, string list = "DdlTaxYear")
@@ -133,13 +136,13 @@ namespace ConsolidatedBillingSystem.Tests
         [Fact]
         public void AllAssessmentsSummaryTotalsEachAgencyForTheYearAndItsDetailsListTheAgencysAssessments()
         {
-            var first = _state.Assess(_state.BoardCode, Year - 1, 1000, 500);
-            _state.Assess(_state.AgencyCode, Year - 1, 2000);
-            _state.Assess(_state.AgencyCode, Year - 2, 9000);
-            _state.Pay(first, 600, _state.BoardCode, Year - 1);
+            var first = _state.Assess(_state.BoardCode, StartYear - 1, 1000, 500);
+            _state.Assess(_state.AgencyCode, StartYear - 1, 2000);
+            _state.Assess(_state.AgencyCode, StartYear - 2, 9000);
+            _state.Pay(first, 600, _state.BoardCode, StartYear - 1);
             using (var site = _state.SignIn(_state.BoardUser))
             {
-                var page = ChooseYear(site, "AllAssessmentsSummary", Year - 1);
+                var page = ChooseYear(site, "AllAssessmentsSummary", StartYear - 1);
                 Assert.Equal("2", page.Text("LblAgencycount"));
                 Assert.Equal("3,500.00", page.Text("LblAssAmt"));
                 Assert.Equal("2", page.Text("LblAssItem"));
@@ -151,21 +154,21 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.EndsWith("/AllAssessmentsDetails", details.Url.AbsolutePath);
                 Assert.Equal("1,500.00", details.Text("LblAssAmt"));
                 Assert.Equal("900.00", details.Text("Lblbalances"));
-                Assert.Equal((Year - 1).ToString(), details.Text("LblshowAsstyear"));
-                Assert.Contains($"api/DisplayAllAssessmentDetailsByMinistryAjax/{_state.InstitutionCode}/{Year - 1}/{_state.BoardCode}", details.Html);
+                Assert.Equal((StartYear - 1).ToString(), details.Text("LblshowAsstyear"));
+                Assert.Contains($"api/DisplayAllAssessmentDetailsByMinistryAjax/{_state.InstitutionCode}/{StartYear - 1}/{_state.BoardCode}", details.Html);
             }
         }
 
         [Fact]
         public void FullyPaidAssessmentsListOnlyThosePaidInFullAndTheirDetails()
         {
-            var paid = _state.Assess(_state.AgencyCode, Year - 1, 1000, 500);
-            var part = _state.Assess(_state.AgencyCode, Year - 1, 800);
-            _state.Pay(paid, 1500, _state.AgencyCode, Year - 1);
-            _state.Pay(part, 100, _state.AgencyCode, Year - 1);
+            var paid = _state.Assess(_state.AgencyCode, StartYear - 1, 1000, 500);
+            var part = _state.Assess(_state.AgencyCode, StartYear - 1, 800);
+            _state.Pay(paid, 1500, _state.AgencyCode, StartYear - 1);
+            _state.Pay(part, 100, _state.AgencyCode, StartYear - 1);
             using (var site = _state.SignIn(_state.BoardUser))
             {
-                var page = ChooseYear(site, "FullyPaidAssessments", Year - 1);
+                var page = ChooseYear(site, "FullyPaidAssessments", StartYear - 1);
                 Assert.Equal("1,500.00", page.Text("LblAssAmt"));
                 Assert.Equal("1", page.Text("Lblpayercount"));
 
@@ -180,13 +183,13 @@ namespace ConsolidatedBillingSystem.Tests
         [Fact]
         public void PartiallyPaidAssessmentsListThoseWithABalanceAndTheirDetails()
         {
-            var paid = _state.Assess(_state.BoardCode, Year - 1, 700);
-            var part = _state.Assess(_state.BoardCode, Year - 1, 1000, 1000);
-            _state.Pay(paid, 700, _state.BoardCode, Year - 1);
-            _state.Pay(part, 500, _state.BoardCode, Year - 1);
+            var paid = _state.Assess(_state.BoardCode, StartYear - 1, 700);
+            var part = _state.Assess(_state.BoardCode, StartYear - 1, 1000, 1000);
+            _state.Pay(paid, 700, _state.BoardCode, StartYear - 1);
+            _state.Pay(part, 500, _state.BoardCode, StartYear - 1);
             using (var site = _state.SignIn(_state.BoardUser))
             {
-                var page = ChooseYear(site, "PartiallyPaidAssessments", Year - 1);
+                var page = ChooseYear(site, "PartiallyPaidAssessments", StartYear - 1);
                 Assert.Equal("2,000.00", page.Text("LblAssAmt"));
                 Assert.Equal("1,500.00", page.Text("Lblbalances"));
 
