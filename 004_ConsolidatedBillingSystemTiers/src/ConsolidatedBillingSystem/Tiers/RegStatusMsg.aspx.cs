@@ -99,7 +99,7 @@ namespace ConsolidatedBillingSystem.Tiers
         protected void BtnRtnWebsite_OnClick(object sender, EventArgs e)
         {
             var message = "Unauthorized User, Passwrod Reset Unsuccessful.";
-            Response.Redirect("~/ErrorPage");
+            Response.Redirect("~/Issues");
 
         }
     }

@@ -126,9 +126,9 @@ namespace ConsolidatedBillingSystem.Tiers
             // leaves only "/Organization".
             var data = ConfigurationManager.AppSettings[Session["StateID"].ToString()] + "/Organization";
             string urlString = Request.Url.AbsoluteUri;
-            // The return address is this page's URL with "Registration" replaced by the return
-            // page path; if the text is absent the URL stays unchanged.
-            var replaceUrl = urlString.Replace("Registration", "Tiers/RegReturnUrl.aspx");
+            // The return address is this page's URL (route "Registrations") with the route replaced by
+            // the return page path; if the text is absent the URL stays unchanged.
+            var replaceUrl = urlString.Replace("Registrations", "Tiers/RegReturnUrl.aspx");
 
             var postForm = new NameValueCollection
             {
