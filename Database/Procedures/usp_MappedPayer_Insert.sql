@@ -3,13 +3,21 @@ CREATE OR REPLACE PROCEDURE usp_MappedPayer_Insert(IN AgentID VARCHAR(50), IN Ag
     IN InstitutionCode VARCHAR(50), IN MinID VARCHAR(50), IN Coybustypecode VARCHAR(50), IN BusinessTypeId BIGINT,
     IN Mappedby VARCHAR(100), IN MappedbyID VARCHAR(50), OUT ErrMsg VARCHAR(1000), OUT ErrID VARCHAR(50))
 BEGIN
-    -- Takes a payer on for an agency (LocalizedPayer, MappedPayer; MappedPayerServices.MappedPayer_InsertOrUpdate).
+    -- Takes a payer on for an agency (LocalizedPayer, MappedPayer, RegReturnUrl; MappedPayerServices.MappedPayer_InsertOrUpdate).
+    -- A payer the state does not hold yet (one just registered or fetched from the registry) is kept in Payer.
     -- A payer the agency already has keeps its mapping, with the details given. ErrID 0: done. A new or edited
     -- mapping is sent online by ServiceScheduler.PushSelectMappedPayerOnline.
     DECLARE existing INT;
     IF NULLIF(TRIM(AgentUtin), '') IS NULL OR NULLIF(TRIM(AgentName), '') IS NULL THEN
         SET ErrID = '-1', ErrMsg = 'The payer''s UTIN and name are required.';
     ELSE
+        INSERT INTO Payer (AgentID, AgentUTIN, AgentName, PresentAddress, PhoneNO, Email, LgaID, Coybustypecode,
+            InstitutionCode, InstitutionName, MerchantCode)
+        SELECT AgentID, AgentUtin, TRIM(AgentName), PresentAddress, PhoneNO, Email, LgaID, Coybustypecode,
+            InstitutionCode, i.StateName, i.StateID
+        FROM (SELECT 1) one LEFT JOIN Institution i ON i.InstitutionCode = InstitutionCode
+        WHERE NOT EXISTS (SELECT 1 FROM Payer p
+                          WHERE p.AgentUTIN = AgentUtin AND p.InstitutionCode = InstitutionCode AND p.IsDeleted = 0);
         SELECT MAX(mp.MappedPayaID) INTO existing FROM MappedPayer mp
         WHERE mp.AgentUTIN = AgentUtin AND mp.MinID = MinID AND mp.InstitutionCode = InstitutionCode AND mp.IsDeleted = 0;
         IF existing IS NULL THEN
