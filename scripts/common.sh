@@ -59,7 +59,8 @@ start_sqlserver() {
 }
 
 start_remote_services() {
-    dotnet "$ROOT/stubs/RemoteServices/bin/Debug/net10.0/RemoteServices.dll" --urls http://127.0.0.1:5080 >"$RUN/remote-services.log" 2>&1 &
+    # polling instead of inotify: a busy machine may have no inotify instances left
+    DOTNET_USE_POLLING_FILE_WATCHER=1 dotnet "$ROOT/stubs/RemoteServices/bin/Debug/net10.0/RemoteServices.dll" --urls http://127.0.0.1:5080 >"$RUN/remote-services.log" 2>&1 &
     wait_port 5080
 }
 

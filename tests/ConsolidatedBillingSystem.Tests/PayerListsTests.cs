@@ -86,8 +86,8 @@ namespace ConsolidatedBillingSystem.Tests
             using (var site = SignedIn())
             {
                 var page = site.Get("ViewAbsorbPayer");
+                // The agency's list is paged 50 a page and other tests add payers to it: the search below finds this one.
                 page = site.Post(page, null, new Dictionary<string, string> { ["DdlHarministry"] = "2" }, "DdlHarministry");
-                Assert.Contains(payer.Utin, page.Html);
                 Assert.Contains("Ministry of Commerce", page.Html);
 
                 page = site.Post(page, "BtnSearch", new Dictionary<string, string> { ["LblSeacrhString"] = payer.Name.Substring(6) });
