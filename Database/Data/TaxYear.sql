@@ -1,1 +1,5 @@
-INSERT INTO TaxYear (Year, CreatedBy) VALUES (2024, 'admin'), (2025, 'admin'), (2026, 'admin'), (2027, 'admin');
+-- Tax years from 2024 to the year the database is loaded in: pages raise assessments in the current year, and some
+-- (RevisedPayerAssmt) offer only the newest.
+INSERT INTO TaxYear (Year, CreatedBy)
+WITH RECURSIVE y AS (SELECT 2024 AS Year UNION ALL SELECT Year + 1 FROM y WHERE Year < YEAR(CURDATE()))
+SELECT Year, 'admin' FROM y;

@@ -232,8 +232,7 @@ namespace ConsolidatedBillingSystem.Tests
             NoticeState.Pay(NoticeState.Reference(adeNotice), 600m);
             using (var site = _state.SignIn())
             {
-                var page = site.Get("ViewHarmReport");
-                Assert.Equal(NoticeState.Year, page.Fields["Ddltaxyear"]);
+                var page = InYear(site, "ViewHarmReport");
                 Assert.Equal("2", page.Text("Lblpayercount"));
                 Assert.Equal("2", page.Text("LblAssItem"));
                 Assert.Equal("4,000.00", page.Text("LblAssAmt"));
@@ -259,7 +258,7 @@ namespace ConsolidatedBillingSystem.Tests
             var notice = _state.Notice(ade);
             using (var site = _state.SignIn())
             {
-                var page = site.Post(site.Get("ViewHarmReport"), "BtnInitiateClickAction", new Dictionary<string, string> { ["hfSelectedPayer"] = notice.ToString() });
+                var page = site.Post(InYear(site, "ViewHarmReport"), "BtnInitiateClickAction", new Dictionary<string, string> { ["hfSelectedPayer"] = notice.ToString() });
                 Assert.EndsWith("/PrintHarmonized", page.Url.AbsolutePath);
                 Assert.Equal(NoticeState.Reference(notice), page.Text("LblAssRefNo"));
                 Assert.Equal("Ade Stores", page.Text("LblAgentName"));
@@ -285,7 +284,7 @@ namespace ConsolidatedBillingSystem.Tests
             NoticeState.Pay(NoticeState.Reference(reminded), 400m);
             using (var site = _state.SignIn())
             {
-                var list = site.Get("ViewHarmReport");
+                var list = InYear(site, "ViewHarmReport");
                 var page = site.Post(list, "BtnInitiateDemandNoticeAction", new Dictionary<string, string>
                 {
                     ["hfSelectedPayer"] = reminded.ToString(), ["DdlNoticeType"] = "FR01", ["DdlNoticeDay"] = Option(list, "DdlNoticeDay", "14")
@@ -296,7 +295,7 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal("600.00", page.Text("LblTotalNoticed"));
                 site.Post(page, "BtnSetPrintedValue");
 
-                page = site.Post(site.Get("ViewHarmReport"), "BtnInitiateDemandNoticeAction", new Dictionary<string, string>
+                page = site.Post(InYear(site, "ViewHarmReport"), "BtnInitiateDemandNoticeAction", new Dictionary<string, string>
                 {
                     ["hfSelectedPayer"] = finalNotice.ToString(), ["DdlNoticeType"] = "FR02"
                 });
@@ -323,7 +322,7 @@ namespace ConsolidatedBillingSystem.Tests
             _state.Print(printed);
             using (var site = _state.SignIn())
             {
-                var page = site.Get("RePrintDemandNotice");
+                var page = InYear(site, "RePrintDemandNotice");
                 Assert.Equal("1", page.Text("Lblpayercount"));
                 Assert.Equal("1,000.00", page.Text("LblAssAmt"));
                 Assert.Contains(NoticeState.Services + "api/DisplayHarmonizedGeneratedReprintNoticeAjax/" + _state.InstitutionCode + "/" + NoticeState.Year + "/", page.Html);
@@ -348,6 +347,10 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal("1,020.00", page.Text("LblTotal"));
             }
         }
+
+        /// <summary>A notice list in the tests' tax year: the lists open on the second of BindTaxYear's (latest first).</summary>
+        private static SitePage InYear(SiteClient site, string path) =>
+            site.Post(site.Get(path), null, new Dictionary<string, string> { ["Ddltaxyear"] = NoticeState.Year }, "Ddltaxyear");
 
         private static string Row(SitePage page, string assessment)
         {

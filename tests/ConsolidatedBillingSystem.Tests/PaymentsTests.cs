@@ -339,8 +339,8 @@ namespace ConsolidatedBillingSystem.Tests
             _state.Pay(600m, _state.Notice(owing, PaymentState.Year));
             using (var site = _state.SignIn())
             {
-                // The page opens on the calendar year.
-                var page = site.Get("DefaultersPayer");
+                // The page's first view shows the calendar year, but its list (which the details follow) opens on another.
+                var page = site.Post(site.Get("DefaultersPayer"), null, new Dictionary<string, string> { ["Ddltaxyear"] = PaymentState.Year.ToString() }, "Ddltaxyear");
                 Assert.Equal("1,500.00", page.Text("LblAssAmt"));
                 Assert.Equal("600.00", page.Text("LblPayAmt"));
                 Assert.Contains("Payer " + owing, page.Html);

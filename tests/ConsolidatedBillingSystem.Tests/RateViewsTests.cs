@@ -44,7 +44,9 @@ namespace ConsolidatedBillingSystem.Tests
             {
                 site.SignIn("admin", "Admin@123");
                 var page = site.Get("Rates");
-                Assert.Contains("<option selected=\"selected\" value=\"2026\">2026</option>", page.Html);
+                // The list opens on the second tax year from the newest.
+                var year = DateTime.Now.Year - 1;
+                Assert.Contains("<option selected=\"selected\" value=\"" + year + "\">" + year + "</option>", page.Html);
                 Assert.Matches("Ministry of Commerce</span>.*?<span>" + rates + " rates</span>", Regex.Replace(page.Html, "\\s+", " "));
 
                 var details = site.Post(page, null, null, RevenueData.Target(page, "Ministry of Commerce", "LnkDetails"));

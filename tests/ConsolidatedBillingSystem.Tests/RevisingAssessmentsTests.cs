@@ -12,8 +12,8 @@ namespace ConsolidatedBillingSystem.Tests
     /// ~/PayerAssessmentHarmonizedApproval, ~/PrintAssess, ~/BasisOfAssessment).</summary>
     public class RevisingAssessmentsTests
     {
-        // The revision page offers the latest tax year only.
-        private const int Year = 2027;
+        // The revision page offers the latest tax year only, the current one, in which the site raises assessments.
+        private static readonly int Year = DateTime.Now.Year;
 
         private readonly AssessmentState _state = new AssessmentState();
 
