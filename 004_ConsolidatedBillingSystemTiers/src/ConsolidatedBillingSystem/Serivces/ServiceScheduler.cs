@@ -257,7 +257,8 @@ namespace ConsolidatedBillingSystem.Serivces
         /// Fetches from the collection service, for every institution, the payments made against an
         /// assessment that were not acknowledged yet, credits each one to the payer ledger, and
         /// acknowledges them all with the outcome of each; the collection service keeps offering a
-        /// payment until it is acknowledged with Status true.
+        /// payment until it is acknowledged with Status true. A payment against a demand notice (made on
+        /// the online service) is credited to the notice's payer over the agencies of the notice's items.
         /// </summary>
         public void TriggerPaymentWithAsstFromCollection()
         {
@@ -280,6 +281,10 @@ namespace ConsolidatedBillingSystem.Serivces
                     return;
                 }
 
+                var online = new HttpServiceWrapper(Global.Configs.ZaldetorWebUrl);
+                var notices = online.GetRemoteService<List<HarmonizedDl>>("api/SelectHarmGeneratedYear/" + institution.InstitutionCode)
+                    .SelectMany(year => online.GetRemoteService<List<HarmonizedDl>>("api/DisplayHarmonizedGenerated/" + institution.InstitutionCode + "/" + year.TaxYear))
+                    .ToDictionary(notice => notice.HAssRefNo);
                 var acknowledgement = new PaymentNotificationReponse
                 {
                     MerchantCode = institution.StateId,
@@ -296,6 +301,11 @@ namespace ConsolidatedBillingSystem.Serivces
                     cmd.Parameters.AddWithValue("@Narration", "Payment of " + payment.RevenueName);
                     cmd.Parameters.AddWithValue("@Credit", payment.Amount);
                     cmd.Parameters.AddWithValue("@CreatedBy", Global.Configs.AppName);
+                    notices.TryGetValue(payment.AsstReferenceNumber, out var notice);
+                    cmd.Parameters.AddWithValue("@AgentUTIN", (object)notice?.AgentUtin ?? DBNull.Value);
+                    cmd.Parameters.AddWithValue("@HarmItems", notice == null ? (object)DBNull.Value : JsonConvert.SerializeObject(
+                        online.GetRemoteService<List<HarmonizedDl>>("api/DisplayDetailsHarmGenerated/" + institution.InstitutionCode + "/" + notice.HarmId + "/" + notice.TaxYear)
+                            .Select(item => new { item.ItemRefNo, item.TotalLiabilities })));
                     var result = StoreProcedureHandler.SqlSelect(cmd, Constants.Conn);
 
                     var recorded = result.Rows.Count > 0 && Convert.ToInt32(result.Rows[0]["ResponseCode"]) == 1;
