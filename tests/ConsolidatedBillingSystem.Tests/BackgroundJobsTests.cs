@@ -22,7 +22,7 @@ namespace ConsolidatedBillingSystem.Tests
         private const string PushReversals = "482cbab9d555-423abfe6c2c5b541276c";
         private const string PushMappedPayers = "482cbab9d556-423abfe6c2c5b541276d";
         private const string OpenForPayment = "887cbab9d556-323abfe2c2c5b5412901";
-        private const string TakePayments = "488pbab9d556-303abfe6c2c5b5412902";
+        internal const string TakePayments = "488pbab9d556-303abfe6c2c5b5412902";
 
         private static readonly Uri Services = new Uri(Environment.GetEnvironmentVariable("CBS_SERVICES_URL") ?? "http://127.0.0.1:5080/");
 
@@ -196,7 +196,7 @@ namespace ConsolidatedBillingSystem.Tests
         }
 
         /// <summary>Runs a recurring job once, as the dashboard's "Trigger now" button does.</summary>
-        private static void Trigger(string recurringJobId)
+        internal static void Trigger(string recurringJobId)
         {
             using (var http = new HttpClient { BaseAddress = SiteClient.Site })
             {
@@ -219,7 +219,7 @@ namespace ConsolidatedBillingSystem.Tests
             return Convert.ToInt32(TestDb.Scalar(sql, ("@v", value)));
         }
 
-        private static void WaitUntil(Func<bool> done, int seconds = 60)
+        internal static void WaitUntil(Func<bool> done, int seconds = 60)
         {
             for (var waited = 0; waited < seconds * 2 && !done(); waited++)
             {

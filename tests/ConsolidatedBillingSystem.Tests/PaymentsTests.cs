@@ -138,15 +138,37 @@ namespace ConsolidatedBillingSystem.Tests
             return utin;
         }
 
+        /// <summary>
+        /// An approved assessment of the payer (LocalPayer) by the agency (board or agency) with one item, here and online under
+        /// the same reference (as the app pushes it), and its debit in the ledger; returns the item's reference.
+        /// </summary>
+        public string LocalAssessment(string utin, bool board, decimal amount)
+        {
+            var item = Assess(utin, board, Year, amount)[0];
+            var minId = board ? BoardMinId : AgencyMinId;
+            TestDb.Execute(
+                @"INSERT INTO AssessRepository (AssReposRefNo, TaxYearID, TaxYear, AgentID, AgentUTIN, AgentName, MinID, InstitutionCode, MerchantCode,
+                      TotalAmount, Total, IsApproved, Createdby)
+                  SELECT @r, t.TaxYearID, t.Year, p.AgentID, p.AgentUTIN, p.AgentName, @m, @i, @i, @a, @a, 1, 'admin'
+                  FROM Payer p JOIN TaxYear t ON t.Year = @y WHERE p.AgentUTIN = @u;
+                  INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentID, AgentUTIN, RevenueRefNo, Amount, Total_Liabilities, TaxYear,
+                      MinID, InstitutionCode, IsApproved, Createdby)
+                  SELECT AssReposID, AssReposRefNo, AgentID, AgentUTIN, @item, @a, @a, TaxYear, MinID, InstitutionCode, 1, 'admin'
+                  FROM AssessRepository WHERE AssReposRefNo = @r",
+                ("@r", item.Split('/')[0]), ("@m", minId), ("@i", InstitutionCode), ("@a", amount), ("@y", Year), ("@u", utin), ("@item", item));
+            Ledger(utin, item, "Level1 of Revenue 1", amount, 0, minId);
+            return item;
+        }
+
         /// <summary>Posts a ledger line with the procedures the app posts them with: a debit (approval) or a credit (reversal, payment).</summary>
-        public void Ledger(string utin, string reference, string narration, decimal debit, decimal credit)
+        public void Ledger(string utin, string reference, string narration, decimal debit, decimal credit, long? minId = null)
         {
             using (var con = new SqlConnection(Constants.Conn))
             using (var cmd = new SqlCommand(debit > 0 ? "InsertPayaPaymentLedger" : "usp_InsertPayaPaymentLedgerReversal", con) { CommandType = CommandType.StoredProcedure })
             {
                 cmd.Parameters.AddWithValue("@MerchantCode", InstitutionCode);
                 cmd.Parameters.AddWithValue("@AgentUTIN", utin);
-                cmd.Parameters.AddWithValue("@MinID", AgencyMinId);
+                cmd.Parameters.AddWithValue("@MinID", minId ?? AgencyMinId);
                 cmd.Parameters.AddWithValue("@AssessmentRefNo", reference);
                 cmd.Parameters.AddWithValue("@Narration", narration);
                 cmd.Parameters.AddWithValue(debit > 0 ? "@Debit" : "@Credit", debit > 0 ? debit : credit);
@@ -282,18 +304,42 @@ namespace ConsolidatedBillingSystem.Tests
             using (var board = _state.SignIn())
             using (var agency = _state.SignIn(_state.AgencyUser))
             {
-                var page = board.Get("PaymentLedger");
-                page = board.Post(page, null, new Dictionary<string, string> { ["DdlHarministry"] = _state.AgencyMinId.ToString() }, "DdlHarministry");
-                var ledger = board.Post(page, null, new Dictionary<string, string> { ["DdlHarministry"] = _state.AgencyMinId.ToString(), ["DdlTaxPayer"] = utin }, "DdlTaxPayer");
+                var ledger = LedgerPage(board, _state.AgencyMinId, utin);
                 Assert.Matches("Level1 of Signage</td>\\s*<td>1,500.00</td><td>0.00</td><td>1,500.00<", ledger.Html);
                 Assert.Matches("Level2 of Hawking</td>\\s*<td>2,000.00</td><td>0.00</td><td>3,500.00<", ledger.Html);
                 Assert.Matches("Payment of Signage</td>\\s*<td>0.00</td><td>1,500.00</td><td>2,000.00<", ledger.Html);
 
                 // The agency's own user sees its ledger without choosing the agency; a payer with no entries shows none.
-                page = agency.Get("PaymentLedger");
+                var page = agency.Get("PaymentLedger");
                 Assert.DoesNotContain("DdlHarministry", page.Html);
                 Assert.Contains("Payment of Signage", agency.Post(page, null, new Dictionary<string, string> { ["DdlTaxPayer"] = utin }, "DdlTaxPayer").Html);
                 Assert.Contains("No record found.", agency.Post(page, null, new Dictionary<string, string> { ["DdlTaxPayer"] = quiet }, "DdlTaxPayer").Html);
+            }
+        }
+
+        /// <summary>The payer's ledger with the agency on ~/PaymentLedger, as the board's user chooses them.</summary>
+        private static SitePage LedgerPage(SiteClient board, long minId, string utin)
+        {
+            var page = board.Post(board.Get("PaymentLedger"), null, new Dictionary<string, string> { ["DdlHarministry"] = minId.ToString() }, "DdlHarministry");
+            return board.Post(page, null, new Dictionary<string, string> { ["DdlHarministry"] = minId.ToString(), ["DdlTaxPayer"] = utin }, "DdlTaxPayer");
+        }
+
+        [Fact]
+        public void ANoticePaymentFromTheCollectionJobIsCreditedToThePayerWithEachAgencyOfTheNotice()
+        {
+            var utin = _state.LocalPayer();
+            _state.LocalAssessment(utin, true, 2000m);
+            _state.LocalAssessment(utin, false, 1000m);
+            var notice = _state.Notice(utin, PaymentState.Year);
+            var payment = _state.Pay(1000m, notice);
+
+            BackgroundJobsTests.Trigger(BackgroundJobsTests.TakePayments);
+            BackgroundJobsTests.WaitUntil(() => true.Equals(TestDb.Scalar("SELECT Acknowledged FROM CMBS_Service.dbo.Payment WHERE PaymentRefNumber = @p", ("@p", payment))));
+            using (var board = _state.SignIn())
+            {
+                // Each agency its share by the items' liabilities (2,000 and 1,000), the shares adding up to the payment.
+                Assert.Matches(notice + "</td><td>Payment of </td>\\s*<td>0.00</td><td>666.67</td><td>1,333.33<", LedgerPage(board, _state.BoardMinId, utin).Html);
+                Assert.Matches(notice + "</td><td>Payment of </td>\\s*<td>0.00</td><td>333.33</td><td>666.67<", LedgerPage(board, _state.AgencyMinId, utin).Html);
             }
         }
 
