@@ -4,9 +4,10 @@
 -- (RevenueID, RevdespID, RevPayerID, RevenueName, AliasName, Amount, UnpaidLiabilities); the item's category,
 -- location and rate come from its RevenuePayerSetup row (RevPayerID). The header's reference is the state's
 -- two-digit prefix, the tax year's last two digits and the assessment's number (e.g. 2526000012), an item's the
--- header's and its line number (252600001201). ErrID 0 (what AssessRepository.Status reads as success) with the
--- reference in ErrMsg, or -1 with the reason (the payer already has a live assessment by the agency in the year, or
--- there is no item).
+-- header's and its line number (252600001201). An item is non-annual by its rate (the PayerAssessDetails trigger),
+-- the header (IsNonAnnual, AssessmentType 'NonAsst' rather than 'AnnualAsst') when none of its items is annual.
+-- ErrID 0 (what AssessRepository.Status reads as success) with the reference in ErrMsg, or -1 with the reason (the
+-- payer already has a live assessment by the agency in the year, or there is no item).
 CREATE OR REPLACE PROCEDURE usp_AssResposDetails_Insert(IN AssTaxYearID VARCHAR(50), IN AssTaxYear VARCHAR(50),
     IN `Date` VARCHAR(50), IN AssAgentID VARCHAR(100), IN AgentUTIN VARCHAR(100), IN AgentName VARCHAR(200),
     IN PhoneNO VARCHAR(50), IN Email VARCHAR(200), IN AssTotal DECIMAL(18,2), IN AssMinID VARCHAR(50),
@@ -48,7 +49,6 @@ BEGIN
         FROM (SELECT 1 AS one) d LEFT JOIN Ministry m ON m.MinID = AssMinID;
         SET newId = LAST_INSERT_ID();
         SET refNo = CONCAT(LEFT(IFNULL(MerchantCode, ''), 2), RIGHT(IFNULL(AssTaxYear, ''), 2), IF(newId < 1000000, LPAD(newId, 6, '0'), newId));
-        UPDATE AssessRepository a SET a.AssReposRefNo = refNo, a.ParentRefNo = refNo WHERE a.AssReposID = newId;
 
         INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentID, AgentUTIN, FinalUTIN, AgentName, PhoneNO,
             Email, RevPayerID, RevenueID, RevenueName, RevenueCode, Alias, RevdespID, CategoryID, CategoryName,
@@ -77,6 +77,10 @@ BEGIN
         LEFT JOIN RevenueName rn ON rn.RevenueID = j.RevenueID
         LEFT JOIN RevenueLocation loc ON loc.LocationID = rps.LocationID
         ORDER BY j.n;
+        UPDATE AssessRepository a SET a.AssReposRefNo = refNo, a.ParentRefNo = refNo,
+            a.IsNonAnnual = (SELECT IFNULL(MIN(d.IsNonAnnual), 0) FROM PayerAssessDetails d WHERE d.AssReposID = newId),
+            a.AssessmentType = IF(a.IsNonAnnual, 'NonAsst', 'AnnualAsst')
+        WHERE a.AssReposID = newId;
         COMMIT;
         SET ErrID = 0, ErrMsg = CONCAT('Payer assessed successfully; assessment ', refNo, ' awaits approval.');
     END IF;

@@ -2,8 +2,9 @@
 -- already assessed go onto its live assessment by the agency for the tax year. The rows of the table-valued parameter
 -- (RevenueID, RevdespID, RevPayerID, RevenueName, AliasName, Amount, UnpaidLiabilities; as for
 -- usp_AssResposDetails_Insert) that are not on it yet become its next items, its totals are summed again and it goes
--- back for approval; with no live assessment a new one is raised, numbered as usp_AssResposDetails_Insert numbers
--- them. ErrID 0 with the reference in ErrMsg, or -1 with the reason.
+-- back for approval and whether it is non-annual is worked out again (as usp_AssResposDetails_Insert works it out);
+-- with no live assessment a new one is raised, numbered as usp_AssResposDetails_Insert numbers them. ErrID 0 with the
+-- reference in ErrMsg, or -1 with the reason.
 CREATE OR REPLACE PROCEDURE usp_AssResposDetails_InsertAdditional(IN AssTaxYearID VARCHAR(50), IN AssTaxYear VARCHAR(50),
     IN `Date` VARCHAR(50), IN AssAgentID VARCHAR(100), IN AgentUTIN VARCHAR(100), IN AgentName VARCHAR(200),
     IN PhoneNO VARCHAR(50), IN Email VARCHAR(200), IN AssTotal DECIMAL(18,2), IN AssMinID VARCHAR(50),
@@ -82,9 +83,11 @@ BEGIN
         ORDER BY j.k;
 
         UPDATE AssessRepository a
-        JOIN (SELECT IFNULL(SUM(d.Amount), 0) AS amt, IFNULL(SUM(d.UnpaidLiabilities), 0) AS unpaid
+        JOIN (SELECT IFNULL(SUM(d.Amount), 0) AS amt, IFNULL(SUM(d.UnpaidLiabilities), 0) AS unpaid,
+                     IFNULL(MIN(d.IsNonAnnual), 0) AS nonAnnual
               FROM PayerAssessDetails d WHERE d.AssReposID = reposId AND d.IsDeleted = 0) t
         SET a.TotalAmount = t.amt, a.UnpaidLiabilities = t.unpaid, a.Total = t.amt + t.unpaid,
+            a.IsNonAnnual = t.nonAnnual, a.AssessmentType = IF(t.nonAnnual, 'NonAsst', 'AnnualAsst'),
             a.IsApproved = 0, a.ApprovalCount = 0, a.MaxApprovedCount = maxCount,
             a.LastModifiedBy = AssCreatedby, a.DateLastmodified = NOW()
         WHERE a.AssReposID = reposId;

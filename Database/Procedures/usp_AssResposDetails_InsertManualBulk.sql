@@ -4,8 +4,8 @@
 -- RefIdentity, CategoryName, CategoryType), RegisterAddendumAssessment rows with UnpaidLiabilities after Amount; the
 -- row's width tells them apart. RefIdentity is the item's reference (the page makes it); an item without one gets
 -- the header's reference and its line number. The header's reference is made as usp_AssResposDetails_Insert makes
--- it; its unpaid liabilities are the items' and Total = TotalAmount + UnpaidLiabilities. ErrID 0 (success) with the
--- reference in ErrMsg, or -1 with the reason.
+-- it; its unpaid liabilities are the items' and Total = TotalAmount + UnpaidLiabilities; it is non-annual as
+-- usp_AssResposDetails_Insert works it out. ErrID 0 (success) with the reference in ErrMsg, or -1 with the reason.
 CREATE OR REPLACE PROCEDURE usp_AssResposDetails_InsertManualBulk(IN AssTaxYearID VARCHAR(50),
     IN GetSignatureSettings VARCHAR(50), IN AssTaxYear VARCHAR(50), IN `Date` VARCHAR(50), IN AssAgentID VARCHAR(50),
     IN AgentUTIN VARCHAR(50), IN AgentName VARCHAR(200), IN AssTotal DECIMAL(18,2), IN AssMinID VARCHAR(50),
@@ -81,7 +81,9 @@ BEGIN
         UPDATE AssessRepository a
         SET a.AssReposRefNo = refNo, a.ParentRefNo = refNo,
             a.UnpaidLiabilities = (SELECT IFNULL(SUM(d.UnpaidLiabilities), 0) FROM PayerAssessDetails d WHERE d.AssReposID = newId),
-            a.Total = a.TotalAmount + (SELECT IFNULL(SUM(d.UnpaidLiabilities), 0) FROM PayerAssessDetails d WHERE d.AssReposID = newId)
+            a.Total = a.TotalAmount + (SELECT IFNULL(SUM(d.UnpaidLiabilities), 0) FROM PayerAssessDetails d WHERE d.AssReposID = newId),
+            a.IsNonAnnual = (SELECT IFNULL(MIN(d.IsNonAnnual), 0) FROM PayerAssessDetails d WHERE d.AssReposID = newId),
+            a.AssessmentType = IF(a.IsNonAnnual, 'NonAsst', 'AnnualAsst')
         WHERE a.AssReposID = newId;
         COMMIT;
         SET ErrID = 0, ErrMsg = CONCAT('Payer assessed successfully; assessment ', refNo, ' awaits approval.');

@@ -1,6 +1,7 @@
 -- One revenue line of an assessment. Total_Liabilities = Amount + UnpaidLiabilities;
 -- OutStandingLiabilities = Total_Liabilities - AmountPaid (the pages sum it with Field<decimal>).
 -- IsPushedOnline / IsReversalPushedOnline: the item (its reversal) reached the online service (ServiceScheduler).
+-- IsNonAnnual: the item's rate is not annual (FrequencyID 2); see the trigger below.
 CREATE TABLE PayerAssessDetails (
     PayerAssDetailID BIGINT NOT NULL AUTO_INCREMENT,
     AssReposID BIGINT,
@@ -71,3 +72,12 @@ CREATE TABLE PayerAssessDetails (
     IsReversalPushedOnline TINYINT(1) NOT NULL DEFAULT 0,
     PRIMARY KEY (PayerAssDetailID)
 );
+-- An item is non-annual when its rate is not annual: the rate is its RevdespID (the setup-based items), or, for an
+-- item typed in by hand, the live rates of its revenue, category and sub-category, none of them annual. An item whose
+-- rate is not found stays annual.
+CREATE TRIGGER PayerAssessDetails_IsNonAnnual BEFORE INSERT ON PayerAssessDetails FOR EACH ROW
+    SET NEW.IsNonAnnual = IFNULL((SELECT MIN(rd.FrequencyID <> 2) FROM RevenueSetUpDescription rd
+        WHERE rd.RevdespID = NEW.RevdespID
+           OR NEW.RevdespID IS NULL AND rd.IsDeleted = 0 AND rd.RevdespID IN (SELECT rc.RevdespID FROM RevenueCatTypeSetupDetails rc
+               WHERE rc.RevenueID = NEW.RevenueID AND rc.CategoryName = NEW.CategoryName AND rc.CategoryType = NEW.CategoryType
+                 AND rc.IsDeleted = 0)), 0);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 using Zaldetor.AppService.Apps;
@@ -63,24 +64,21 @@ namespace ConsolidatedBillingSystem.Tests
         }
 
         /// <summary>Raises an assessment of the payer (a new one when agentId is 0) with two lines: 1,000 + 500 unpaid, and 2,000.</summary>
-        public Assessment Assess(long minId, int year, bool approved = false, bool nonAnnual = false, long agentId = 0, int? institutionCode = null)
+        public Assessment Assess(long minId, int year, bool approved = false, long agentId = 0, int? institutionCode = null)
         {
             var utin = agentId == 0 ? "UT" + Guid.NewGuid().ToString("N").Substring(0, 10) : (string)TestDb.Scalar("SELECT AgentUTIN FROM Payer WHERE AgentID = @a", ("@a", agentId));
             if (agentId == 0)
             {
-                agentId = Convert.ToInt64(TestDb.Scalar(
-                    @"INSERT INTO Payer (AgentUTIN, AgentName, PresentAddress, PhoneNO, Email, InstitutionCode, MerchantCode)
-                      VALUES (@u, @n, '1 Test Road', '0800', 'payer@localhost', @i, @i); SELECT LAST_INSERT_ID();",
-                    ("@u", utin), ("@n", "Payer " + utin), ("@i", InstitutionCode)));
+                agentId = NewPayer(utin);
             }
             var refNo = "ASS/" + Guid.NewGuid().ToString("N").Substring(0, 10);
             var id = Convert.ToInt64(TestDb.Scalar(
                 @"INSERT INTO AssessRepository (AssReposRefNo, TaxYearID, TaxYear, AgentID, AgentUTIN, AgentName, MinID, InstitutionCode,
-                      MerchantCode, TotalAmount, UnpaidLiabilities, Total, IsNonAnnual, IsApproved, Createdby, CreatedByID)
-                  VALUES (@r, (SELECT TaxYearID FROM TaxYear WHERE Year = @y), @y, @a, @u, @n, @m, @i, @i, 3000, 500, 3500, @na, @ap, 'admin', 1);
+                      MerchantCode, TotalAmount, UnpaidLiabilities, Total, IsApproved, Createdby, CreatedByID)
+                  VALUES (@r, (SELECT TaxYearID FROM TaxYear WHERE Year = @y), @y, @a, @u, @n, @m, @i, @i, 3000, 500, 3500, @ap, 'admin', 1);
                   SELECT LAST_INSERT_ID();",
                 ("@r", refNo), ("@y", year), ("@a", agentId), ("@u", utin), ("@n", "Payer " + utin), ("@m", minId),
-                ("@i", institutionCode ?? InstitutionCode), ("@na", nonAnnual), ("@ap", approved)));
+                ("@i", institutionCode ?? InstitutionCode), ("@ap", approved)));
             TestDb.Execute(
                 @"INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentID, AgentUTIN, AgentName, RevenueName, Alias, RevdespID,
                       CategoryID, CategoryName, LocationName, RevenueRefNo, Amount, UnpaidLiabilities, Total_Liabilities,
@@ -94,6 +92,66 @@ namespace ConsolidatedBillingSystem.Tests
                 ("@id", id), ("@r", refNo), ("@a", agentId), ("@u", utin), ("@n", "Payer " + utin), ("@y", year), ("@m", minId),
                 ("@i", institutionCode ?? InstitutionCode), ("@ap", approved));
             return new Assessment(id, refNo, agentId, utin);
+        }
+
+        private long NewPayer(string utin)
+        {
+            return Convert.ToInt64(TestDb.Scalar(
+                @"INSERT INTO Payer (AgentUTIN, AgentName, PresentAddress, PhoneNO, Email, InstitutionCode, MerchantCode)
+                  VALUES (@u, @n, '1 Test Road', '0800', 'payer@localhost', @i, @i); SELECT LAST_INSERT_ID();",
+                ("@u", utin), ("@n", "Payer " + utin), ("@i", InstitutionCode)));
+        }
+
+        /// <summary>
+        /// A revenue head of the agency with a rate of the frequency (1 one-off, 2 annual) for each sub-category of its
+        /// category Shops; returns the head and the rates' RevdespIDs.
+        /// </summary>
+        public (long RevenueId, long[] Rates) NewRates(params (int Frequency, string SubCategory)[] rates)
+        {
+            var revenueId = Convert.ToInt64(TestDb.Scalar("INSERT INTO RevenueName (RevenueCode, RevenueName, MinID) VALUES ('TP', 'Trade permit', @m); SELECT LAST_INSERT_ID();",
+                ("@m", AgencyMinId)));
+            return (revenueId, rates.Select(rate =>
+            {
+                var revdespId = Convert.ToInt64(TestDb.Scalar(
+                    "INSERT INTO RevenueSetUpDescription (RevenueID, Alias, FrequencyID, MinID, InstitutionCode, IsApproved) VALUES (@r, @s, @f, @m, @i, 1); SELECT LAST_INSERT_ID();",
+                    ("@r", revenueId), ("@s", rate.SubCategory), ("@f", rate.Frequency), ("@m", AgencyMinId), ("@i", InstitutionCode)));
+                TestDb.Execute("INSERT INTO RevenueCatTypeSetupDetails (RevdespID, RevenueID, CategoryName, CategoryType, MinID, InstitutionCode) VALUES (@d, @r, 'Shops', @s, @m, @i)",
+                    ("@d", revdespId), ("@r", revenueId), ("@s", rate.SubCategory), ("@m", AgencyMinId), ("@i", InstitutionCode));
+                return revdespId;
+            }).ToArray());
+        }
+
+        /// <summary>
+        /// Raises an assessment of a new payer by the agency for 2025 through AssessRepositoryService, as the pages do: a line
+        /// of 1,000 for each rate (RevdespID, as ~/PayerCreate sends its setups) or, typed, for each sub-category of the
+        /// revenue head's category Shops (as ~/RegisterAssessment sends them); returns it.
+        /// </summary>
+        public Assessment Raise(long revenueId, bool typed, params object[] lines)
+        {
+            var utin = "UT" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var header = new AssessRepository
+            {
+                TaxYearId = Convert.ToInt32(TestDb.Scalar("SELECT TaxYearID FROM TaxYear WHERE Year = 2025")), TaxYear = "2025", Year = 2025,
+                AgentId = NewPayer(utin), AgentUtin = utin, AgentName = "Payer " + utin, PhoneNumber = "0800", EmailAddress = "payer@localhost",
+                MinId = AgencyMinId, InstitutionCode = InstitutionCode, MerchantCode = InstitutionCode.ToString(), RevLocAddress = "1 Test Road",
+                AsstLocation = "Test State", Total = 1000 * lines.Length, TotalAmount = 1000 * lines.Length, TotalUpaidLiabilities = 0,
+                MaxApprovedCount = 1, Createdby = "admin", CreatedById = 1
+            };
+            var table = new DataTable();
+            foreach (var column in typed ? new[] { "RevenueID", "RevenueName", "AliasName", "Amount", "RefIdentity", "CategoryName", "CategoryType" }
+                                         : new[] { "RevenueID", "RevdespID", "RevPayerID", "RevenueName", "AliasName", "Amount", "UnpaidLiabilities" })
+            {
+                table.Columns.Add(column);
+            }
+            foreach (var line in lines)
+            {
+                table.Rows.Add(typed ? new object[] { revenueId, "Trade permit", "Annual Fee", 1000m, "", "Shops", line }
+                                     : new object[] { revenueId, line, 0, "Trade permit", "Permit", 1000m, 0m });
+            }
+            var service = new AssessRepositoryService();
+            Assert.True((typed ? service.AssessRepository_ManualBulkInsert(header, table) : service.AssessRepository_BulkInsert(header, table)).Status);
+            var row = TestDb.Select("SELECT AssReposID, AssReposRefNo FROM AssessRepository WHERE AgentID = @a", ("@a", header.AgentId)).Rows[0];
+            return new Assessment((long)row[0], (string)row[1], header.AgentId, utin);
         }
 
         /// <summary>The repeater row (its control name prefix) that holds the assessment.</summary>
@@ -183,20 +241,35 @@ namespace ConsolidatedBillingSystem.Tests
         }
 
         [Fact]
-        public void NonAnnualPageListsOnlyNonAnnualAssessmentsAndApprovesThem()
+        public void OneOffFeesRaisedThroughTheProgramAreApprovedOnTheNonAnnualPage()
         {
-            var annual = _state.Assess(_state.AgencyMinId, 2025);
-            var nonAnnual = _state.Assess(_state.AgencyMinId, 2025, nonAnnual: true);
+            var (revenue, rates) = _state.NewRates((1, "Kiosk"), (2, "Stall"));
+            var fromSetup = _state.Raise(revenue, false, rates[0]);
+            var typed = _state.Raise(revenue, true, "Kiosk");
+            var withAnnualLine = _state.Raise(revenue, true, "Kiosk", "Stall");
             using (var site = _state.SignIn(_state.AgencyUser))
             {
+                var annualPage = site.Get("AssessPayerApp").Html;
+                Assert.DoesNotContain(fromSetup.RefNo, annualPage);
+                Assert.Contains(withAnnualLine.RefNo, annualPage);
                 var page = site.Get("ApprovalNonAnnualPayerAsst");
-                Assert.DoesNotContain(annual.RefNo, page.Html);
-                var done = site.Post(page, "Btnapprd", new Dictionary<string, string> { [AssessmentState.Row(page, nonAnnual.Id) + "cbSelect"] = "on" });
+                Assert.DoesNotContain(withAnnualLine.RefNo, page.Html);
+                Assert.Equal("Please make a valid selection.", site.Post(page, "Btnapprd").Text("LblMsg"));
+                var done = site.Post(page, "Btnapprd", new Dictionary<string, string>
+                {
+                    [AssessmentState.Row(page, fromSetup.Id) + "cbSelect"] = "on",
+                    [AssessmentState.Row(page, typed.Id) + "cbSelect"] = "on"
+                });
                 Assert.Equal("Assessment approved successfully", done.Text("LblMsg"));
             }
 
-            Assert.True((bool)AssessmentState.Header(nonAnnual.Id)["IsApproved"]);
-            Assert.Equal(3500m, TestDb.Scalar("SELECT SUM(Debit) FROM PayaPaymentLedger WHERE AgentUTIN = @u", ("@u", nonAnnual.Utin)));
+            foreach (var assessment in new[] { fromSetup, typed })
+            {
+                Assert.True((bool)AssessmentState.Header(assessment.Id)["IsApproved"]);
+                Assert.Equal("NonAsst", AssessmentState.Header(assessment.Id)["AssessmentType"]);
+                Assert.Equal(1000m, TestDb.Scalar("SELECT SUM(Debit) FROM PayaPaymentLedger WHERE AgentUTIN = @u", ("@u", assessment.Utin)));
+            }
+            Assert.Equal("AnnualAsst", AssessmentState.Header(withAnnualLine.Id)["AssessmentType"]);
         }
 
         [Fact]
