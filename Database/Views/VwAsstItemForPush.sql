@@ -1,7 +1,8 @@
 -- Assessment items (PayerAssessDetails) as ServiceScheduler posts them to the online service (AssessmentItemsDl's
 -- column names): ItemRefNo is the item's RevenueRefNo, MinCode the agency's MinistryCode, MerchantCode the
--- institution code. A reversed item (the item or its assessment IsReversed) goes as deleted (IsDeleted,
--- DeletedBy, DateDeleted). The last columns are what SelectApprovedAsstForPush / SelectReversedAsstForPush filter on.
+-- institution code, AsstLocation the item's own location (the assessment's for an item typed in without one). A
+-- reversed item (the item or its assessment IsReversed) goes as deleted (IsDeleted, DeletedBy, DateDeleted). The
+-- last columns are what SelectApprovedAsstForPush / SelectReversedAsstForPush filter on.
 CREATE VIEW VwAsstItemForPush AS
 SELECT d.PayerAssDetailID AS AssItemId, a.HarmID AS HarmId, h.HAssRefNo, d.Alias AS LevyName,
        d.RevenueCode, d.RevenueName, d.RevenueRefNo AS ItemRefNo, a.AssReposRefNo,
@@ -12,7 +13,8 @@ SELECT d.PayerAssDetailID AS AssItemId, a.HarmID AS HarmId, h.HAssRefNo, d.Alias
        a.TaxYear, a.AgentUTIN AS AgentUtin, a.AgentName,
        COALESCE(NULLIF(a.RevLocAddress, ''), mp.PresentAddress) AS PresentAddress,
        CAST(a.InstitutionCode AS CHAR) AS MerchantCode, d.CreatedDate AS DateCreated, d.Createdby,
-       COALESCE(d.ReversalComment, a.ReversalComment) AS ReversalComment, d.RevLocAddress, a.AsstLocation,
+       COALESCE(d.ReversalComment, a.ReversalComment) AS ReversalComment, d.RevLocAddress,
+       COALESCE(NULLIF(d.LocationName, ''), a.AsstLocation) AS AsstLocation,
        d.CategoryType, d.CategoryName, COALESCE(NULLIF(a.PhoneNO, ''), mp.PhoneNO) AS PhoneNumber, a.Salutation,
        (d.IsReversed = 1 OR a.IsReversed = 1) AS IsDeleted,
        (d.IsNonAnnual = 1 OR a.IsNonAnnual = 1) AS IsNonAnnual,

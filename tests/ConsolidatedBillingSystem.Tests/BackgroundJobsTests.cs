@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -63,11 +64,12 @@ namespace ConsolidatedBillingSystem.Tests
             Trigger(PushApproved);
 
             WaitUntil(() => Count("SELECT COUNT(*) FROM PayerAssessDetails WHERE AssReposRefNo = @v AND IsPushedOnline = 1", refNo) == 2);
-            var online = TestDb.Select("SELECT ItemRefNo, MinCode, MerchantCode, AgentUTIN, TotalLiabilities, IsDeleted FROM CMBS_Service.dbo.Assessment_Items WHERE AssReposRefNo = @r ORDER BY ItemRefNo", ("@r", refNo));
+            var online = TestDb.Select("SELECT ItemRefNo, MinCode, MerchantCode, AgentUTIN, TotalLiabilities, IsDeleted, AsstLocation FROM CMBS_Service.dbo.Assessment_Items WHERE AssReposRefNo = @r ORDER BY ItemRefNo", ("@r", refNo));
             Assert.Equal(2, online.Rows.Count);
             Assert.Equal(refNo + "-1", online.Rows[0]["ItemRefNo"]);
             Assert.Equal("101", online.Rows[0]["MinCode"]);
             Assert.Equal("1", online.Rows[0]["MerchantCode"]);
+            Assert.Equal(new[] { "Ikeja", "Epe" }, online.Rows.Cast<DataRow>().Select(r => (string)r["AsstLocation"]));
             Assert.Equal(2000m, online.Rows[1]["TotalLiabilities"]);
             Assert.Equal(false, online.Rows[1]["IsDeleted"]);
         }
@@ -177,20 +179,20 @@ namespace ConsolidatedBillingSystem.Tests
             }
         }
 
-        /// <summary>An approved assessment of agency 1 (code 101) with two items, refNo-1 (1000) and refNo-2 (2000).</summary>
+        /// <summary>An approved assessment of agency 1 (code 101) with two items, refNo-1 (1000 at Ikeja) and refNo-2 (2000 at Epe).</summary>
         private static string NewApprovedAssessment()
         {
             var refNo = "ASS-" + Guid.NewGuid().ToString("N").Substring(0, 12);
             TestDb.Execute(
-                "INSERT INTO AssessRepository (AssReposRefNo, TaxYear, AgentID, AgentUTIN, AgentName, PhoneNO, RevLocAddress, MinID, InstitutionCode, TotalAmount, Total, IsApproved, Createdby) " +
-                "VALUES (@r, '2026', 1, @u, @n, '0803', '1 Test Road', 1, 1, 3000, 3000, 1, 'admin')",
+                "INSERT INTO AssessRepository (AssReposRefNo, TaxYear, AgentID, AgentUTIN, AgentName, PhoneNO, RevLocAddress, AsstLocation, MinID, InstitutionCode, TotalAmount, Total, IsApproved, Createdby) " +
+                "VALUES (@r, '2026', 1, @u, @n, '0803', '1 Test Road', 'Epe', 1, 1, 3000, 3000, 1, 'admin')",
                 ("@r", refNo), ("@u", "UTIN-" + refNo), ("@n", "Payer " + refNo));
-            foreach (var (item, revenue, amount) in new[] { ("-1", "Signage", 1000m), ("-2", "Business premises", 2000m) })
+            foreach (var (item, revenue, amount, location) in new[] { ("-1", "Signage", 1000m, "Ikeja"), ("-2", "Business premises", 2000m, "Epe") })
             {
                 TestDb.Execute(
-                    "INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentUTIN, RevenueName, RevenueCode, Alias, RevenueRefNo, Amount, Total_Liabilities, TaxYear, MinID, InstitutionCode, Createdby) " +
-                    "SELECT AssReposID, @r, @u, @rev, 'R1', 'Level1', @i, @a, @a, '2026', 1, 1, 'admin' FROM AssessRepository WHERE AssReposRefNo = @r",
-                    ("@r", refNo), ("@u", "UTIN-" + refNo), ("@rev", revenue), ("@i", refNo + item), ("@a", amount));
+                    "INSERT INTO PayerAssessDetails (AssReposID, AssReposRefNo, AgentUTIN, RevenueName, RevenueCode, Alias, LocationName, RevenueRefNo, Amount, Total_Liabilities, TaxYear, MinID, InstitutionCode, Createdby) " +
+                    "SELECT AssReposID, @r, @u, @rev, 'R1', 'Level1', @l, @i, @a, @a, '2026', 1, 1, 'admin' FROM AssessRepository WHERE AssReposRefNo = @r",
+                    ("@r", refNo), ("@u", "UTIN-" + refNo), ("@rev", revenue), ("@l", location), ("@i", refNo + item), ("@a", amount));
             }
             return refNo;
         }
