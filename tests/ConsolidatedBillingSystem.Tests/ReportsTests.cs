@@ -283,19 +283,35 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal("1", before.Text("LblAmtCount"));
                 Assert.Contains("P" + lastYear, before.Html);
             }
+            using (var site = _state.SignIn(_state.AgencyUser))
+            {
+                var page = site.Get("TotalPayments");
+                Assert.Equal("200.00", page.Text("LblPayAmt"));
+                Assert.Contains("P" + second, page.Html);
+                Assert.DoesNotContain("P" + first, page.Html);
+            }
         }
 
         [Fact]
         public void TodaysPaymentsCountOnlyThoseMadeToday()
         {
-            _state.Pay(null, 300, _state.BoardCode, Year);
-            _state.Pay(null, 120, _state.AgencyCode, Year);
-            _state.Pay(null, 999, _state.BoardCode, Year, DateTime.Now.AddDays(-2));
+            var board = _state.Pay(null, 300, _state.BoardCode, Year);
+            var agency = _state.Pay(null, 120, _state.AgencyCode, Year);
+            var earlier = _state.Pay(null, 999, _state.BoardCode, Year, DateTime.Now.AddDays(-2));
             using (var site = _state.SignIn(_state.BoardUser))
             {
                 var page = site.Get("TotalTodaysPayment");
                 Assert.Equal("2", page.Text("LblAmtCount"));
                 Assert.Equal("420.00", page.Text("LblPayAmt"));
+                Assert.Contains("P" + board, page.Html);
+                Assert.DoesNotContain("P" + earlier, page.Html);
+            }
+            using (var site = _state.SignIn(_state.AgencyUser))
+            {
+                var page = site.Get("TotalTodaysPayment");
+                Assert.Equal("120.00", page.Text("LblPayAmt"));
+                Assert.Contains("P" + agency, page.Html);
+                Assert.DoesNotContain("P" + board, page.Html);
             }
         }
 
@@ -354,16 +370,20 @@ namespace ConsolidatedBillingSystem.Tests
             _state.Pay(owing, 250, _state.AgencyCode, Year - 1);
             _state.Pay(paid, 600, _state.AgencyCode, Year - 1);
             _state.Notice(owing, Year - 1);
+            _state.Notice(_state.Assess(_state.BoardCode, Year - 1, 400), Year - 1);
             using (var site = _state.SignIn(_state.BoardUser))
             {
                 var page = site.Get("PayerPendingAsstStatus");
                 Assert.Equal("HARMONIZED DEPARTMENT", page.Text("lblAsstAmtName"));
-                Assert.Equal("1", page.Text("LblAssItem"));
-                Assert.Equal("750.00", page.Text("Lblbalances"));
+                Assert.Equal("2", page.Text("LblAssItem"));
+                Assert.Equal("1,150.00", page.Text("Lblbalances"));
             }
             using (var site = _state.SignIn(_state.AgencyUser))
             {
-                Assert.Equal(("Agency " + _state.AgencyCode).ToUpper(), site.Get("PayerPendingAsstStatus").Text("lblAsstAmtName"));
+                var page = site.Get("PayerPendingAsstStatus");
+                Assert.Equal(("Agency " + _state.AgencyCode).ToUpper(), page.Text("lblAsstAmtName"));
+                Assert.Equal("1", page.Text("LblAssItem"));
+                Assert.Equal("750.00", page.Text("Lblbalances"));
             }
         }
 

@@ -174,11 +174,11 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                 // ~/Issues redirect below.
                 if (minMdaName != harName)
                 {
-                    // The filtered list only supplies the heading name. The grid and the totals
-                    // below use every returned row.
+                    // The filtered list supplies the heading name, the grid and the totals below.
                     showHarmonized = institutions1.Where(x => x.MinCode == lblMincode.Text).ToList();
                     herStr = showHarmonized.First().MinName;
                     lblAsstAmtName.Text = herStr.ToUpper();
+                    institutions1 = showHarmonized;
                 }
                 else
                 {
@@ -192,8 +192,8 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                 VwSumHarmDetailsRepeat.DataSource = institutions1;
                 VwSumHarmDetailsRepeat.DataBind();
 
-                // The totals cover every row. For example, demands of 500 and 300 with 200 paid
-                // give a demand of 800 and a payment of 200.
+                // The totals cover every row listed. For example, demands of 500 and 300 with 200
+                // paid give a demand of 800 and a payment of 200.
                 var totalBalance = institutions1.Sum(x => x.OutStandingLiabilities);
                 var totalPayment = institutions1.Sum(x => x.AmountPaid);
                 var totalDemand = institutions1.Sum(x => x.TotalLiabilities);

@@ -189,9 +189,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                         .Where(x =>x.AgencyCode == SessionNullChecker.ObjectToString(mincoder))
                         .Count();
                     var countofMdaNo = countofPyAmt;
-                    // The repeater is bound to every returned row, not only this ministry's, so
-                    // the grid can list more rows than the count shows.
-                    VwSumHarmonizedRepeater.DataSource = result.RecordResponseObject;
+                    VwSumHarmonizedRepeater.DataSource = result.RecordResponseObject.Where(x => x.AgencyCode == SessionNullChecker.ObjectToString(mincoder)).ToList();
                     VwSumHarmonizedRepeater.DataBind();
                     LblAmtCount.Text = string.Format("{0:n0}", Convert.ToInt32(countofMdaNo));
                     LblPayAmt.Text = sumofPayAmt > 0 ? sumofPayAmt.ToString("N") : "0.00";

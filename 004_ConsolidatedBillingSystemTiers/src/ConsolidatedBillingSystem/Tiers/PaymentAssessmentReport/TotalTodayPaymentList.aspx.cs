@@ -144,9 +144,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                     // 100 and 0 give a count of 2 and a total of 100.00.
                     var getrecordCount = getRecord.Where(x => x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString()).Count();
                     var recordCount = getrecordCount;
-                    // The repeater shows every returned record for the year, not only today's,
-                    // while the labels show today's figures.
-                    VwSumHarmonizedRepeater.DataSource = response.RecordResponseObject;
+                    VwSumHarmonizedRepeater.DataSource = getRecord.Where(x => x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString()).ToList();
                     VwSumHarmonizedRepeater.DataBind();
 
                   
@@ -179,9 +177,8 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
         }
 
         /// <summary>
-        /// Same as TotalPaymentInCollection, but the sum and the count keep only records whose
-        /// AgencyCode matches the session's MinistryCode. The repeater still binds the full
-        /// unfiltered list.
+        /// Same as TotalPaymentInCollection, but the sum, the count and the repeater keep only
+        /// records whose AgencyCode matches the session's MinistryCode.
         /// </summary>
         public string TotalMdaPaymentInCollection()
         {
@@ -223,7 +220,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                     var amountPaid = getRecord.Where(x => Convert.ToDecimal(x.Amountpaid) > 0 && x.AgencyCode == mincoder.ObjectToString() && x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString()).Sum(x => Convert.ToDecimal(x.Amountpaid));
                     var getrecordCount = getRecord.Where(x => x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString() && x.AgencyCode == mincoder.ObjectToString()).Count();
                     var recordCount = getrecordCount;
-                    VwSumHarmonizedRepeater.DataSource = response.RecordResponseObject;
+                    VwSumHarmonizedRepeater.DataSource = getRecord.Where(x => x.PaymentDate.Date.ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd").ToString() && x.AgencyCode == mincoder.ObjectToString()).ToList();
                     VwSumHarmonizedRepeater.DataBind();
 
 
