@@ -119,9 +119,9 @@ namespace ConsolidatedBillingSystem.Tests
         {
             var tccNo = Unique("TCC-");
             Post("taxsmart/api/tcc/clearance/Add", $"{{\"TccNo\":\"{tccNo}\"," +
-                "\"PushChildIncomeInfoDl\":[{\"TaxYear\":2024,\"TaxPaid\":150000},{\"TaxYear\":2025,\"TaxPaid\":180000}]," +
-                "\"PushChildBusinessIncomeInfo\":[{\"AssessmentYear\":2024,\"NetProfit\":900000},{\"AssessmentYear\":2025,\"NetProfit\":1000000}]," +
-                "\"PushChildPaymentInfoDl\":" + (withPayments ? "[{\"AmountPaid\":150000},{\"AmountPaid\":175000}]" : "[]") + "}");
+                "\"PushChildIncomeInfoDl\":[{\"TaxYear\":2024,\"TaxPaid\":150000.25},{\"TaxYear\":2025,\"TaxPaid\":180000.25}]," +
+                "\"PushChildBusinessIncomeInfo\":[{\"AssessmentYear\":2024,\"NetProfit\":900000},{\"AssessmentYear\":2025,\"NetProfit\":1000000.40}]," +
+                "\"PushChildPaymentInfoDl\":" + (withPayments ? "[{\"AmountPaid\":150000},{\"AmountPaid\":175000.50}]" : "[]") + "}");
             return tccNo;
         }
 
@@ -405,8 +405,8 @@ namespace ConsolidatedBillingSystem.Tests
             using (var site = new SiteClient("cmbs.ng:8080"))
             {
                 var page = site.Get("Tiers/TccDetails.aspx?tccNo=" + tccNo);
-                Assert.Contains("330,000.00", page.Text("RptIncomeInfo_ctl03_lblTotalAssed"));
-                Assert.Contains("325,000.00", page.Text("RptPaymentInfo_ctl03_lblunpaid"));
+                Assert.Contains("330,000.50", page.Text("RptIncomeInfo_ctl03_lblTotalAssed"));
+                Assert.Contains("325,000.50", page.Text("RptPaymentInfo_ctl03_lblunpaid"));
                 Assert.Equal("Invalid Tcc No. Supplied. No Record Found!", site.Get("Tiers/TccDetails.aspx?tccNo=NONE" + tccNo).Text("LblMsg"));
                 Assert.Equal("Invalid Tcc No. Supplied. No Record Found!", site.Get("Tiers/TccDetails.aspx").Text("LblMsg"));
             }
@@ -421,9 +421,9 @@ namespace ConsolidatedBillingSystem.Tests
                 var page = site.Get("PrintTccDetails?tccNo=" + tccNo);
                 Assert.Equal("2025", page.Text("lblAssYear"));
                 Assert.Contains("Total Assessed :", page.Html);
-                Assert.Contains("=N=330,000.00", page.Html);
-                Assert.Contains("=N=1,900,000.00", page.Html);
-                Assert.Contains("=N=325,000.00", page.Html);
+                Assert.Contains("=N=330,000.50", page.Html);
+                Assert.Contains("=N=1,900,000.40", page.Html);
+                Assert.Contains("=N=325,000.50", page.Html);
 
                 var pdf = site.Post(page, "BtnPdf");
                 Assert.StartsWith("%PDF", pdf.Html);

@@ -168,10 +168,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 GvwIncomeInfo.FooterRow.Cells[1].Font.Bold = true;
                 GvwIncomeInfo.FooterRow.Cells[1].Font.Bold = true;
                 GvwIncomeInfo.FooterRow.BackColor = System.Drawing.Color.Black;
-                // Convert.ToInt32 rounds to the nearest integer (halves to even) before
-                // formatting, so "N2" always prints ".00"; e.g. 1234.56 shows as 1,235.00. Totals
-                // above Int32.MaxValue throw OverflowException.
-                GvwIncomeInfo.FooterRow.Cells[1].Text = "Total Assessed :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + "=N=" + Convert.ToInt32(totalAmountPaid).ToString("N2");
+                GvwIncomeInfo.FooterRow.Cells[1].Text = "Total Assessed :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + "=N=" + totalAmountPaid.ToString("N2");
                 #endregion
 
                 #region Calculate the total amount of Business Profit senton TCC
@@ -182,7 +179,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 GvwBusinessProfit.FooterRow.Cells[1].Font.Bold = true;
                 GvwBusinessProfit.FooterRow.Cells[1].Font.Bold = true;
                 GvwBusinessProfit.FooterRow.BackColor = System.Drawing.Color.Black;
-                GvwBusinessProfit.FooterRow.Cells[1].Text = "Total Income Declared :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + "=N=" + Convert.ToInt32(totalNetProfit).ToString("N2");
+                GvwBusinessProfit.FooterRow.Cells[1].Text = "Total Income Declared :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + "=N=" + totalNetProfit.ToString("N2");
                 #endregion
 
                 if (pushTransResponse.RecordResponseObject.PushChildPaymentInfoDl.Count > 0)
@@ -198,7 +195,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     GvwPaymentInfo.FooterRow.Cells[2].Font.Bold = true;
                     GvwPaymentInfo.FooterRow.Cells[2].Font.Bold = true;
                     GvwPaymentInfo.FooterRow.BackColor = System.Drawing.Color.Black;
-                    GvwPaymentInfo.FooterRow.Cells[2].Text = "Total Payment :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + "=N=" + Convert.ToInt32(totalNetAmountPaid).ToString("N2");
+                    GvwPaymentInfo.FooterRow.Cells[2].Text = "Total Payment :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;" + "=N=" + totalNetAmountPaid.ToString("N2");
                     #endregion
                 }
                 else

@@ -133,7 +133,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 var labelTotalIncomeInfo =
                     (Label)(RptIncomeInfo.Controls[cntFromIncomeInfo].Controls[0]).FindControl("lblTotalAssed");
-                labelTotalIncomeInfo.Text = "Total Assessed :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;₦&nbsp;" + Convert.ToInt32(totalOutStandingIncomeInfo).ToString("N2");
+                labelTotalIncomeInfo.Text = "Total Assessed :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;₦&nbsp;" + totalOutStandingIncomeInfo.ToString("N2");
 
 
 
@@ -149,7 +149,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                     var labelPaymentInfo =
                         (Label)(RptPaymentInfo.Controls[cntFromPaymentInfo].Controls[0]).FindControl("lblunpaid");
-                    labelPaymentInfo.Text = "Total Payment :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;₦&nbsp;" + Convert.ToInt32(totalItemAmtPaymentInfo).ToString("N2");
+                    labelPaymentInfo.Text = "Total Payment :   &nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;₦&nbsp;" + totalItemAmtPaymentInfo.ToString("N2");
 
                 }
                 else
