@@ -199,7 +199,7 @@ namespace ConsolidatedBillingSystem.Tests
         {
             var ade = _state.Payer("Ade Stores", _state.FirstLga);
             var first = _state.Assess(ade, "Ade Stores", true, 1000m);
-            var second = _state.Assess(ade, "Ade Stores", false, 400m);
+            var second = _state.Assess(ade, "Ade Stores", false, 400.25m);
             _state.Assess(ade, "Ade Stores", false, 90m);
             using (var site = _state.SignIn(_state.AgencyUser))
             {
@@ -214,6 +214,7 @@ namespace ConsolidatedBillingSystem.Tests
 
             var notices = _state.Notices();
             Assert.Equal(new[] { first, second }.OrderBy(r => r), notices.Rows.Cast<DataRow>().Select(r => (string)r["AssReposRefNo"]).OrderBy(r => r));
+            Assert.Equal(400.25m, notices.Rows.Cast<DataRow>().Single(r => (string)r["AssReposRefNo"] == second)["HarmonizedAmount"]);
             Assert.Equal(1, Convert.ToInt32(TestDb.Scalar("SELECT COUNT(*) FROM CMBS_Service.dbo.Assessment_Items WHERE AgentUTIN = @u AND HarmID IS NULL", ("@u", ade))));
         }
 

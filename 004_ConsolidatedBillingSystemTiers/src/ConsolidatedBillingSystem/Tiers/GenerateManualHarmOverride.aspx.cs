@@ -369,7 +369,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 MerchantName = Convert.ToString(Session["StateName"]),
                 Createdby = Convert.ToString(Session["UserName"]),
                 DateCreated = DateTime.Now,
-                HarmonizedAmount = Convert.ToInt32(harmamounts),
+                HarmonizedAmount = Convert.ToDecimal(harmamounts),
                 AssReposRefNo = Convert.ToString(Session["assRepoRefNo"])
             };
             return harmonizedDl;
