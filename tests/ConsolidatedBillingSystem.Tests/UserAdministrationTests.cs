@@ -239,6 +239,7 @@ namespace ConsolidatedBillingSystem.Tests
                 var current = Panels(manage, "rptCurrentPanel", "lblCurrentPanelId");
                 Assert.Equal(new[] { 2, 4 }, current.Values.OrderBy(p => p));
                 Assert.Equal(new[] { 3 }, Panels(manage, "rptAvailablePanel", "lblAvailablePanelId").Values);
+                Assert.Equal(new[] { 3 }, Panels(site.Post(manage, "btnResetModulesPostBack_Click"), "rptAvailablePanel", "lblAvailablePanelId").Values);
 
                 var revoked = site.Post(manage, "btnupdateCurrentModulePostBack", new Dictionary<string, string> { [current.Single(p => p.Value == 2).Key + "chkItems"] = "on" });
                 Assert.Equal("Module removed successfully.", revoked.Text("LblGudMsg"));

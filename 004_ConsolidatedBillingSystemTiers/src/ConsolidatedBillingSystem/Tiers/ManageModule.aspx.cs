@@ -716,7 +716,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
         protected void btnResetModulesPostBack_Click_Click(object sender, EventArgs e)
         {
-
+            CurrentModulesTableData();
             TableDatasDifference();
             var ItemsCount = HdfCurrentPanelID.Value;
         }
