@@ -54,6 +54,8 @@ CREATE TABLE RevenuePayerSetup (
     PreviousRevPayerID BIGINT,
     PRIMARY KEY (RevPayerID)
 );
--- The payer-creation pages bulk-copy setups without InstitutionCode; it is the agency's state.
+-- The payer-creation pages bulk-copy setups without InstitutionCode (it is the agency's state) and without Total
+-- (Amount plus UnpaidLiabilities, as usp_PayerSetupUpdate computes it).
 CREATE TRIGGER RevenuePayerSetup_InstitutionCode BEFORE INSERT ON RevenuePayerSetup FOR EACH ROW
-    SET NEW.InstitutionCode = IFNULL(NEW.InstitutionCode, (SELECT m.InstitutionCode FROM Ministry m WHERE m.MinID = NEW.MinID));
+    SET NEW.InstitutionCode = IFNULL(NEW.InstitutionCode, (SELECT m.InstitutionCode FROM Ministry m WHERE m.MinID = NEW.MinID)),
+        NEW.Total = IFNULL(NULLIF(NEW.Total, 0), IFNULL(NEW.Amount, 0) + IFNULL(NEW.UnpaidLiabilities, 0));

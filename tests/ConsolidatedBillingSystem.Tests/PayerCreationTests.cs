@@ -79,6 +79,7 @@ namespace ConsolidatedBillingSystem.Tests
             }
             var setups = Setups(agency);
             Assert.Equal(new[] { 5000m, 15000m }, setups.Select(r => (decimal)r["Amount"]));
+            Assert.Equal(new[] { 5000m, 15300m }, setups.Select(r => (decimal)r["Total"]));
             Assert.Equal(new[] { 1, 2 }, setups.Select(r => (int)r["Quantity"]));
             Assert.All(setups, r => Assert.Equal(false, r["IsApproved"]));
             Assert.All(setups, r => Assert.Equal(DateTime.Now.Year.ToString(), r["TaxYear"]));
@@ -97,11 +98,12 @@ namespace ConsolidatedBillingSystem.Tests
                 Save(site, agency, 0);
                 var page = site.Get("AdditionalPayerSetup");
                 Assert.Equal(agency.AgentId.ToString(), page.Fields["DdlPayer"]);
-                page = Add(site, page, agency, 1);
+                page = Add(site, page, agency, 1, unpaid: "250.50");
                 page = site.Post(page, "Btnbulk");
                 Assert.Equal("Payer setup successfully.", page.Text("LblGudMsg"));
             }
             Assert.Equal(new[] { 5000m, 7500m }, Setups(agency).Select(r => (decimal)r["Amount"]));
+            Assert.Equal(7750.50m, Setups(agency)[1]["Total"]);
             Assert.Equal(5000m, TestDb.Scalar("SELECT Total FROM AssessRepository WHERE AgentID = @a", ("@a", agency.AgentId)));
         }
 
