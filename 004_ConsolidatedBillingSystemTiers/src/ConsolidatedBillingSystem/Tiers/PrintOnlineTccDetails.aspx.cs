@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -100,7 +101,8 @@ namespace ConsolidatedBillingSystem.Tiers
 
 
 
-            StringReader sr = new StringReader(stringWriter.ToString());
+            // The page's scripts (the postback script of its links) are left out: HtmlWorker would print their text.
+            StringReader sr = new StringReader(Regex.Replace(stringWriter.ToString(), "<script.*?</script>", "", RegexOptions.Singleline));
             Document pdfDoc = new Document(PageSize.A4, 10f, 10f, 100f, 0f);
             HtmlWorker htmlparser = new HtmlWorker(pdfDoc);
             PdfWriter.GetInstance(pdfDoc, Response.OutputStream);
