@@ -351,7 +351,7 @@ namespace ConsolidatedBillingSystem.Tests
 
         /// <summary>A notice list in the tests' tax year: the lists open on the second of BindTaxYear's (latest first).</summary>
         private static SitePage InYear(SiteClient site, string path) =>
-            site.Post(site.Get(path), null, new Dictionary<string, string> { ["Ddltaxyear"] = NoticeState.Year }, "Ddltaxyear");
+            ReportsTests.ChooseYear(site, path, Convert.ToInt32(NoticeState.Year), "Ddltaxyear");
 
         private static string Row(SitePage page, string assessment)
         {

@@ -386,7 +386,7 @@ namespace ConsolidatedBillingSystem.Tests
             using (var site = _state.SignIn())
             {
                 // The page's first view shows the calendar year, but its list (which the details follow) opens on another.
-                var page = site.Post(site.Get("DefaultersPayer"), null, new Dictionary<string, string> { ["Ddltaxyear"] = PaymentState.Year.ToString() }, "Ddltaxyear");
+                var page = ReportsTests.ChooseYear(site, "DefaultersPayer", PaymentState.Year, "Ddltaxyear");
                 Assert.Equal("1,500.00", page.Text("LblAssAmt"));
                 Assert.Equal("600.00", page.Text("LblPayAmt"));
                 Assert.Contains("Payer " + owing, page.Html);

@@ -127,7 +127,7 @@ namespace ConsolidatedBillingSystem.Tests
         /// </summary>
         private static readonly int StartYear = Convert.ToInt32(TestDb.Scalar("SELECT Year FROM TaxYear WHERE IsDeleted = 0 ORDER BY Year DESC LIMIT 1, 1"));
 
-        private static SitePage ChooseYear(SiteClient site, string path, int year, string list = "DdlTaxYear")
+        internal static SitePage ChooseYear(SiteClient site, string path, int year, string list = "DdlTaxYear")
         {
             var page = site.Get(path);
             return site.Post(page, null, new Dictionary<string, string> { [list] = year.ToString() }, list);

@@ -34,15 +34,20 @@ namespace ConsolidatedBillingSystem.ErrorLog
             MailSender.Send(new MailMessage(sender, sender, "Exception raised in " + ConfigurationManager.AppSettings["AppName"], body.ToString()));
         }
 
+        /// <summary>The institution's demand notices of every tax year, as the online service holds them.</summary>
+        public static IEnumerable<HarmonizedDl> DemandNotices(HttpServiceWrapper service, string institutionCode)
+        {
+            return service.GetRemoteService<List<HarmonizedDl>>("api/SelectHarmGeneratedYear/" + institutionCode)
+                .SelectMany(year => service.GetRemoteService<List<HarmonizedDl>>("api/DisplayHarmonizedGenerated/" + institutionCode + "/" + year.TaxYear));
+        }
+
         /// <summary>
         /// Mails a payer the demand notices generated for it: reference, tax year and amount of each. The notices are
         /// the online service's (api/Harmonized made them); the payer's e-mail address is the one registered here.
         /// </summary>
         public static void SendDemandNotice(string institutionCode, string payerUtin)
         {
-            var service = new HttpServiceWrapper(Global.Configs.ZaldetorWebUrl);
-            var notices = service.GetRemoteService<List<HarmonizedDl>>("api/SelectHarmGeneratedYear/" + institutionCode)
-                .SelectMany(year => service.GetRemoteService<List<HarmonizedDl>>("api/DisplayHarmonizedGenerated/" + institutionCode + "/" + year.TaxYear))
+            var notices = DemandNotices(new HttpServiceWrapper(Global.Configs.ZaldetorWebUrl), institutionCode)
                 .Where(notice => notice.AgentUtin == payerUtin).OrderBy(notice => notice.TaxYear).ToList();
             var cmd = new SqlCommand("SELECT COALESCE(MAX(NULLIF(p.Email, '')), (SELECT MAX(NULLIF(m.Email, '')) FROM MappedPayer m WHERE m.AgentUTIN = @AgentUTIN AND m.InstitutionCode = @InstitutionCode)) FROM Payer p WHERE p.AgentUTIN = @AgentUTIN AND p.InstitutionCode = @InstitutionCode");
             cmd.Parameters.AddWithValue("@AgentUTIN", payerUtin);

@@ -282,8 +282,7 @@ namespace ConsolidatedBillingSystem.Serivces
                 }
 
                 var online = new HttpServiceWrapper(Global.Configs.ZaldetorWebUrl);
-                var notices = online.GetRemoteService<List<HarmonizedDl>>("api/SelectHarmGeneratedYear/" + institution.InstitutionCode)
-                    .SelectMany(year => online.GetRemoteService<List<HarmonizedDl>>("api/DisplayHarmonizedGenerated/" + institution.InstitutionCode + "/" + year.TaxYear))
+                var notices = ErrorLog.ExceptionLogging.DemandNotices(online, institution.InstitutionCode.ToString())
                     .ToDictionary(notice => notice.HAssRefNo);
                 var acknowledgement = new PaymentNotificationReponse
                 {
