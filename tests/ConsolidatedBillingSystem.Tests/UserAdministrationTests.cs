@@ -240,12 +240,30 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal(new[] { 2, 4 }, current.Values.OrderBy(p => p));
                 Assert.Equal(new[] { 3 }, Panels(manage, "rptAvailablePanel", "lblAvailablePanelId").Values);
                 Assert.Equal(new[] { 3 }, Panels(site.Post(manage, "btnResetModulesPostBack_Click"), "rptAvailablePanel", "lblAvailablePanelId").Values);
+                Assert.Equal(new[] { 3 }, Panels(site.Post(manage, "btnAllModulesPostBack"), "rptAvailablePanel", "lblAvailablePanelId").Values);
 
                 var revoked = site.Post(manage, "btnupdateCurrentModulePostBack", new Dictionary<string, string> { [current.Single(p => p.Value == 2).Key + "chkItems"] = "on" });
                 Assert.Equal("Module removed successfully.", revoked.Text("LblGudMsg"));
                 Assert.Equal(new[] { 4 }, Panels(site.Get("ManageModules"), "rptCurrentPanel", "lblCurrentPanelId").Values);
             }
             Assert.Equal(4L, TestDb.Scalar("SELECT PanelID FROM UserLevelPermission WHERE UserID = @UserID AND IsDeleted = 0", ("@UserID", id)));
+        }
+
+        [Fact]
+        public void AllModulesOffersTheBoardAdministratorOnlyTheModulesTheUserLacks()
+        {
+            var admin = NewUserName();
+            TestDb.AddUser(admin, "Admin@1234", userLevelId: 2, minId: 1);
+            var id = TestDb.AddUser(NewUserName(), "x", userLevelId: 3, minId: 1);
+            TestDb.Execute("INSERT INTO UserLevelPermission (PanelID, UserLevelID, UserID, InstitutionCode) VALUES (2, 3, @UserID, 1), (5, 3, @UserID, 1)", ("@UserID", id));
+            using (var site = new SiteClient())
+            {
+                site.SignIn(admin, "Admin@1234");
+                var list = site.Get("ViewHarmonizedUsers");
+                var manage = site.Post(list, null, eventTarget: Row(list, "rptViewUsers", id) + "lnkmanageAccess");
+                var all = Panels(site.Post(manage, "btnAllModulesPostBack"), "rptAvailablePanel", "lblAvailablePanelId");
+                Assert.Equal(new[] { 1, 3, 4, 6, 7 }, all.Values.OrderBy(p => p));
+            }
         }
 
         [Fact]

@@ -695,6 +695,7 @@ namespace ConsolidatedBillingSystem.Tiers
         protected void btnAllModulesPostBack_Click(object sender, EventArgs e)
         {
             var level = Convert.ToInt32(Session["UserLevelID"]);
+            CurrentModulesTableData();
 
 
             if (level == Convert.ToInt32(Global.Configs.HarmonizedAdmin))
