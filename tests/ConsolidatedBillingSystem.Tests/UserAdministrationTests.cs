@@ -250,7 +250,7 @@ namespace ConsolidatedBillingSystem.Tests
         }
 
         [Fact]
-        public void AllModulesOffersTheBoardAdministratorOnlyTheModulesTheUserLacks()
+        public void AllModulesAndResetOfferTheBoardAdministratorOnlyTheModulesTheUserLacks()
         {
             var admin = NewUserName();
             TestDb.AddUser(admin, "Admin@1234", userLevelId: 2, minId: 1);
@@ -261,8 +261,11 @@ namespace ConsolidatedBillingSystem.Tests
                 site.SignIn(admin, "Admin@1234");
                 var list = site.Get("ViewHarmonizedUsers");
                 var manage = site.Post(list, null, eventTarget: Row(list, "rptViewUsers", id) + "lnkmanageAccess");
+                Assert.Equal(new[] { 1, 3, 4, 6, 7 }, Panels(manage, "rptAvailablePanel", "lblAvailablePanelId").Values.OrderBy(p => p));
                 var all = Panels(site.Post(manage, "btnAllModulesPostBack"), "rptAvailablePanel", "lblAvailablePanelId");
                 Assert.Equal(new[] { 1, 3, 4, 6, 7 }, all.Values.OrderBy(p => p));
+                var reset = Panels(site.Post(manage, "btnResetModulesPostBack_Click"), "rptAvailablePanel", "lblAvailablePanelId");
+                Assert.Equal(new[] { 1, 3, 4, 6, 7 }, reset.Values.OrderBy(p => p));
             }
         }
 

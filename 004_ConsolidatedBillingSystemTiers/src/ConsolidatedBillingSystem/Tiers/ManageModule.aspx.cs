@@ -718,7 +718,14 @@ namespace ConsolidatedBillingSystem.Tiers
         protected void btnResetModulesPostBack_Click_Click(object sender, EventArgs e)
         {
             CurrentModulesTableData();
-            TableDatasDifference();
+            if (Convert.ToInt32(Session["UserLevelID"]) == Convert.ToInt32(Global.Configs.HarmonizedAdmin))
+            {
+                TableDatasDifferenceForHarmonizedAdmin();
+            }
+            else
+            {
+                TableDatasDifference();
+            }
             var ItemsCount = HdfCurrentPanelID.Value;
         }
 
