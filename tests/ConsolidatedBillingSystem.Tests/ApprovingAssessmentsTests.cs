@@ -27,33 +27,10 @@ namespace ConsolidatedBillingSystem.Tests
         {
             TestDb.Execute("INSERT INTO Institution (InstitutionCode, StateName, StateID) VALUES (@i, @n, @s)",
                 ("@i", InstitutionCode), ("@n", "Test State " + InstitutionCode), ("@s", "T" + InstitutionCode));
-            BoardMinId = Ministry("Board", true);
-            AgencyMinId = Ministry("Agency", false);
-            BoardUser = User(BoardMinId, 2);
-            AgencyUser = User(AgencyMinId, 3);
-        }
-
-        private long Ministry(string name, bool board)
-        {
-            return Convert.ToInt64(TestDb.Scalar(
-                @"INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, HarmonizedStatus, QuantityBase, NonAssBaseSetUp, AssessmentTypeId)
-                  VALUES (@n, @c, @i, @b, 1, 1, 1); SELECT LAST_INSERT_ID();",
-                ("@n", name + " " + InstitutionCode), ("@c", name.Substring(0, 1) + InstitutionCode), ("@i", InstitutionCode), ("@b", board)));
-        }
-
-        /// <summary>A user of the agency at the level: 2 Harmonized Admin (a board level), 3 Agency Admin.</summary>
-        private string User(long minId, int level)
-        {
-            var name = "user" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            TestDb.Execute(
-                @"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, StateName, InstitutionCode,
-                      UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant,
-                      IsApproved, MaxApprovedCount, ApprovalCount, CreatedBy, CreatedByID)
-                  SELECT @n, u.Password, u.VCode, 'Test', 'User', 'test@localhost', @m, 'Test State', @i, @l, UUID(), 1, 1, NOW(), NOW(),
-                      1, 1, 1, 1, 'admin', 1
-                  FROM UsersInformation u WHERE u.UserID = 1",
-                ("@n", name), ("@m", minId), ("@i", InstitutionCode), ("@l", level));
-            return name;
+            BoardMinId = TestDb.AddMinistry(InstitutionCode, "Board " + InstitutionCode, "B" + InstitutionCode, true);
+            AgencyMinId = TestDb.AddMinistry(InstitutionCode, "Agency " + InstitutionCode, "A" + InstitutionCode, false);
+            BoardUser = TestDb.AddStateUser(InstitutionCode, "Test State", BoardMinId, 2);
+            AgencyUser = TestDb.AddStateUser(InstitutionCode, "Test State", AgencyMinId, 3);
         }
 
         public SiteClient SignIn(string user)

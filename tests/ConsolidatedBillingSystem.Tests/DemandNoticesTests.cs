@@ -35,34 +35,12 @@ namespace ConsolidatedBillingSystem.Tests
                 ("@i", InstitutionCode), ("@n", "Notice State " + InstitutionCode), ("@s", "N" + InstitutionCode));
             BoardCode = "B" + InstitutionCode;
             AgencyCode = "A" + InstitutionCode;
-            Approver = User(Ministry("Board", BoardCode, true), 5);
-            AgencyUser = User(Ministry("Agency", AgencyCode, false), 3);
+            Approver = TestDb.AddStateUser(InstitutionCode, "Notice State", TestDb.AddMinistry(InstitutionCode, "Board " + InstitutionCode, BoardCode, true), 5);
+            AgencyUser = TestDb.AddStateUser(InstitutionCode, "Notice State", TestDb.AddMinistry(InstitutionCode, "Agency " + InstitutionCode, AgencyCode, false), 3);
             FirstLga = InstitutionCode * 10 + 1;
             SecondLga = InstitutionCode * 10 + 2;
             TestDb.Execute("INSERT INTO CMBS_Service.dbo.LocalGovt (LgaId, LgaName, InstitutionCode) VALUES (@a, 'Lga One', @i), (@b, 'Lga Two', @i)",
                 ("@a", FirstLga), ("@b", SecondLga), ("@i", InstitutionCode));
-        }
-
-        private long Ministry(string name, string code, bool board)
-        {
-            return Convert.ToInt64(TestDb.Scalar(
-                @"INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, HarmonizedStatus, QuantityBase, NonAssBaseSetUp, AssessmentTypeId)
-                  VALUES (@n, @c, @i, @b, 1, 1, 1); SELECT LAST_INSERT_ID();",
-                ("@n", name + " " + InstitutionCode), ("@c", code), ("@i", InstitutionCode), ("@b", board)));
-        }
-
-        private string User(long minId, int level)
-        {
-            var name = "notice" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            TestDb.Execute(
-                @"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, StateName, InstitutionCode,
-                      UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant,
-                      IsApproved, MaxApprovedCount, ApprovalCount, CreatedBy, CreatedByID)
-                  SELECT @n, u.Password, u.VCode, 'Test', 'User', 'test@localhost', @m, 'Notice State', @i, @l, UUID(), 1, 1, NOW(), NOW(),
-                      1, 1, 1, 1, 'admin', 1
-                  FROM UsersInformation u WHERE u.UserID = 1",
-                ("@n", name), ("@m", minId), ("@i", InstitutionCode), ("@l", level));
-            return name;
         }
 
         public SiteClient SignIn(string user = null)

@@ -36,32 +36,10 @@ namespace ConsolidatedBillingSystem.Tests
                 ("@i", InstitutionCode), ("@n", "Payment State " + InstitutionCode), ("@s", StateId));
             BoardCode = (InstitutionCode * 10L + 1).ToString();
             AgencyCode = (InstitutionCode * 10L + 2).ToString();
-            BoardMinId = Ministry("Board of Internal Revenue", BoardCode, true);
-            AgencyMinId = Ministry("Agency " + InstitutionCode, AgencyCode, false);
-            BoardUser = User(BoardMinId, 2);
-            AgencyUser = User(AgencyMinId, 3);
-        }
-
-        private long Ministry(string name, string code, bool board)
-        {
-            return Convert.ToInt64(TestDb.Scalar(
-                @"INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, HarmonizedStatus, QuantityBase, NonAssBaseSetUp, AssessmentTypeId)
-                  VALUES (@n, @c, @i, @b, 1, 1, 1); SELECT LAST_INSERT_ID();",
-                ("@n", name), ("@c", code), ("@i", InstitutionCode), ("@b", board)));
-        }
-
-        private string User(long minId, int level)
-        {
-            var name = "pay" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            TestDb.Execute(
-                @"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, StateName, InstitutionCode,
-                      UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant,
-                      IsApproved, MaxApprovedCount, ApprovalCount, CreatedBy, CreatedByID)
-                  SELECT @n, u.Password, u.VCode, 'Test', 'User', 'test@localhost', @m, 'Payment State', @i, @l, UUID(), 1, 1, NOW(), NOW(),
-                      1, 1, 1, 1, 'admin', 1
-                  FROM UsersInformation u WHERE u.UserID = 1",
-                ("@n", name), ("@m", minId), ("@i", InstitutionCode), ("@l", level));
-            return name;
+            BoardMinId = TestDb.AddMinistry(InstitutionCode, "Board of Internal Revenue", BoardCode, true);
+            AgencyMinId = TestDb.AddMinistry(InstitutionCode, "Agency " + InstitutionCode, AgencyCode, false);
+            BoardUser = TestDb.AddStateUser(InstitutionCode, "Payment State", BoardMinId, 2);
+            AgencyUser = TestDb.AddStateUser(InstitutionCode, "Payment State", AgencyMinId, 3);
         }
 
         public SiteClient SignIn(string user = null)

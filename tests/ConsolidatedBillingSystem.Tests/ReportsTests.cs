@@ -29,35 +29,13 @@ namespace ConsolidatedBillingSystem.Tests
                 ("@i", InstitutionCode), ("@n", "Report State " + InstitutionCode), ("@s", StateId));
             BoardCode = InstitutionCode + "1";
             AgencyCode = InstitutionCode + "2";
-            BoardMinId = Ministry("Board of Internal Revenue", BoardCode, true);
-            AgencyMinId = Ministry("Agency " + InstitutionCode, AgencyCode, false);
-            BoardUser = User(BoardMinId, 2);
-            AgencyUser = User(AgencyMinId, 3);
+            BoardMinId = TestDb.AddMinistry(InstitutionCode, "Board of Internal Revenue", BoardCode, true);
+            AgencyMinId = TestDb.AddMinistry(InstitutionCode, "Agency " + InstitutionCode, AgencyCode, false);
+            BoardUser = TestDb.AddStateUser(InstitutionCode, "Report State", BoardMinId, 2);
+            AgencyUser = TestDb.AddStateUser(InstitutionCode, "Report State", AgencyMinId, 3);
         }
 
         public static int Year => DateTime.Today.Year;
-
-        private long Ministry(string name, string code, bool board)
-        {
-            return Convert.ToInt64(TestDb.Scalar(
-                @"INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, HarmonizedStatus, QuantityBase, NonAssBaseSetUp, AssessmentTypeId)
-                  VALUES (@n, @c, @i, @b, 1, 1, 1); SELECT LAST_INSERT_ID();",
-                ("@n", name), ("@c", code), ("@i", InstitutionCode), ("@b", board)));
-        }
-
-        private string User(long minId, int level)
-        {
-            var name = "user" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            TestDb.Execute(
-                @"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, StateName, InstitutionCode,
-                      UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant,
-                      IsApproved, MaxApprovedCount, ApprovalCount, CreatedBy, CreatedByID)
-                  SELECT @n, u.Password, u.VCode, 'Test', 'User', 'test@localhost', @m, 'Report State', @i, @l, UUID(), 1, 1, NOW(), NOW(),
-                      1, 1, 1, 1, 'admin', 1
-                  FROM UsersInformation u WHERE u.UserID = 1",
-                ("@n", name), ("@m", minId), ("@i", InstitutionCode), ("@l", level));
-            return name;
-        }
 
         public SiteClient SignIn(string user)
         {

@@ -75,5 +75,32 @@ namespace ConsolidatedBillingSystem.Tests
                 ("@EnabledDate", System.DateTime.Now.AddDays(-passwordAgeDays)), ("@IsApproved", approved), ("@MinID", minId));
             return System.Convert.ToInt32(Scalar("SELECT UserID FROM UsersInformation WHERE UserName = @UserName", ("@UserName", userName)));
         }
+
+        /// <summary>A ministry of a test state (board: HarmonizedStatus, the state's board). Returns its MinID.</summary>
+        public static long AddMinistry(int institutionCode, string name, string code, bool board)
+        {
+            return System.Convert.ToInt64(Scalar(
+                @"INSERT INTO Ministry (MinName, MinistryCode, InstitutionCode, HarmonizedStatus, QuantityBase, NonAssBaseSetUp, AssessmentTypeId)
+                  VALUES (@n, @c, @i, @b, 1, 1, 1); SELECT LAST_INSERT_ID();",
+                ("@n", name), ("@c", code), ("@i", institutionCode), ("@b", board)));
+        }
+
+        /// <summary>
+        /// A user of a test state's ministry at the level (2 Harmonized Admin, a board level; 3 Agency Admin; 5 Approver)
+        /// with the administrator's password (Admin@123). Returns its user name.
+        /// </summary>
+        public static string AddStateUser(int institutionCode, string stateName, long minId, int level)
+        {
+            var name = "user" + System.Guid.NewGuid().ToString("N").Substring(0, 10);
+            Execute(
+                @"INSERT INTO UsersInformation (UserName, Password, VCode, FirstName, LastName, Email, MinID, StateName, InstitutionCode,
+                      UserLevelID, ActivationCode, IsEnabled, IsAccountActivated, AccountActivatedDate, EnabledDate, MaxAppConstant,
+                      IsApproved, MaxApprovedCount, ApprovalCount, CreatedBy, CreatedByID)
+                  SELECT @n, u.Password, u.VCode, 'Test', 'User', 'test@localhost', @m, @s, @i, @l, UUID(), 1, 1, NOW(), NOW(),
+                      1, 1, 1, 1, 'admin', 1
+                  FROM UsersInformation u WHERE u.UserID = 1",
+                ("@n", name), ("@m", minId), ("@s", stateName), ("@i", institutionCode), ("@l", level));
+            return name;
+        }
     }
 }
