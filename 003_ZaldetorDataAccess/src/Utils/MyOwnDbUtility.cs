@@ -15,14 +15,7 @@ namespace Zaldetor.DataAccess.Utils
             /// </summary>
             public static DataTable SqlSelect(SqlCommand cmdSqlQuery)
             {
-                SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString);
-                cmdSqlQuery.Connection = sqlCon;
-                DataSet dataSet = new DataSet();
-                SqlDataAdapter objAdapter = new SqlDataAdapter(cmdSqlQuery);
-                sqlCon.Open();
-                objAdapter.Fill(dataSet);
-                sqlCon.Close();
-                return dataSet.Tables[0];
+                return SqlSelectDataSet(cmdSqlQuery).Tables[0];
             }
             /// <summary>
             /// The command's connection is always replaced with a new one built from "ConStr". Any
@@ -30,12 +23,7 @@ namespace Zaldetor.DataAccess.Utils
             /// </summary>
             public static void ExecuteSqlCommand(SqlCommand commandToExecute)
             {
-                SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString);
-                commandToExecute.Connection = sqlCon;
-                sqlCon.Open();
-                commandToExecute.ExecuteNonQuery();
-                sqlCon.Close();
-
+                ExecuteSqlCommandWitReturn(commandToExecute);
             }
             /// <summary>
             /// Like SqlSelect, with every result set.
