@@ -344,7 +344,10 @@ namespace Zaldetor.DataAccess
             DbCmd.CommandTimeout = Utils.Constants.ConnTimeOut;
             // Discovery asks the server for the procedure's parameters. It must run before
             // SetSqlParameterValue or the output helpers, which look parameters up by name.
-            Db.DiscoverParameters(DbCmd);
+            if (cmdType == CommandType.StoredProcedure)
+            {
+                Db.DiscoverParameters(DbCmd);
+            }
         }
         #endregion
     }
