@@ -63,7 +63,7 @@ namespace Zaldetor.DataAccess.Entity
         public AssessRepository AutoAssMapPayer_BulkInsert(AssessRepository cAssessRepository)
         {
             var cAssessment = new AssessRepository();
-            SqlConnection con;
+            SqlConnection con = null;
             try
 
             {
@@ -104,6 +104,7 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (con != null) con.Dispose();
                 con = null;
             }
 
@@ -121,7 +122,7 @@ namespace Zaldetor.DataAccess.Entity
             // Only ErrId and ErrMsg are set on this object. Callers should not expect any other
             // field to be filled in.
             var cAssessment = new AssessRepository();
-            SqlConnection con;
+            SqlConnection con = null;
             SqlCommand cmd;
             try
 
@@ -190,6 +191,7 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
 
@@ -204,7 +206,7 @@ namespace Zaldetor.DataAccess.Entity
         public AssessRepository AssessRepository_BulkInsertAdditional(AssessRepository cAssessRepository, DataTable datatable)
         {
             var cAssessment = new AssessRepository();
-            SqlConnection con;
+            SqlConnection con = null;
             SqlCommand cmd;
             try
 
@@ -268,6 +270,7 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
 
@@ -283,7 +286,7 @@ namespace Zaldetor.DataAccess.Entity
         public AssessRepository AssessRepository_ManualBulkInsert(AssessRepository cAssessRepository, DataTable datatable)
         {
             var cAssessment = new AssessRepository();
-            SqlConnection con;
+            SqlConnection con = null;
             SqlCommand cmd;
             try
 
@@ -342,6 +345,7 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
 
@@ -357,7 +361,7 @@ namespace Zaldetor.DataAccess.Entity
         public AssessRepository AssessRepository_BulkInsertRenew(AssessRepository cAssessRepository, DataTable datatable)
         {
             var cAssessment = new AssessRepository();
-            SqlConnection con;
+            SqlConnection con = null;
             SqlCommand cmd;
             try
 
@@ -418,6 +422,7 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
 
