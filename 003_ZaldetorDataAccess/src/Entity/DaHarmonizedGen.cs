@@ -54,15 +54,17 @@ namespace Zaldetor.DataAccess.Entity
         /// </summary>
         public HarmonizedGen Harmonized_Insert(HarmonizedGen cHarmonizedGen)
         {
+            SqlConnection SqlConec = null;
+            SqlCommand cmd = null;
             try
             {
                 
-                // This connection and command are never disposed here, and clearing Db and DbCmd
-                // in finally does not close them.
-                SqlConnection SqlConec = new SqlConnection(Constants.Conn);
+                // This connection and command are disposed in finally, since clearing Db and DbCmd
+                // there does not close them.
+                SqlConec = new SqlConnection(Constants.Conn);
 
                 // Create the command and set its properties
-                SqlCommand cmd = new SqlCommand("usp_HarmonizedDetails_Insert", SqlConec)
+                cmd = new SqlCommand("usp_HarmonizedDetails_Insert", SqlConec)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -110,6 +112,10 @@ namespace Zaldetor.DataAccess.Entity
             {
                 Db = null;
                 DbCmd = null;
+                if (cmd != null)
+                    cmd.Dispose();
+                if (SqlConec != null)
+                    SqlConec.Dispose();
             }
             return cHarmonizedGen;
         }
