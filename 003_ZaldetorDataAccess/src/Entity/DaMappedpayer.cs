@@ -19,14 +19,16 @@ namespace Zaldetor.DataAccess.Entity
         /// </summary>
         public Mappedpayer MappedPayer_InsertOrUpdate(Mappedpayer cMappedpayer)
         {
+            SqlConnection SqlConec = null;
+            SqlCommand cmd = null;
             try
             {
 
-                // The connection is opened and never closed or disposed in this method.
-                SqlConnection SqlConec = new SqlConnection(Constants.Conn);
+                // The connection is opened here and disposed in the finally block.
+                SqlConec = new SqlConnection(Constants.Conn);
 
                 // Create the command and set its properties
-                SqlCommand cmd = new SqlCommand("usp_MappedPayer_Insert", SqlConec)
+                cmd = new SqlCommand("usp_MappedPayer_Insert", SqlConec)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -81,6 +83,10 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null)
+                    cmd.Dispose();
+                if (SqlConec != null)
+                    SqlConec.Dispose();
                 Db = null;
                 DbCmd = null;
             }
@@ -93,11 +99,12 @@ namespace Zaldetor.DataAccess.Entity
         /// </summary>
         public Mappedpayer AddendumMappedPayer_InsertOrUpdate(Mappedpayer cMappedpayer)
         {
+            SqlConnection SqlConec = null;
             try
             {
 
-                // The connection opened below is not closed or disposed by this method.
-                SqlConnection SqlConec = new SqlConnection(Constants.Conn);
+                // The connection opened below is disposed in the finally block.
+                SqlConec = new SqlConnection(Constants.Conn);
 
                 // Create the command and set its properties
                 SqlCommand cmd = new SqlCommand("usp_AddendumPayer_Insert", SqlConec)
@@ -144,6 +151,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (SqlConec != null)
+                    SqlConec.Dispose();
                 Db = null;
                 DbCmd = null;
             }
