@@ -212,8 +212,8 @@ namespace Zaldetor.DataAccess.Entity
         public Ministry BusinessTypeName_InsertBulk(Ministry cMinistry, DataTable datatable)
         {
             Ministry oMinistry = new Ministry();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                  con = new SqlConnection(Constants.Conn);
@@ -234,7 +234,7 @@ namespace Zaldetor.DataAccess.Entity
                 cmd.Parameters["@ErrID"].Direction = ParameterDirection.Output;
                 cmd.Parameters.Add("@BusinessTypeName_Temp", SqlDbType.Structured).Value = datatable;
                 // The connection is always new at this point, so this check always passes. The
-                // connection is opened but never closed or disposed here.
+                // connection is opened here and disposed in the finally block.
                 if (con.State == ConnectionState.Closed)
                     con.Open();
                 Console.WriteLine(cmd.ExecuteNonQuery());
@@ -250,6 +250,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
             }
@@ -263,8 +265,8 @@ namespace Zaldetor.DataAccess.Entity
         public Ministry RevParentChildMap_InsertBulk(Ministry cMinistry, DataTable datatable)
         {
             Ministry oMinistry = new Ministry();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                 con = new SqlConnection(Constants.Conn);
@@ -303,6 +305,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
             }
@@ -315,8 +319,8 @@ namespace Zaldetor.DataAccess.Entity
         public Ministry CategoryDetailsMap_InsertBulk(Ministry cMinistry, DataTable datatable)
         {
             Ministry oMinistry = new Ministry();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                 con = new SqlConnection(Constants.Conn);
@@ -349,6 +353,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 con = null;
                 cmd = null;
             }
