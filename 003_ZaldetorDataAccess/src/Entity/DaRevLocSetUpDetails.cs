@@ -61,8 +61,8 @@ namespace Zaldetor.DataAccess.Entity
             // This is a new object, so ErrId and ErrMsg start at their defaults and hold only what
             // this call sets.
             RevenueLocationSetupDetails cRevenueLocationSetupDetails = new RevenueLocationSetupDetails();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                 // A new connection always starts Closed, so the state check further down always
@@ -154,6 +154,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 // Setting these to null only drops the local references.
                 con = null; cmd = null;
             }
@@ -167,8 +169,8 @@ namespace Zaldetor.DataAccess.Entity
         public RevenueLocationSetupDetails RevenueLocationSetupDetails_RevisedInsertBulk(RevSetUpDescp revdesc, RevCatTypeSetup revcatype, DataTable datatable)
         {
             RevenueLocationSetupDetails cRevenueLocationSetupDetails = new RevenueLocationSetupDetails();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                 con = new SqlConnection(Utils.Constants.Conn);
@@ -255,6 +257,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 con = null; cmd = null;
             }
             return cRevenueLocationSetupDetails;
@@ -268,8 +272,8 @@ namespace Zaldetor.DataAccess.Entity
         public RevenueLocationSetupDetails RevenueLocationSetupDetails_RevisedInsertBulkNew(RevSetUpDescp revdesc, RevCatTypeSetup revcatype, DataTable datatable)
         {
             RevenueLocationSetupDetails cRevenueLocationSetupDetails = new RevenueLocationSetupDetails();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                 con = new SqlConnection(Utils.Constants.Conn);
@@ -362,6 +366,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 con = null; cmd = null;
             }
             return cRevenueLocationSetupDetails;
@@ -375,8 +381,8 @@ namespace Zaldetor.DataAccess.Entity
         public RevenueLocationSetupDetails RevenueLocationSetupDetails_RevisedInsertBulkEdit(RevCatTypeSetup revcatype, DataTable datatable)
         {
             RevenueLocationSetupDetails cRevenueLocationSetupDetails = new RevenueLocationSetupDetails();
-            SqlConnection con;
-            SqlCommand cmd;
+            SqlConnection con = null;
+            SqlCommand cmd = null;
             try
             {
                 con = new SqlConnection(Utils.Constants.Conn);
@@ -422,6 +428,8 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cmd != null) cmd.Dispose();
+                if (con != null) con.Dispose();
                 con = null; cmd = null;
             }
             return cRevenueLocationSetupDetails;
