@@ -60,8 +60,6 @@ namespace Zaldetor.DataAccess.Entity
                 // these reads must stay after execution.
                 cRevSetUpDescp.ErrId = GetOutParameterValues<int>("ErrID");
                 cRevSetUpDescp.ErrMsg = GetOutParameterValues<string>("ErrMsg");
-
-                Db.ExecuteNonQuery(DbCmd);
             }
             catch (Exception ex)
             {
