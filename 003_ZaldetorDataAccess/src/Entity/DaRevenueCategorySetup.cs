@@ -22,7 +22,7 @@ namespace Zaldetor.DataAccess.Entity
         public RevenueCategorySetup RevenueCategorySetup_BulkInsert(RevenueCategorySetup cRevenueCategorySetup, DataTable datatable)
         {
             RevenueCategorySetup result = new RevenueCategorySetup();
-            SqlConnection cnn;
+            SqlConnection cnn = null;
             SqlCommand cmd;
             try
             {
@@ -76,6 +76,10 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cnn != null)
+                {
+                    cnn.Dispose();
+                }
                 cnn = null;
                 cmd = null;
             }
@@ -89,7 +93,7 @@ namespace Zaldetor.DataAccess.Entity
         public RevenueCategorySetup RevenueCategorySetup_BulkInsertMoreSubCat(RevenueCategorySetup cRevenueCategorySetup, DataTable datatable)
         {
             RevenueCategorySetup result = new RevenueCategorySetup();
-            SqlConnection cnn;
+            SqlConnection cnn = null;
             SqlCommand cmd;
             try
             {
@@ -123,6 +127,10 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cnn != null)
+                {
+                    cnn.Dispose();
+                }
                 cnn = null;
                 cmd = null;
             }
@@ -136,7 +144,7 @@ namespace Zaldetor.DataAccess.Entity
         public RevenueCategorySetup RevenueCategorySetup_SingleInsert(RevenueCategorySetup cRevenueCategorySetup)
         {
             RevenueCategorySetup result = new RevenueCategorySetup();
-            SqlConnection cnn;
+            SqlConnection cnn = null;
             SqlCommand cmd;
             try
             {
@@ -174,6 +182,10 @@ namespace Zaldetor.DataAccess.Entity
             }
             finally
             {
+                if (cnn != null)
+                {
+                    cnn.Dispose();
+                }
                 cnn = null;
                 cmd = null;
             }
