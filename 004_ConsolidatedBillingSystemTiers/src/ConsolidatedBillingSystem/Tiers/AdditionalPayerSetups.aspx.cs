@@ -75,7 +75,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
 
             var qtbase = Convert.ToString(Session["QuantityBase"]);
-            if (qtbase != Global.Configs.QuantityBase && Session["QuantityBase"].ToString() != Global.Configs.QuantityBase)
+            if (qtbase != Global.Configs.QuantityBase && Convert.ToString(Session["QuantityBase"]) != Global.Configs.QuantityBase)
             {
                 PanelQuantity.Visible = false;
             }
@@ -404,6 +404,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     amtlist.Add(new ListItem(v.Amount.ToString(CultureInfo.InvariantCulture), v.RevLocID.ToString()));
                 }
+                return amtlist;
             }
             else
             {
@@ -1827,6 +1828,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         var givenAmount = (string)row["Amount"].ToString();
 
                         messageClass = DoFinalDataBaseCheckUpdated(givenRevenueID, givenCategoryID, givenCategTypeID, givenLocationID, givenRevdespID, givenRevlocId, givenAmount);
+                        if (messageClass.StatusId != 1) break;
                     }
                     if (!messageClass.IsSuccessful)
                     {
