@@ -239,6 +239,7 @@ namespace ConsolidatedBillingSystem.Tiers
                                 Session["Gudresponsemessage"] = result1.ErrMsg;
                                 result.StatusId = 1;
                                 result.StatusMessage = result1.ErrMsg;
+                                continue;
                             }
                         }
                     }
@@ -252,6 +253,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     LblMsg.Visible = true;
                     ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupBad();", true);
                     lblBadMessage.Text = result1.ErrMsg;
+                    Session["Badresponsemessage"] = result1.ErrMsg;
                     result.StatusId = -1;
                     result.StatusMessage = result1.ErrMsg;  
                 }
@@ -283,6 +285,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 Response.Redirect("~/Issues");
             }
 
+            if (result.StatusId == -1) return result;
             result.StatusId = 1;
             result.StatusMessage = LblMsg.Text;
             ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupGud();", true);
@@ -553,7 +556,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         LblMsg.Visible = true;
                         ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupBad();", true);
                         lblBadMessage.Text = LblMsg.Text;
-                        Session["Badresponsemessage"] = result1.ErrMsg;
+                        Session["Badresponsemessage"] = result1?.ErrMsg;
                         return result;
                     }
 
