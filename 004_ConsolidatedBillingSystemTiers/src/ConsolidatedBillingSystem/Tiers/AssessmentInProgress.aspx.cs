@@ -228,9 +228,12 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 rptpayapayledger.DataSource = ds;
                 rptpayapayledger.DataBind();
+                LblMsg.Text = string.Empty;
             }
             else
             {
+                rptpayapayledger.DataSource = ds;
+                rptpayapayledger.DataBind();
                 var message = "No Record Found";
                 LblMsg.Text = message;
             }
