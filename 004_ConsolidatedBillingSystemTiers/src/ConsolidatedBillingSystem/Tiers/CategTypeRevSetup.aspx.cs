@@ -840,6 +840,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         Ddlcatname.SelectedValue = dt.Rows[0]["RevenueID"].ToString();
                         Ddlcatname.Enabled = false;
                         Session["DbCategoryID"] = dt.Rows[0]["CategoryID"].ToString();
+                        Session["DbCategTypeID"] = y.ToString();
 
                         // The row is looked up by CategTypeID inside the result set, because the
                         // procedure is queried by revenue and returns every sub-category under it.
@@ -948,8 +949,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 var sqlComm = new SqlCommand("[ResetApprdPayerAsstForPush]", DbConnection.Con) { CommandType = CommandType.StoredProcedure };
                 sqlComm.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(Session["InstitutionCode"]));
                 sqlComm.Parameters.AddWithValue("@CategoryID", Session["DbCategoryID"].ToString());
-                // Session["DbCategTypeID"] is set only by the sub-category edit command in the
-                // nested details repeater. Both this call and the one above need their session
+                // Session["DbCategTypeID"] is set by the sub-category edit commands in the main
+                // and nested details repeaters. Both this call and the one above need their session
                 // values, because ToString on a missing session entry throws and the failure ends
                 // up in the catch below.
                 sqlComm.Parameters.AddWithValue("@CategTypeID", Session["DbCategTypeID"].ToString());                
@@ -1062,7 +1063,7 @@ namespace ConsolidatedBillingSystem.Tiers
             else
             {
                 ClientScript.RegisterStartupScript(GetType(), "alert", "ShowPopupBad();", true);
-                lblBadMessage.Text = Session["UpdateBadReturnMsg"].ToString();
+                lblBadMessage.Text = Convert.ToString(Session["UpdateBadReturnMsg"]);
             }
            
         }
@@ -1339,7 +1340,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         BtnUpdateCategory.Visible = false;
                         Ddlcatname.SelectedValue = dt.Rows[0]["RevenueID"].ToString();
                         Session["DbCategoryID"] = dt.Rows[0]["CategoryID"].ToString();
-                        // This is the only place that sets Session["DbCategTypeID"], which
+                        // This sets Session["DbCategTypeID"], which
                         // ResetApprdPayaAssForPush requires after an edit.
                         Session["DbCategTypeID"] = dt.Rows[0]["CategTypeID"].ToString();
                        
