@@ -27,14 +27,16 @@ namespace ConsolidatedBillingSystem.Tiers
                 // ObjectToString is applied to the result of Convert.ToString, so whatever it
                 // returns for an empty string decides whether the redirect below runs.
                 lbl_InstitutionCode.Text = SessionNullChecker.ObjectToString(Convert.ToString(Session["InstitutionCode"]));
-                BindTaxYearOnline();
-                LblMsg.Visible = false;
             }
-            // The redirect only happens when the label text is null; an empty string does not
-            // trigger it.
-            if (lbl_InstitutionCode.Text == null)
+            // The redirect happens when the label text is null or empty.
+            if (string.IsNullOrEmpty(lbl_InstitutionCode.Text))
             {
                 Response.Redirect("~/Start");
+            }
+            if (!IsPostBack)
+            {
+                BindTaxYearOnline();
+                LblMsg.Visible = false;
             }
         }
         private void BindTaxYearOnline()
