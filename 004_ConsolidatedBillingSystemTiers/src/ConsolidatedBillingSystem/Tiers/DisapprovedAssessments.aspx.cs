@@ -18,9 +18,9 @@ namespace ConsolidatedBillingSystem.Tiers
                     lblCmbsServiceUrl.Text = SessionNullChecker.ObjectToString(Convert.ToString(Session["InstitutionCode"]));
                 }
 
-                // The label is null only if ObjectToString returns null; it is then replaced by
-                // the service URL regardless.
-                if (lblCmbsServiceUrl.Text == null)
+                // The label is null or empty when the session has no institution code; the page
+                // then redirects to the start page.
+                if (string.IsNullOrEmpty(lblCmbsServiceUrl.Text))
                 {
                     Response.Redirect("~/Start");
                 }
