@@ -140,6 +140,7 @@ namespace ConsolidatedBillingSystem.Tiers
                schemaName: "dbo", tableName: "Logs"
                , autoCreateSqlTable: false).CreateLogger();
             log.Information("Method:QuerryReturnStatus; Page:GenerateHarmOverride; Selected PayerUtins to be approve - " + data);
+            log.Dispose();
 
             foreach (string payer in selectedPayers)
             {
@@ -165,6 +166,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         schemaName: "dbo", tableName: "Logs"
                         , autoCreateSqlTable: false).CreateLogger();
                     serviceLog.Information("Method:QuerryReturnStatus; Page:GenerateHarmOverride; Record from service - " + filterstatuss);
+                    serviceLog.Dispose();
 
                     // First() throws on an empty result list; the catch below turns that into
                     // StatusId -1, a Fatal log entry and a redirect to the issues page.
@@ -183,8 +185,8 @@ namespace ConsolidatedBillingSystem.Tiers
                         // GenerateHarRefOnlineUpdate reads the payer id from this session key, so
                         // it must be set before GetAssessment is called.
                         Session["lblHarmID"] = agentTin;
-                        Session["harmamount"] = Convert.ToDecimal(hfTotalamount.Value);
-                        MessageClass queryReturnstatus = GetAssessment(Convert.ToDecimal(hfTotalamount.Value));
+                        Session["harmamount"] = Convert.ToDecimal(hfTotalamount.Value, CultureInfo.InvariantCulture);
+                        MessageClass queryReturnstatus = GetAssessment(Convert.ToDecimal(hfTotalamount.Value, CultureInfo.InvariantCulture));
 
                         // On success the loop moves on to the next payer. The returned message
                         // always reflects the last approved payer.
@@ -223,6 +225,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         , autoCreateSqlTable: false).CreateLogger();
                     errorLog.Fatal("Method:QuerryReturnStatus; Page:GenerateHarmOverride when trying to insert approve demand notice throw an error - "
                               + messageClass.StatusMessage);
+                    errorLog.Dispose();
 
                     breakout = true;
                 }
