@@ -196,8 +196,7 @@ namespace ConsolidatedBillingSystem.Tiers
         }
 
         /// <summary>
-        /// A count of zero also disables the approve button; a count above zero does not enable it
-        /// again.
+        /// A count of zero also disables the approve button; picking a year enables it again.
         /// </summary>
         private void GrdselectedyearCount(int count)
         {
@@ -270,6 +269,7 @@ namespace ConsolidatedBillingSystem.Tiers
             LblMsg.ForeColor = Color.Red;
             LblMsg.Visible = false;
             var count =payelists.Count;
+            lblgenerate.Enabled = true;
             GrdselectedyearCount(payelists.Count);
 
 
