@@ -17,7 +17,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     lblMerchantCode.Text = SessionNullChecker.ObjectToString(Convert.ToString(Session["InstitutionCode"]));
                 }
 
-                if (lblMerchantCode.Text == null)
+                if (string.IsNullOrEmpty(lblMerchantCode.Text))
                 {
                     Response.Redirect("~/Start");
                 }
