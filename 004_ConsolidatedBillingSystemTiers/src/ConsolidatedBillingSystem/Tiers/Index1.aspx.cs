@@ -303,7 +303,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     var value1 = Convert.ToDecimal((Convert.ToDecimal(lblMinAssRaised.Text) - Convert.ToDecimal(LblPayAmt.Text)).ToString(CultureInfo.InvariantCulture));
                     lblOutstandingPayments.Text = (value1 > 0) ? value1.ToString("N") : "0.00";
 
-                    var value3 = Convert.ToInt64((Convert.ToInt64(lblRawComAssCount.Text) - Convert.ToInt64(lblPayOnAsstCount.Text)).ToString(CultureInfo.InvariantCulture));
+                    var value3 = ParseCount(lblRawComAssCount.Text) - ParseCount(lblPayOnAsstCount.Text);
                     if (value3 > 0)
                     {
                         lblOutstandingPaymentsCount.Text = string.Format("{0:n0}", Convert.ToInt64(value3.ToString()));
@@ -325,7 +325,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     var value1 = Convert.ToDecimal((Convert.ToDecimal(lblMinAssRaised.Text) - Convert.ToDecimal(LblPayAmt.Text)).ToString(CultureInfo.InvariantCulture));
                     lblOutstandingPayments.Text = (value1 > 0) ? value1.ToString("N") : "0.00";
 
-                    var value3 = Convert.ToInt64((Convert.ToInt64(lblRawComAssCount.Text) - Convert.ToInt64(lblPayOnAsstCount.Text)).ToString(CultureInfo.InvariantCulture));
+                    var value3 = ParseCount(lblRawComAssCount.Text) - ParseCount(lblPayOnAsstCount.Text);
                     if (value3 > 0)
                     {
                         lblOutstandingPaymentsCount.Text = string.Format("{0:n0}", Convert.ToInt64(value3.ToString()));
@@ -346,6 +346,12 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 Response.Redirect("~/Issues");
             }
+        }
+
+        private static long ParseCount(string text)
+        {
+            long.TryParse(text, NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out var result);
+            return result;
         }
 
         private void UserLevelId()
