@@ -36,6 +36,12 @@ namespace ConsolidatedBillingSystem.Tiers
                 UserLevelId();
             }
         }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            _con.Dispose();
+            base.OnUnload(e);
+        }
         /// <summary>
         /// Chooses the view by session: users whose HarmonizedStatus matches the configured value
         /// pick a ministry, others see only their own ministry's locations.
