@@ -286,9 +286,14 @@ namespace ConsolidatedBillingSystem.Tiers
                                 };
                                 MappedPayerServices getmappedpayerService = new MappedPayerServices();
 
-                                // The per-agency result is not checked. A failed agency insert
-                                // does not change the returned status.
+                                // A failed agency insert marks the returned status as failed.
                                 var getpaymappedpayer = getmappedpayerService.MappedPayer_InsertOrUpdate(getmap1);
+                                if (getpaymappedpayer == null || getpaymappedpayer.Status != true)
+                                {
+                                    MessageClass.StatusId = -1;
+                                    MessageClass.StatusMessage = getpaymappedpayer?.ErrMsg ?? MessageClass.StatusMessage;
+                                    Session["BadResponseMessage"] = MessageClass.StatusMessage;
+                                }
                             }
 
                             SqlCommand cmd =
@@ -357,9 +362,8 @@ namespace ConsolidatedBillingSystem.Tiers
                             MessageClass.StatusMessage = paymappedpayer.ErrMsg;
                         }
 
-                        // The failure text goes to Session. StatusId keeps its previous value, so
-                        // an earlier payer's success can still make the overall result look
-                        // successful.
+                        // The failure text goes to Session and the status is marked as failed.
+                        MessageClass.StatusId = -1;
                         Session["BadResponseMessage"] = MessageClass.StatusMessage;
                     }
                 }
@@ -497,6 +501,7 @@ namespace ConsolidatedBillingSystem.Tiers
                                 MessageClass.StatusMessage = paymappedpayer.ErrMsg;
                             }
 
+                            MessageClass.StatusId = -1;
                             Session["BadResponseMessage"] = MessageClass.StatusMessage;
                         }
                     }
