@@ -149,6 +149,7 @@ namespace ConsolidatedBillingSystem.Tiers
                                 LblMsg.Text = loginsses.ErrMsg;
                             }
                             LblMsg.Visible = true;
+                            return;
                         }
                     }
                     catch (Exception exception)
@@ -161,7 +162,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         return;
                     }
                     // Reached only when verification finished without an exception; the failure
-                    // branch above also falls through to this call.
+                    // branch above returns before this call.
                     Calpassexpiring();
                 }
             }
