@@ -156,10 +156,15 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 var dt = StoreProcedureHandler.SqlSelectDataSet(sqlCommand, Constants.Conn);
                 Console.WriteLine(dt);
-                // An empty result leaves the repeater with its previous rows.
+                // An empty result clears the repeater.
                 if (dt.Tables[0].Rows.Count > 0)
                 {
                     VwRevenueListRepeater.DataSource = dt.Tables[0];
+                    VwRevenueListRepeater.DataBind();
+                }
+                else
+                {
+                    VwRevenueListRepeater.DataSource = null;
                     VwRevenueListRepeater.DataBind();
                 }
 
@@ -397,7 +402,9 @@ namespace ConsolidatedBillingSystem.Tiers
             var revListCnt = 0;
             try
             {
-                var categoryDetailsMapTable = GetCategoryDetailsMapTable;
+                var categoryDetailsMapTable = new DataTable();
+                categoryDetailsMapTable.Columns.Add(new DataColumn("RevenueId", typeof(int)));
+                categoryDetailsMapTable.Columns.Add(new DataColumn("MinId", typeof(int)));
 
                 foreach (var item in VwRevenueListRepeater.Items)
                 {
@@ -421,6 +428,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                         categoryDetailsMapTable.Rows.Add(drCatDetailsMapTable);
                     }
+                }
                     //Save the parent-child mapping through the Ministry service
                     var ministryService = new MinistryService();
                     var postedMda = ministryService.RevParentChildMap_InsertBulk(ministry, categoryDetailsMapTable);
@@ -444,8 +452,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         BindGridViewExist();
                         return;
                     }
-                }
-                // Reached only if every service call succeeded or the repeater had no items.
+                // Reached only if the service call succeeded.
                 if (revListCnt == 0)
                 {
                     LblMsg.Visible = true;
