@@ -26,7 +26,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 return;
             }
 
-            mClass = BindParentMapMinistry();
+            if (!IsPostBack)
+                mClass = BindParentMapMinistry();
             LbldispalyName.Visible = false;
         }
 
@@ -93,21 +94,26 @@ namespace ConsolidatedBillingSystem.Tiers
                 CommandType = CommandType.StoredProcedure
             };
 
-            command.Parameters.AddWithValue("@RevParMapID", Convert.ToInt32(SelectedMinistryID));
+            int ministryId, revMinId;
+            if (!int.TryParse(SelectedMinistryID, out ministryId) || !int.TryParse(SelectedRevMinID, out revMinId))
+                return;
+
+            command.Parameters.AddWithValue("@RevParMapID", ministryId);
             var theDataTable = DbUtils.SqlSelect(command);
 
-            Session["MdaSelectedValue"] = Convert.ToInt32(SelectedRevMinID);
-            Session["RevenueSelectedValue"] = Convert.ToInt32(SelectedMinistryID);
+            Session["MdaSelectedValue"] = revMinId;
+            Session["RevenueSelectedValue"] = ministryId;
 
             if (theDataTable.Rows.Count > 0)
             {
                 rptBindRevenueListRepeater.DataSource = theDataTable;
                 rptBindRevenueListRepeater.DataBind();
 
+                DdlRevName.Items.Clear();
                 BindParentMapMinistry();
 
                 Ddlmda.SelectedValue = Convert.ToInt32(Session["MdaSelectedValue"]).ToString();
-                BindParentMapRevenue(Convert.ToInt32(SelectedRevMinID));
+                DdlRevName.Items.AddRange(BindParentMapRevenue(revMinId).ToArray());
                 LbldispalyName.Visible = true;
             }
         }
