@@ -59,7 +59,7 @@ namespace ConsolidatedBillingSystem.Tiers
         }
         /// <summary>
         /// Lists payers of any institution that have no mapping row for the session ministry in
-        /// their own institution; rows with a null AgentName are left out.
+        /// the session institution; rows with a null AgentName are left out.
         /// </summary>
         public void LoadPayers()
         {
@@ -67,13 +67,13 @@ namespace ConsolidatedBillingSystem.Tiers
             const string strQuery = @"SELECT  DISTINCT Payer.AgentID, ltrim(Payer.AgentName) as AgentName, Payer.InstitutionCode, Payer.AgentUTIN, Payer.PresentAddress, Payer.PhoneNO, Payer.Coybustypecode, Payer.LgaID, Payer.Email
 FROM    dbo.Payer
         LEFT JOIN dbo.MappedPayer ON MappedPayer.AgentUTIN = Payer.AgentUTIN
-                                     AND MappedPayer.InstitutionCode = Payer.InstitutionCode
+                                     AND MappedPayer.InstitutionCode = {1}
                                      AND MinID = {0}
 WHERE   MappedPayaID IS NULL AND  Payer.AgentName IS NOT NULL ORDER BY AgentName ASC;";
 
             // The ministry is placed into the SQL through Convert.ToInt32, so only a number is
             // written; a missing MinID becomes 0.
-            var strQuery1 = string.Format(strQuery, Convert.ToInt32(Session["MinID"]));
+            var strQuery1 = string.Format(strQuery, Convert.ToInt32(Session["MinID"]), Convert.ToInt32(Session["InstitutionCode"]));
 
             var cmd = new SqlCommand(strQuery1);
             var dt = GetData(cmd);
