@@ -186,6 +186,8 @@ namespace ConsolidatedBillingSystem.Tiers
         {
            var messageClass = new MessageClass();
             
+            try
+            {
              // There is one stored-procedure call per expected ministry row. Each row's good or
              // fail label shows whether that ministry has an assessment for the payer and year.
              foreach (RepeaterItem item in VwExpectedMinsAsst.Items)
@@ -247,6 +249,14 @@ namespace ConsolidatedBillingSystem.Tiers
                     messageClass.StatusId = -1;
                 }
          }
+            }
+            finally
+            {
+                if (_con.State == System.Data.ConnectionState.Open)
+                {
+                    _con.Close();
+                }
+            }
             
             return messageClass;
         }
