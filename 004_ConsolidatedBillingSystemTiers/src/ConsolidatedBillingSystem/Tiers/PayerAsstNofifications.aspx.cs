@@ -34,9 +34,9 @@ namespace ConsolidatedBillingSystem.Tiers
                 string Minid= Convert.ToString(Session["MinID"]);
                 string Ministryid = Convert.ToString(Session["MinistryCode"]);
                 string harmonizeMda = Global.Configs.HarmonizedName;
-                // This line throws when the session has no HarmonizedStatus, because ToString is
-                // called directly on the session value.
-                string harmonizestatus = Session["HarmonizedStatus"].ToString();
+                // This line gives null when the session has no HarmonizedStatus, and
+                // Convert.ToBoolean treats null as false.
+                string harmonizestatus = Session["HarmonizedStatus"]?.ToString();
                 string cmminstatus = Global.Configs.HarmonizedStatus;
                 // A session without an institution code cannot scope any query, so the user is
                 // sent away before any data is bound.
