@@ -173,8 +173,8 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 DataTable dt1 = DbUtils.SqlSelect(cmd);
                 Console.WriteLine(dt1);
-                // On an empty result the repeater is left unbound, so rows from an earlier binding
-                // stay in view state and show next to the message.
+                // On an empty result the repeater is cleared, so rows from an earlier binding do
+                // not show next to the message.
                 if (dt1.Rows.Count > 0)
                 {
                     rptpayapayledger.DataSource = dt1;
@@ -182,6 +182,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 }
                 else
                 {
+                    rptpayapayledger.DataSource = null;
+                    rptpayapayledger.DataBind();
                     string msg = "No Record Found";
                     LblMsg.Text = msg;
                 }
@@ -207,9 +209,12 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     rptpayapayledger.DataSource = dt1;
                     rptpayapayledger.DataBind();
+                    LblMsg.Text = string.Empty;
                 }
                 else
                 {
+                    rptpayapayledger.DataSource = null;
+                    rptpayapayledger.DataBind();
                     string msg = "No Record Found";
                     LblMsg.Text = msg;
                 }
