@@ -398,7 +398,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         var TAssPercent = item.FindControl("LblTAssPercent") as Label;
                         var gudStatus = (Label)item.FindControl("lblGudStatus");
                         var failStatus = (Label)item.FindControl("lblFailStatus");
-                        if (totalAssAmtLbl != null && LblAssAmt.Text != null)
+                        if (totalAssAmtLbl != null && LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                         {
                             var tcalculate = ((Convert.ToDecimal(totalAssAmtLbl.Text) / Convert.ToDecimal(LblAssAmt.Text)) * 100);
                             if (TAssPercent != null)
@@ -434,6 +434,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     VwSumHarmonizedRepeater.DataSource = null;
                     VwSumHarmonizedRepeater.DataBind();
+                    LblAssAmt.Text = string.Empty;
+                    LblPayAmt.Text = string.Empty;
                 }
 
             }
@@ -502,7 +504,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         var TAssPercent = item.FindControl("LblTAssPercent") as Label;
                         var gudStatus = (Label)item.FindControl("lblGudStatus");
                         var failStatus = (Label)item.FindControl("lblFailStatus");
-                        if (totalAssAmtLbl != null && LblAssAmt.Text != null)
+                        if (totalAssAmtLbl != null && LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                         {
                             var tcalculate = ((Convert.ToDecimal(totalAssAmtLbl.Text) / Convert.ToDecimal(LblAssAmt.Text)) * 100);
                             if (TAssPercent != null)
@@ -538,6 +540,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     VwSumHarmonizedRepeater.DataSource = null;
                     VwSumHarmonizedRepeater.DataBind();
+                    LblAssAmt.Text = string.Empty;
+                    LblPayAmt.Text = string.Empty;
                 }
 
             }
