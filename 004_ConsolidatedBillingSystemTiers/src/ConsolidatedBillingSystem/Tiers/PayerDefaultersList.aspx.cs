@@ -180,7 +180,10 @@ namespace ConsolidatedBillingSystem.Tiers
 
             try
             {
-                if ((AssdetailsLists()?.Count ?? 0) <= 0) return null;
+                var rows = AssdetailsLists();
+                if ((rows?.Count ?? 0) <= 0) return null;
+                Records.Clear();
+                Records.AddRange(rows);
                 
                 var users = new List<List<string>>();
                 foreach (var item in Records)
@@ -240,6 +243,8 @@ namespace ConsolidatedBillingSystem.Tiers
             try
             {                
                 if (tr.Count <= 0) return null;
+                Records.Clear();
+                Records.AddRange(tr);
                 var users = new List<List<string>>();
                 foreach (var item in tr)
                 {
@@ -352,7 +357,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         // Rows whose template has no lbltotalAssAmt label keep their percent label
                         // unchanged.
                         if (lblRemailAmt != null)
-                            if (LblAssAmt.Text != null)
+                            if (LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                             {
                                 // Row share of the grand total, as a percentage: a row showing 250
                                 // against a total label of "1,000.00" gives 250 / 1000 * 100 =
@@ -484,7 +489,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                         var lblRemailAmt = item.FindControl("lbltotalAssAmt") as Label;
                         if (lblRemailAmt != null)
-                            if (LblAssAmt.Text != null)
+                            if (LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                             {
                                 var lbfFans = Convert.ToDecimal(lblRemailAmt.Text) / Convert.ToDecimal(LblAssAmt.Text) * 100;
 
@@ -515,6 +520,8 @@ namespace ConsolidatedBillingSystem.Tiers
 
                 this.VwSumHarmonizedRepeater.DataSource = null;
                 this.VwSumHarmonizedRepeater.DataBind();
+                LblAssAmt.Text = string.Empty;
+                LblPayAmt.Text = string.Empty;
 
             }
             catch (Exception ex)
