@@ -137,9 +137,9 @@ namespace ConsolidatedBillingSystem.Tiers
                         // The share is worked out from formatted label text. For example, a row
                         // showing "250.00" against a total of "1,000.00" gives 25.00.
                         // Convert.ToDecimal reads the group separators using the current culture,
-                        // so both sides must be formatted in the same culture. A zero total throws
-                        // DivideByZeroException, which leads to the Issues page.
-                        if (lblTotalLiab != null && LblAssAmt.Text != null)
+                        // so both sides must be formatted in the same culture. A zero total leaves
+                        // the share unset.
+                        if (lblTotalLiab != null && LblAssAmt.Text != null && totalLiability != 0)
                         {
                             var percentage = Convert.ToDecimal(lblTotalLiab.Text) / Convert.ToDecimal(LblAssAmt.Text) * 100;
                             if (lblTotalPercent != null) lblTotalPercent.Text = percentage.ToString("N2");
@@ -168,9 +168,12 @@ namespace ConsolidatedBillingSystem.Tiers
                 else
                 {
                     // Binding to null clears the rows left from an earlier year. The summary
-                    // labels are not reset here.
+                    // labels are cleared as well.
                     VwSumHarmonizedRepeater.DataSource = null;
                     VwSumHarmonizedRepeater.DataBind();
+                    LblAssAmt.Text = string.Empty;
+                    LblPayAmt.Text = string.Empty;
+                    LblTotalUnpaid.Text = string.Empty;
                 }
 
             }
@@ -228,7 +231,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         var lblBalItem = ri.FindControl("Lblbalanceamt") as Label;
                         var lblGoodstate = (Label)ri.FindControl("lblGudStatus");
                         var lblFailureState = (Label)ri.FindControl("lblFailStatus");
-                        if (lblTotalLiab != null && LblAssAmt.Text != null)
+                        if (lblTotalLiab != null && LblAssAmt.Text != null && totalLiability != 0)
                         {
                             var percentage = Convert.ToDecimal(lblTotalLiab.Text) / Convert.ToDecimal(LblAssAmt.Text) * 100;
                             if (lblTotalPercent != null) lblTotalPercent.Text = percentage.ToString("N2");
@@ -255,6 +258,9 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     VwSumHarmonizedRepeater.DataSource = null;
                     VwSumHarmonizedRepeater.DataBind();
+                    LblAssAmt.Text = string.Empty;
+                    LblPayAmt.Text = string.Empty;
+                    LblTotalUnpaid.Text = string.Empty;
                 }
 
             }
