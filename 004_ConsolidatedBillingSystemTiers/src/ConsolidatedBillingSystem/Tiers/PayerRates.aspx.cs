@@ -252,8 +252,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 var cmd = new SqlCommand("[usp_BindPayerRateList]") { CommandType = CommandType.StoredProcedure };
                 // In harmonized mode the list is filtered by both payer and the ministry chosen in
-                // DdlHarministry. When the "all ministries" box is ticked, this still reads
-                // whatever the ministry dropdown currently holds.
+                // DdlHarministry. This reads whatever the ministry dropdown currently holds.
                 cmd.Parameters.AddWithValue("@AgentID", Convert.ToInt64(DdlPayerName.SelectedValue));
                 cmd.Parameters.AddWithValue("@MinID", Convert.ToInt32(DdlHarministry.SelectedValue));
                 cmd.Parameters.AddWithValue("@InstitutionCode", Convert.ToString(Session["InstitutionCode"]));
@@ -341,15 +340,15 @@ namespace ConsolidatedBillingSystem.Tiers
         {
             if (ChbAllMinis.Checked)
             {
-                // The rate list is bound before the ministry dropdown is rebuilt, so it uses the
-                // ministry that was selected before the rebind.
-                BindHarmPayaRateListGen();
-                DdlHarministry.Enabled = false;
-
                 // Rebinding reloads the ministries and puts the placeholder back at index 0. Items
                 // are inserted again on each rebind, so AppendDataBoundItems on the markup would
                 // duplicate them.
                 BindHarmMinsitry();
+                DdlHarministry.Enabled = false;
+
+                // The rate list is bound after the ministry dropdown is rebuilt, so it uses the
+                // placeholder ministry and no payer filter.
+                BindHarmPayaRateList();
             }
             else
             {
