@@ -415,7 +415,7 @@ namespace ConsolidatedBillingSystem.Tiers
                             ApprovalId = Convert.ToInt32(Session["UserID"]),
                             ApprovalBy = Convert.ToString(Session["UserName"]),
                             ModuleId = Convert.ToInt32(LlbModuleID.Text),
-                            DisapproveComment = Convert.ToString(Session["disapprovetext"]),
+                            DisapproveComment = disReason.Text,
                             
                             RecordStatus = Convert.ToString(recordStatus),
                             RevLocId = Convert.ToInt32(revLocId)
