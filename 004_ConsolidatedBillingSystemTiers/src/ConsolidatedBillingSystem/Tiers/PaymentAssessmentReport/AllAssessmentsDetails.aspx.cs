@@ -112,7 +112,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                 var outstanding =
                     httpWrapper.GetRemoteService<List<HarmonizedDl>>("api/DisplayAllAssessmentDetailsByMinistry/" + Institutioncode + "/" + taxYear + "/" + ministryCode, null);
 
-                string ministryName = outstanding.First().MinName;
+                string ministryName = outstanding.FirstOrDefault()?.MinName;
                 string PaymentSelected = Convert.ToString(Session["lblDdlTaxYear"]);
 
                 decimal lb = outstanding.Sum(hc => hc.OutStandingLiabilities);
