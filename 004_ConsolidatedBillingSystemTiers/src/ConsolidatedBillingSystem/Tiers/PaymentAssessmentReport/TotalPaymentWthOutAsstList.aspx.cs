@@ -135,7 +135,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
 
         /// <summary>
         /// The ministry-only variant: it counts only rows whose AgencyCode equals the session
-        /// ministry code, but the repeater still shows all returned rows.
+        /// ministry code, and the repeater shows only those rows.
         /// </summary>
         public string TotalMdaPaymentInCollection()
         {
@@ -169,7 +169,9 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                         .Where(x => x.AgencyCode == SessionNullChecker.ObjectToString(mincoder))
                         .Count();
                     var countofMdaNo = countofPyAmt;
-                    VwSumHarmonizedRepeater.DataSource = result.RecordResponseObject;
+                    VwSumHarmonizedRepeater.DataSource = result.RecordResponseObject
+                        .Where(x => x.AgencyCode == SessionNullChecker.ObjectToString(mincoder))
+                        .ToList();
                     VwSumHarmonizedRepeater.DataBind();
                     LblAmtCount.Text = string.Format("{0:n0}", Convert.ToInt32(countofMdaNo));
                     LblPayAmt.Text = sumofPayAmt > 0 ? sumofPayAmt.ToString("N") : "0.00";
