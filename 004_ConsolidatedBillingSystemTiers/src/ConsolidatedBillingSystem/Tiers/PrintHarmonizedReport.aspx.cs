@@ -328,6 +328,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 var instcod = Convert.ToString(cUsersInformation.InstitutionCode);
                 var hid= Convert.ToInt32(cUsersInformation.HarmId);
                 var currentSession = HttpContext.Current.Session;
+                var sessionInstcod = currentSession == null ? null : Convert.ToString(currentSession["InstitutionCode"]);
+                if (string.IsNullOrEmpty(sessionInstcod) || sessionInstcod != instcod) return;
             BackgroundJob.Enqueue(() => new ServiceScheduler().SetPrintedValueOnline(instcod,hid));
 
             }
