@@ -58,7 +58,7 @@ namespace ConsolidatedBillingSystem.Tiers
             var hackquatity = Convert.ToString(Session["QuantityBase"]);
             if (hackquatity != Global.Configs.QuantityBase)
             {
-                if (Session["QuantityBase"].ToString() != Global.Configs.QuantityBase) PanelQuantity.Visible = false;
+                if (hackquatity != Global.Configs.QuantityBase) PanelQuantity.Visible = false;
             }
             else
             {
@@ -573,17 +573,6 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     _retArrayList.Add(new ListItem(x.Amount.ToString(CultureInfo.InvariantCulture), x.RevLocID.ToString()));
                 }
-
-                foreach (DataRow row in dt.Rows)
-                {
-                    AssPayerAjaxParameter _col = new AssPayerAjaxParameter
-                    {
-                        RevLocID = Convert.ToInt32(row["RevLocID"].ToString()),
-                        Amount = Convert.ToDecimal(row["Amount"].ToString())
-                    };
-
-                    _retArrayList.Add(_col);
-                }
             }
             catch (Exception ex)
             {
@@ -802,12 +791,12 @@ namespace ConsolidatedBillingSystem.Tiers
                 if (TxtQty.Text == "")
                 {
                     int _defaultQtyVal = 1;
-                    var output = Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(_defaultQtyVal);
+                    var output = Convert.ToDecimal(DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value) * Convert.ToInt32(_defaultQtyVal);
                     LblAmtbyQuatity.Text = output.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    var output = Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(TxtQty.Text);
+                    var output = Convert.ToDecimal(DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value) * Convert.ToInt32(TxtQty.Text);
                     LblAmtbyQuatity.Text = output.ToString(CultureInfo.InvariantCulture);
                 }
             }
@@ -1130,7 +1119,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                     if (Convert.ToInt32(quantity) > 1)
                     {
-                        var amtMultipleTotal = Convert.ToInt32(HfAmtbyQuatity.Value) * selectedRevisedYearCount;
+                        var amtMultipleTotal = Convert.ToDecimal(HfAmtbyQuatity.Value) * selectedRevisedYearCount;
 
                         HfAmtbyQuatity.Value = Convert.ToString(amtMultipleTotal);
 
@@ -1987,6 +1976,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     {
                         var combinedRelocIds = rows["RevLocID"].ToString();
                         output = DoFinalDataBaseCheck(combinedRelocIds);
+                        if (output.StatusId != 1) break;
                     }
 
                     if (output.IsSuccessful && output.StatusId == 1)
