@@ -75,29 +75,37 @@ namespace ConsolidatedBillingSystem.Tiers
                 con.Open();
             }
 
-            var host = GetDomainNameFromRequest(Request);
-            if (string.IsNullOrWhiteSpace(host))
+            try
             {
-                return;
-            }
+                var host = GetDomainNameFromRequest(Request);
+                if (string.IsNullOrWhiteSpace(host))
+                {
+                    return;
+                }
 
-            cmd = new SqlCommand("usp_StateUrl_Compare", con)
-            {
-                CommandType = CommandType.StoredProcedure
-            };
-            cmd.Parameters.Add("@StateUrlName", SqlDbType.VarChar).Value = host;
-            var rdr = cmd.ExecuteReader();
-            rdr.Read();
-            if (rdr.HasRows)
-            {
-                LblgeturlInstcode.Text = rdr["InstitutionCode"].ToString();
-                PlaceHolderState.Visible = false;
+                cmd = new SqlCommand("usp_StateUrl_Compare", con)
+                {
+                    CommandType = CommandType.StoredProcedure
+                };
+                cmd.Parameters.Add("@StateUrlName", SqlDbType.VarChar).Value = host;
+                using (var rdr = cmd.ExecuteReader())
+                {
+                    rdr.Read();
+                    if (rdr.HasRows)
+                    {
+                        LblgeturlInstcode.Text = rdr["InstitutionCode"].ToString();
+                        PlaceHolderState.Visible = false;
+                    }
+                    else
+                    {
+                        PlaceHolderState.Visible = true;
+                    }
+                }
             }
-            else
+            finally
             {
-                PlaceHolderState.Visible = true;
+                con.Close();
             }
-            con.Close();
         }
         //////////////Bind Institution Mininistries///////////////////////////
         private void BindData()
@@ -132,13 +140,23 @@ namespace ConsolidatedBillingSystem.Tiers
             }
 
             var placeHolderState = PlaceHolderState;
-            if (placeHolderState.Visible)
+            try
             {
-                SendRecoverEmailVisible();
+                if (placeHolderState.Visible)
+                {
+                    SendRecoverEmailVisible();
+                }
+                else
+                {
+                    SendRecoverEmailNotVisible();
+                }
             }
-            else
+            finally
             {
-                SendRecoverEmailNotVisible();
+                if (_con.State == ConnectionState.Open)
+                {
+                    _con.Close();
+                }
             }
 
         }
