@@ -118,6 +118,7 @@ namespace ConsolidatedBillingSystem.Tiers
             UnsuccessfulMessage(res.StatusMessage);
             Session["BadMsg"] = res.StatusMessage;
             Session["badstatusid"] = res.StatusId;
+            Session.Remove("gudstatusid");
             Response.Redirect("~/SuccessfulEnrol");
         }
 
@@ -234,7 +235,7 @@ namespace ConsolidatedBillingSystem.Tiers
             string serviceURL1 = "reg/api/Services/Registrationsinfo";
 
             var stateCode = Session["StateID"].ToString();
-            var utin = Session["Payerutin"].ToString();
+            var utin = Convert.ToString(Session["Payerutin"]);
             try
             {
                 var ur = Global.Configs.RegistrationUrl;
