@@ -67,7 +67,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
             
             var quantityBase = Convert.ToString(Session["QuantityBase"]);
-            if (quantityBase == Configs.QuantityBase || Session["QuantityBase"].ToString() == Configs.QuantityBase)
+            if (quantityBase == Configs.QuantityBase || Convert.ToString(Session["QuantityBase"]) == Configs.QuantityBase)
             {
                 PanelQuantity.Visible = true;
             }else
@@ -235,6 +235,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         response.StatusId = -1;
                     }
                     conn.Close();
+                    _con.Close();
                     return response;
                 }
             }
@@ -391,14 +392,6 @@ namespace ConsolidatedBillingSystem.Tiers
                 locName.Add(new ListItem(amt.Amount.ToString(CultureInfo.InvariantCulture), amt.RevLocID.ToString()));
 
             }
-
-            foreach (DataRow dr in dtbl.Rows)
-            {
-                AssPayerAjaxParameter payerAjax = new AssPayerAjaxParameter();
-                payerAjax.RevLocID = Convert.ToInt32(dr["RevLocID"].ToString());
-                payerAjax.Amount = Convert.ToDecimal(dr["Amount"].ToString());
-                locName.Add(payerAjax);
-            }
             return locName;
         }
 
@@ -518,14 +511,27 @@ namespace ConsolidatedBillingSystem.Tiers
 
         private void AmtMultiplyQtyResults()
         {
+            var amountText = DdlAmount.SelectedItem?.Text ?? HfDdlAmount.Value;
+            if (string.IsNullOrWhiteSpace(amountText))
+            {
+                LblMsg.Text = "Please ensure you've make all necessaries selection";
+                LblMsg.Visible = true;
+                return;
+            }
             if (TxtQty.Text == "")
             {
                 var qt = 1;
-                var qtyresults = Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(qt);
+                var qtyresults = Convert.ToDecimal(amountText) * Convert.ToInt32(qt);
                 LblAmtbyQuatity.Text = qtyresults.ToString(CultureInfo.InvariantCulture);
                 return;
             }
-            var qtyresult = Convert.ToDecimal(DdlAmount.SelectedItem.Text) * Convert.ToInt32(TxtQty.Text);
+            if (!int.TryParse(TxtQty.Text, out var qtyValue))
+            {
+                LblMsg.Text = "Please enter a valid quantity";
+                LblMsg.Visible = true;
+                return;
+            }
+            var qtyresult = Convert.ToDecimal(amountText) * qtyValue;
             LblAmtbyQuatity.Text = qtyresult.ToString(CultureInfo.InvariantCulture);
         }
         #endregion
@@ -808,7 +814,12 @@ namespace ConsolidatedBillingSystem.Tiers
             var mr = long.TryParse(DdlPayer.SelectedValue, out long payerId);
 
             assessRepository.TaxYearId = Convert.ToInt32(LblAssCurYrID.Text);
-            assessRepository.SignatureSettings = Convert.ToInt32(LblSignatureSettings.Text);
+            if (!int.TryParse(LblSignatureSettings.Text, out var signatureId))
+            {
+                response.StatusId = -1;
+                return response;
+            }
+            assessRepository.SignatureSettings = signatureId;
             assessRepository.TaxYear = LblAssCurYr.Text;
             assessRepository.AgentId = payerId;
             assessRepository.AgentUtin = TxtUtin.Text;
