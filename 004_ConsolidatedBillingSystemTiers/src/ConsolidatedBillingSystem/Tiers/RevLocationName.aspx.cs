@@ -115,6 +115,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 }
                 conn.Close();
             }
+            _con.Close();
         }
         /// <summary>
         /// Changing the revenue reloads its locations, hides the add panel and shows the add
