@@ -16,6 +16,10 @@ namespace ConsolidatedBillingSystem.Tiers
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (IsPostBack && string.IsNullOrEmpty(Convert.ToString(Session["InstitutionCode"])))
+            {
+                Response.Redirect("~/AccessDenied");
+            }
             if (!IsPostBack)
             {
                 var minID = Convert.ToString(Session["InstitutionCode"]);
