@@ -22,20 +22,26 @@ namespace ConsolidatedBillingSystem.Tiers
     {
         private readonly SqlConnection _con = new SqlConnection(ConfigurationManager.ConnectionStrings["conStr"].ConnectionString);
 
+        protected override void OnUnload(EventArgs e)
+        {
+            _con.Dispose();
+            base.OnUnload(e);
+        }
+
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            // Both the session check and the first-time binding run only on the first GET;
-            // postbacks rely on view state for the lists.
+            // The session check runs on every request; the first-time binding runs only on the
+            // first GET, and postbacks rely on view state for the lists.
+            // A missing or empty UserName in session sends the visitor to the access-denied
+            // page before any data is loaded.
+            if (string.IsNullOrEmpty(System.Convert.ToString(Session["UserName"])))
+            {
+                Response.Redirect("~/AccessDenied");
+                return;
+            }
             if (!IsPostBack)
             {
-                // A missing or empty UserName in session sends the visitor to the access-denied
-                // page before any data is loaded.
-                if (string.IsNullOrEmpty(System.Convert.ToString(Session["UserName"])))
-                {
-                    Response.Redirect("~/AccessDenied");
-                    return;
-                }
                 if (!IsPostBack)
                 {
                     BindRevenue();
@@ -448,12 +454,14 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 return;
             }
-            var catName = Convert.ToInt32(DdlCatName.SelectedValue);
+            int catName;
+            int.TryParse(DdlCatName.SelectedValue, out catName);
             if (catName > 0)
             {
                 return;
             }
-            Convert.ToInt32(DdlCatType.SelectedValue);
+            int catType;
+            int.TryParse(DdlCatType.SelectedValue, out catType);
         }
 
         public void Checkselcetion1()
