@@ -15,14 +15,14 @@ namespace ConsolidatedBillingSystem.Tiers
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            // Checked on every request, postbacks included.
+            if (string.IsNullOrEmpty(Convert.ToString(Session["UserName"])))
+            {
+                Response.Redirect("~/AccessDenied");
+                return;
+            }
             if (!IsPostBack)
             {
-                // Checked only on the first request; postbacks skip the session test.
-                if (string.IsNullOrEmpty(Convert.ToString(Session["UserName"])))
-                {
-                    Response.Redirect("~/AccessDenied");
-                    return;
-                }
                 // Agencies are bound once; view state keeps them across postbacks.
                 BindMinistry();
                 LblMsg.Visible = false;
@@ -41,8 +41,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 sql.Parameters.AddWithValue("@MinID", Convert.ToInt32(ddlMinId.SelectedValue));
                 DataTable dt = StoreProcedureHandler.SqlSelect(sql, Constants.Conn);
                 Console.WriteLine(dt);
-                // An agency with no payers leaves the old payer list and its enabled state as they
-                // were.
+                // An agency with no payers clears the old payer list and disables it.
                 if (dt.Rows.Count > 0)
                 {
                     DdlPayer.DataSource = dt;
@@ -53,6 +52,11 @@ namespace ConsolidatedBillingSystem.Tiers
                     // chosen.
                     DdlPayer.Items.Insert(0, new ListItem("-- Select Payer Name --", "0"));
                     DdlPayer.Enabled = true;
+                }
+                else
+                {
+                    DdlPayer.Items.Clear();
+                    DdlPayer.Enabled = false;
                 }
             }
             catch (Exception ex)
@@ -187,9 +191,8 @@ namespace ConsolidatedBillingSystem.Tiers
                     string msg = _Message;
                     LblGudMsg.Text = msg;
                     ClientScript.RegisterStartupScript(this.GetType(), "alert", "ShowPopupBad();", true);
-                    // The bad popup shows LblMsg's text, not the procedure's message, which lands
-                    // only in LblGudMsg.
-                    lblBadMessage.Text = LblMsg.Text;
+                    // The bad popup shows the procedure's message.
+                    lblBadMessage.Text = msg;
                     Session["selcetedAssedPayaSession"] = DdlPayer.SelectedValue;
                     return;
                 }
