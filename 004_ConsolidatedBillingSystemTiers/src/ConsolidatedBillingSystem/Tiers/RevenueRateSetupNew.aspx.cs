@@ -72,9 +72,8 @@ namespace ConsolidatedBillingSystem.Tiers
 
         protected void DdlRevName_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // While selcetedRevSession is set, choosing another revenue still shows the remembered
-            // revenue's rows, because DisplayRecordWithSession reads the id from session and not
-            // from the dropdown.
+            // Whether or not selcetedRevSession is set, choosing another revenue shows the rows
+            // of the revenue chosen in the dropdown.
             if ((string.IsNullOrEmpty(Convert.ToString(Session["selcetedRevSession"]))))
             {
 
@@ -85,7 +84,7 @@ namespace ConsolidatedBillingSystem.Tiers
             else
             {
 
-                DisplayRecordWithSession();
+                DisplayRecord();
                 LblMsg.Visible = false;
 
             }
