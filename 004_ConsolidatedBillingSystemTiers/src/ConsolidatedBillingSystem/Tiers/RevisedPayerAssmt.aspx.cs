@@ -529,9 +529,8 @@ namespace ConsolidatedBillingSystem.Tiers
                         // is 1 when rows were found and -1 when there were none.
                         mC = BindPayerAssessSelected();
                         LblMsg.Visible = false;
-                        // Save is shown here even when BindPayerAssessSelected found no rows and
-                        // hid it.
-                        BtnSave.Visible = true;
+                        // Save is shown here only when BindPayerAssessSelected found rows.
+                        BtnSave.Visible = mC.StatusId == 1;
                     }
                 }
             }
