@@ -64,7 +64,11 @@ namespace ConsolidatedBillingSystem.Tiers
             // Stored even when null so later pages can read what was matched.
             Session["geturl"] = hostName;
 
-            if (string.IsNullOrWhiteSpace(hostName)) return;
+            if (string.IsNullOrWhiteSpace(hostName))
+            {
+                con.Close();
+                return;
+            }
             cmd = new SqlCommand("usp_StateUrl_Compare", con)
             {
                 CommandType = System.Data.CommandType.StoredProcedure
@@ -77,12 +81,16 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 var stateId = dr["StateID"].ToString();
                 Session["StateID"] = stateId;
+                dr.Close();
+                con.Close();
                 // On a match, control passes to the gateway post, which ends the response, so
                 // nothing after it runs on that path.
                 CallPersonalReg();
             }
             else
             {
+                dr.Close();
+                con.Close();
                 return;
             }
 
