@@ -297,6 +297,10 @@ namespace
                     $"An Exception Error as occurred in an Application Url ({HttpContext.Current.Request.Url}) with the following details : - {outPut}");
                 isExReg = true;
             }
+            finally
+            {
+                _con.Close();
+            }
 
             if (isExReg)
             {
