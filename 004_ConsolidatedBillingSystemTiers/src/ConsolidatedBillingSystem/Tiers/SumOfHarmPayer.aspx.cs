@@ -66,7 +66,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 var result =
                       serviceWrapper.GetRemoteService<List<HarmonizedDl>>( $"api/DisplayHarmPayabyMinistry/{institutionCode}/{taxYear}/{ministryID}");
 
-                var minName = result.First().MinName;
+                var minName = result.FirstOrDefault()?.MinName;
                 var showAssYear = Convert.ToString(Session["lblDdlTaxYear"]);
 
                 VwSumHarmDetailsRepeat.DataSource = result;
