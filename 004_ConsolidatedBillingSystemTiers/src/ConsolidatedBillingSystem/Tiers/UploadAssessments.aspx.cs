@@ -99,6 +99,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
         protected void Uploaddocs()
         {
+            OleDbConnection con = null;
             try
             {
                 string FilePath;
@@ -135,7 +136,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
 
                 //Create a new Excel Connection
-                var con = new OleDbConnection(ConStr);
+                con = new OleDbConnection(ConStr);
                 con.Open();
                 //Get sheet names from Excel workbook
                 var dbSchema = con.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
@@ -205,6 +206,10 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 Console.WriteLine(ex.Message);
                 BackgroundJob.Enqueue(() => ExceptionLogging.SendErrorTomail(ex, HttpContext.Current.Request.Url.ToString()));
+            }
+            finally
+            {
+                con?.Close();
             }
         }
 
@@ -385,6 +390,8 @@ namespace ConsolidatedBillingSystem.Tiers
                     if (mres == null || !mres.IsSuccessful)
                         throw new Exception("Assessment upload not successful - " + mres?.StatusMessage);
                 }
+                else
+                    throw new Exception("Assessment upload not successful - " + response.StatusCode);
             }
 
 
