@@ -121,6 +121,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 ClientScript.RegisterStartupScript(GetType(),
                 "alert", "alert('" + str + "');", true);
                 // Redirect to default page
+                _con.Close();
                 Response.Redirect("Default.aspx");
             }
             _con.Close();
