@@ -500,6 +500,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     updateData.Parameters.AddWithValue("@AgentUtin", agentUtin.Value);
                     updateData.Parameters.AddWithValue("@PhoneNO", textboxAgentPhone.Text);
                     updateData.Parameters.AddWithValue("@PresentAddress", textboxAdd.Text);
+                    updateData.Parameters.AddWithValue("@Email", textboxAgentEmail.Text);
                     updateData.Parameters.AddWithValue("@ModifiedBy", createdBy);
                     updateData.Parameters.AddWithValue("@InstitutionCode", institutionCode);
                     updateData.Parameters.Add("@ErrMsg", SqlDbType.VarChar, 500);
