@@ -36,7 +36,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 BindTaxYearOnline();
                 LblMsg.Visible = false;
             }
-            if (lbl_InstitutionCode.Text == null)
+            if (string.IsNullOrEmpty(lbl_InstitutionCode.Text))
             {
                 Response.Redirect("~/Start");
             }
