@@ -399,6 +399,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 else
                 {
                     validate("0");
+                    throw new InvalidOperationException(codeName?.ErrMsg ?? "Update failed.");
                 }
             }
             catch (Exception ex)
@@ -409,6 +410,7 @@ namespace ConsolidatedBillingSystem.Tiers
                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Verbose,
                         autoCreateSqlTable: false).CreateLogger();
                 log.Fatal($"Method:UpadtetUserData, Page: ViewHarmonizedUsers - thrown an error - {ex.Message}");
+                throw;
             }
         }
 
@@ -634,6 +636,16 @@ namespace ConsolidatedBillingSystem.Tiers
             try
             {
                 DbConnection.OpenConnection();
+
+                var check = new SqlCommand("SELECT COUNT(*) FROM dbo.UsersInformation WHERE UserID = @UserID AND InstitutionCode = @InstitutionCode", DbConnection.Con);
+                check.Parameters.AddWithValue("@UserID", userid);
+                check.Parameters.AddWithValue("@InstitutionCode", Convert.ToInt32(HttpContext.Current.Session["InstitutionCode"]));
+                if (Convert.ToInt32(check.ExecuteScalar()) == 0)
+                {
+                    DbConnection.CheckConnection();
+                    GetFailResponse();
+                    return;
+                }
 
                 var cmd = new SqlCommand("[usp_UsersInformation_Delete]", DbConnection.Con);
                 cmd.CommandType = CommandType.StoredProcedure;
