@@ -173,6 +173,8 @@ public partial class ViewRevenueRate : System.Web.UI.Page
             xError = true;
         }
 
+        _con.Close();
+
         if (xError)
         {
             Response.Redirect("~/Issues");
@@ -229,6 +231,8 @@ public partial class ViewRevenueRate : System.Web.UI.Page
             ExceptionLogging.SendErrorTomail(ex, System.Web.HttpContext.Current.Request.Url.ToString());
             xError = true;
         }
+
+        _con.Close();
 
         if (xError)
         {
@@ -287,6 +291,8 @@ public partial class ViewRevenueRate : System.Web.UI.Page
             ExceptionLogging.SendErrorTomail(ex, System.Web.HttpContext.Current.Request.Url.ToString());
             xError = true;
         }
+
+        _con.Close();
 
         if (xError)
         {
