@@ -70,6 +70,7 @@ namespace ConsolidatedBillingSystem.Boss
                 var hostUrlName = GetDomainNameFromRequest(Request);
                 if (string.IsNullOrWhiteSpace(hostUrlName))
                 {
+                    conn.Close();
                     return;
                 }
                 cmd = new SqlCommand("usp_StateUrl_Compare", conn)
