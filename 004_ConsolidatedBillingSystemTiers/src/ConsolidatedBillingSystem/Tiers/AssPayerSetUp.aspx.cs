@@ -62,7 +62,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
 
             string qtybasedesignation = Convert.ToString(Session["QuantityBase"]);
-            if (qtybasedesignation != Configs.QuantityBase && Session["QuantityBase"].ToString() != Configs.QuantityBase)
+            if (qtybasedesignation != Configs.QuantityBase && Convert.ToString(Session["QuantityBase"]) != Configs.QuantityBase)
             {
                 PanelQuantity.Visible = false;
             }
@@ -490,16 +490,6 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
 
                     getLocalResults.Add(new ListItem(rco.Amount.ToString(CultureInfo.InvariantCulture), rco.RevLocID.ToString()));
-                }
-
-                foreach (DataRow dr in IGrid.Rows)
-                {
-                    AssPayerAjaxParameter patDetail = new AssPayerAjaxParameter()
-                    {
-                        RevLocID = Convert.ToInt32(dr["RevLocID"].ToString()),
-                        Amount = Convert.ToDecimal(dr["Amount"].ToString())
-                    };
-                    getLocalResults.Add(patDetail);
                 }
             }
             return getLocalResults;
@@ -2068,6 +2058,7 @@ namespace ConsolidatedBillingSystem.Tiers
 
                        statusMessageClass = this.DoFinalDataBaseCheckUpdated(revenueid, cateid, cateTypeid,
                        locationid, revdespid, revlocid, revamnt);
+                       if (statusMessageClass.StatusId != 1) break;
                     }
 
                     if (!statusMessageClass.IsSuccessful)
