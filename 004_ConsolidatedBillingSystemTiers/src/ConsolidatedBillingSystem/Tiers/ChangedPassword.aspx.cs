@@ -81,12 +81,16 @@ namespace ConsolidatedBillingSystem.Tiers
             var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["conStr"].ConnectionString);
 
             // A freshly created connection is always closed, so this always opens. The early
-            // return on an empty domain below leaves it open.
+            // return on an empty domain below closes it first.
             if (conn.State == ConnectionState.Closed) conn.Open();
 
             var getUrl = GetDomainNameFromRequest(Request);
 
-            if (string.IsNullOrWhiteSpace(getUrl)) return;
+            if (string.IsNullOrWhiteSpace(getUrl))
+            {
+                conn.Close();
+                return;
+            }
 
             var cmd = new SqlCommand("usp_StateUrl_Compare", conn) { CommandType = CommandType.StoredProcedure };
             cmd.Parameters.Add("@StateUrlName", SqlDbType.VarChar).Value = getUrl;
