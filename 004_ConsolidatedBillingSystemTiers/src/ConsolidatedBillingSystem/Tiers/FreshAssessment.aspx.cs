@@ -62,9 +62,9 @@ namespace ConsolidatedBillingSystem.Tiers
 
             lbl_InstitutionCode.Text = Convert.ToString(Session["InstitutionCode"]);
 
-            // Convert.ToString never returns null for a missing session value; it gives an empty
-            // string. So this branch is not reached when InstitutionCode is absent.
-            if (lbl_InstitutionCode.Text == null)
+            // Convert.ToString gives an empty string for a missing session value, so the check is
+            // for null or empty.
+            if (string.IsNullOrEmpty(lbl_InstitutionCode.Text))
             {
                 Response.Redirect("~/Issues");
                 return;
