@@ -40,6 +40,12 @@ namespace ConsolidatedBillingSystem.Tiers
             }
         }
 
+        protected override void OnUnload(EventArgs e)
+        {
+            _con.Dispose();
+            base.OnUnload(e);
+        }
+
         protected void DdlRevName_SelectedIndexChanged(object sender, EventArgs e)
         {
             BindGridViewExist();
