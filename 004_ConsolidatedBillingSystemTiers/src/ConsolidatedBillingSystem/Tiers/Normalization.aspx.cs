@@ -37,7 +37,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 else
                 {
                     lbl_InstitutionCode.Text = SessionNullChecker.ObjectToString(Session["InstitutionCode"]);
-                    if (lbl_InstitutionCode.Text == null)
+                    if (string.IsNullOrEmpty(lbl_InstitutionCode.Text))
                     {
                         Response.Redirect("~/Start");
                     }
