@@ -547,7 +547,7 @@ namespace ConsolidatedBillingSystem.Tiers
                                     ApprovalId = Convert.ToInt32(Session["UserID"]),
                                     ApprovalBy = Convert.ToString(Session["UserName"]),
                                     ModuleId = Convert.ToInt32(LlbModuleID.Text),
-                                    DisapproveComment = Convert.ToString(Session["disapprovetext"]),
+                                    DisapproveComment = txtDisapproveReason.Text,
                                     RevdespId = Convert.ToInt32(Session["displayResdespID"].ToString()),
                                     AgentId = Convert.ToInt32(Session["displayAgentId"].ToString()),
                                     MinId = Convert.ToInt32(Session["displayMinID"].ToString())
