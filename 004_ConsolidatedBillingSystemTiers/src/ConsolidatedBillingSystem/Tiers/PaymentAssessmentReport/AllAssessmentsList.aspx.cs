@@ -205,11 +205,10 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                     Label txtTotalAss = item.FindControl("lbltotalAssAmt") as Label;
                     Label lblpercent = item.FindControl("LblTAssPercent") as Label;
 
-                    if (txtTotalAss != null && LblAssAmt.Text != null)
+                    if (txtTotalAss != null && LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                     {
                         // Both values are parsed back from formatted text, so the parse depends on
-                        // the current culture. If the total is zero, the division throws
-                        // DivideByZeroException and the page redirects to the error page.
+                        // the current culture. If the total is zero, the share is left unset.
                         decimal equaled = Convert.ToDecimal(txtTotalAss.Text) / Convert.ToDecimal(LblAssAmt.Text) * 100;
 
                         if (lblpercent != null)
