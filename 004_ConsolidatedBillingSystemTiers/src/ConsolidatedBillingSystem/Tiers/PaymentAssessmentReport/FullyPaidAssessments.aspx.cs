@@ -103,7 +103,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                 {
                     Label lblLiabilityAmaount = item.FindControl("lbltotalAssAmt") as Label;
                     Label lblTotalPaymentAmount = item.FindControl("LblTAssPercent") as Label;
-                    if (lblLiabilityAmaount != null && LblAssAmt.Text != null)
+                    if (lblLiabilityAmaount != null && LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                     {
 
                         decimal assPercentageAmount = Convert.ToDecimal(lblLiabilityAmaount.Text) / Convert.ToDecimal(LblAssAmt.Text) * 100;
