@@ -55,9 +55,8 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                 List<HarmonizedDl> postsClassView = webservice.GetRemoteService<List<HarmonizedDl>>("api/DisplayAllFullyPaidAssessmentDetailsByMinistry/" + getinstcode + "/" + dueYear + "/" + minCode + "");
                 List<HarmonizedDl> listHarmDue = new List<HarmonizedDl>();
                 var taxYear = Convert.ToString(Session["lblDdlTaxYear"]);
-                // First() throws on an empty result, so a ministry with no fully paid rows goes to
-                // the error page.
-                var mdaname = postsClassView.First().MinName;
+                // A ministry with no fully paid rows leaves the name blank.
+                var mdaname = postsClassView.FirstOrDefault()?.MinName;
 
                 VwSumHarmDetailsRepeat.DataSource = postsClassView;
                 VwSumHarmDetailsRepeat.DataBind();
