@@ -124,11 +124,11 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
           var lblTtotalAssAmt = item.FindControl("lbltotalAssAmt") as Label;
           var lblTAssPercent = item.FindControl("LblTAssPercent") as Label;
 
-          if (lblTtotalAssAmt != null && LblAssAmt.Text != null)
+          if (lblTtotalAssAmt != null && LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
           {
             // Parses the text formatted with "N" back into decimal, so it depends on the current
-            // culture's group separator round-tripping. A zero grand total throws
-            // DivideByZeroException and ends in the Issues redirect.
+            // culture's group separator round-tripping. A zero grand total leaves the share
+            // unset.
             decimal ramt1 = Convert.ToDecimal(lblTtotalAssAmt.Text) / Convert.ToDecimal(LblAssAmt.Text) * 100;
             if (lblTAssPercent != null)
             {
