@@ -44,8 +44,8 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
         var minCode = Convert.ToString(Session["lblministryCode"]); var year=Convert.ToInt32(Session["lblDdlTaxYear"]);
 
         List<HarmonizedDl> hrmMst = httpService.GetRemoteService<List<HarmonizedDl>>("api/DisplayAllPartiallyPaidAssessmentDetailsByMinistry/" + instCode + "/" + year +"/" + minCode);
-        // First() throws on an empty result, which goes to the catch and the Issues redirect.
-        string minname = hrmMst.First().MinName;
+        // An empty result leaves the ministry name blank.
+        string minname = hrmMst.FirstOrDefault()?.MinName;
         var yearr = Convert.ToString(Session["lblDdlTaxYear"]);
         this.VwSumHarmDetailsRepeat.DataSource = hrmMst;
         this.VwSumHarmDetailsRepeat.DataBind();
