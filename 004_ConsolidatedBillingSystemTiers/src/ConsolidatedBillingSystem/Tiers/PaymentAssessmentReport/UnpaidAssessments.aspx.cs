@@ -142,10 +142,9 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                         var totalass = item.FindControl("lbltotalAssAmt") as System.Web.UI.WebControls.Label;
                         var percentage = item.FindControl("LblTAssPercent") as System.Web.UI.WebControls.Label;
 
-                        // LblAssAmt.Text is never null after assignment, so only totalass guards
-                        // this. A grand total of zero makes the division throw, and the whole page
-                        // is redirected to Issues.
-                        if (totalass != null && LblAssAmt.Text != null)
+                        // LblAssAmt.Text is never null after assignment, so totalass and a non-zero
+                        // grand total guard this. A grand total of zero leaves the share unset.
+                        if (totalass != null && LblAssAmt.Text != null && Convert.ToDecimal(LblAssAmt.Text) != 0)
                         {
                             // This is a share of the grand total parsed back from its "N"
                             // formatted text. For example, 250.00 out of 1,000.00 gives 25.00.
