@@ -34,7 +34,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
         }
         /// <summary>
         /// Fills the repeater and total labels from session values set by the calling page; an
-        /// empty result throws at First() and ends on the error page.
+        /// empty result leaves the ministry name blank.
         /// </summary>
         private void ListAllUnPaidAssessmentbyMinistry()
         {
@@ -54,7 +54,7 @@ namespace ConsolidatedBillingSystem.Tiers.PaymentAssessmentReport
                 var getOnlyRelevantUnPaidAssessment = new List<HarmonizedDl>();
 
                 // Getting the Tax Applications Names
-                var getTaxApplicationsName = getAllUnPaidAssessment.First().MinName;
+                var getTaxApplicationsName = getAllUnPaidAssessment.FirstOrDefault()?.MinName;
                 // Read again as a string, so the heading shows exactly what the session holds.
                 string assessmentYear = Convert.ToString(Session["lblDdlTaxYear"]);
 
