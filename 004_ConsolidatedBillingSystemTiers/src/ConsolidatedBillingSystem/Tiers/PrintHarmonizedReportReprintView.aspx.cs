@@ -45,7 +45,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 lbl_InstitutionCode.Text = SessionNullChecker.ObjectToString(Convert.ToString(Session["InstitutionCode"]));
                 LblMsg.Visible = false;
 
-                if (lbl_InstitutionCode.Text == null)
+                if (string.IsNullOrEmpty(lbl_InstitutionCode.Text))
                 {
                     Response.Redirect("~/Start");
                 }
