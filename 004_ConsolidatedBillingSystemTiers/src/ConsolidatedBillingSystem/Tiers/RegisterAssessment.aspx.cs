@@ -66,6 +66,12 @@ namespace ConsolidatedBillingSystem.Tiers
             EnablePanelCategorySection();
         }
 
+        protected override void OnUnload(EventArgs e)
+        {
+            _con.Dispose();
+            base.OnUnload(e);
+        }
+
         protected void BtnAssedAddition_Click(object sender, EventArgs e)
         {
             string fisrtVal = "50";
