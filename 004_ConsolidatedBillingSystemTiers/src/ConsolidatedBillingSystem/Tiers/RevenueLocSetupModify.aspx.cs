@@ -69,6 +69,12 @@ namespace ConsolidatedBillingSystem.Tiers
                 LblEditMsg.Visible = true;
             }
         }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            _con.Dispose();
+            base.OnUnload(e);
+        }
         #endregion
 
         #region Gridview
