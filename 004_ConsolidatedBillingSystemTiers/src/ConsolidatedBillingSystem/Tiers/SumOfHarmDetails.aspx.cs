@@ -22,7 +22,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
             lbl_MinistryCode.Text = Convert.ToString(Session["lblagentUtin"]);
             lbl_InstitutionCode.Text = Convert.ToString(Session["InstitutionCode"]);
-            if (lbl_MinistryCode.Text == null && lbl_InstitutionCode == null)
+            if (string.IsNullOrEmpty(lbl_MinistryCode.Text) && string.IsNullOrEmpty(lbl_InstitutionCode.Text))
             {
                 Response.Redirect("~/Issues");
                 return;
@@ -75,8 +75,8 @@ namespace ConsolidatedBillingSystem.Tiers
                 var result =
                     serviceWrapper.GetRemoteService<List<HarmonizedDl>>($"api/DisplaySumHarmAmtDetails/{institutionCode}/{taxYear}/{ministryID}/{agentUtin}");
 
-                var minName = result.First().MinName;
-                var agentName = result.First().AgentName;
+                var minName = result.FirstOrDefault()?.MinName;
+                var agentName = result.FirstOrDefault()?.AgentName;
 
                 VwSumHarmDetailsRepeat.DataSource = result;
                 VwSumHarmDetailsRepeat.DataBind();
