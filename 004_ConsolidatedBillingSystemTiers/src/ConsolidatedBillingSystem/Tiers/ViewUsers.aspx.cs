@@ -590,6 +590,7 @@ namespace ConsolidatedBillingSystem.Tiers
                 else
                 {
                     validate("0");
+                    throw new InvalidOperationException(result?.ErrMsg ?? "Update failed.");
                 }
             }
             catch (Exception ex)
@@ -600,6 +601,7 @@ namespace ConsolidatedBillingSystem.Tiers
                     .CreateLogger();
 
                 log.Fatal("Method:UpadtetUserData, Page: ViewUsers - thrown an error - " + ex.Message);
+                throw;
             }
         }
 
@@ -757,6 +759,16 @@ namespace ConsolidatedBillingSystem.Tiers
             try
             {
                 DbConnection.OpenConnection();
+
+                var check = new SqlCommand("SELECT COUNT(*) FROM dbo.UsersInformation WHERE UserID = @UserID AND InstitutionCode = @InstitutionCode", DbConnection.Con);
+                check.Parameters.AddWithValue("@UserID", userid);
+                check.Parameters.AddWithValue("@InstitutionCode", Convert.ToInt32(HttpContext.Current.Session["InstitutionCode"]));
+                if (Convert.ToInt32(check.ExecuteScalar()) == 0)
+                {
+                    DbConnection.CheckConnection();
+                    GetFailResponse();
+                    return;
+                }
 
                 var cmd = new SqlCommand("[usp_UsersInformation_Delete]", DbConnection.Con)
                 {
