@@ -117,11 +117,16 @@ namespace ConsolidatedBillingSystem.Tests
                 page = site.Post(page, null, new Dictionary<string, string> { [prefix + "txtAgentName"] = newName, [prefix + "txtPhone"] = "08034444444" },
                     PayerData.LinkTarget(page, "lnkUpdate", payer.Utin));
                 Assert.Contains(newName, page.Html);
+                var row = TestDb.Select("SELECT AgentName, PhoneNO, Email FROM MappedPayer WHERE AgentUTIN = @u", ("@u", payer.Utin)).Rows[0];
+                Assert.Equal(newName, row["AgentName"]);
+                Assert.Equal("08034444444", row["PhoneNO"]);
+                Assert.Equal("payer@localhost", row["Email"]);
+
+                page = site.Post(page, null, null, PayerData.LinkTarget(page, "lnkEdit", payer.Utin));
+                prefix = PayerData.LinkTarget(page, "lnkUpdate", payer.Utin).Replace("lnkUpdate", "");
+                site.Post(page, null, new Dictionary<string, string> { [prefix + "txtmail"] = "edited@localhost" }, PayerData.LinkTarget(page, "lnkUpdate", payer.Utin));
+                Assert.Equal("edited@localhost", TestDb.Scalar("SELECT Email FROM MappedPayer WHERE AgentUTIN = @u", ("@u", payer.Utin)));
             }
-            var row = TestDb.Select("SELECT AgentName, PhoneNO, Email FROM MappedPayer WHERE AgentUTIN = @u", ("@u", payer.Utin)).Rows[0];
-            Assert.Equal(newName, row["AgentName"]);
-            Assert.Equal("08034444444", row["PhoneNO"]);
-            Assert.Equal("payer@localhost", row["Email"]);
         }
 
         [Fact]

@@ -178,6 +178,7 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal(new Dictionary<string, string> { ["One-Off"] = rate.OneOffId.ToString(), ["Annual"] = rate.AnnualId.ToString() }, frequencies);
                 Assert.Equal(rate.AnnualAmountId.ToString(), Listed(site.CallPageMethod(Addendum, "PopulateAmountName",
                     $"{{\"cCategoryId\":{rate.CategoryId},\"cCategoryTypeId\":{rate.TypeId},\"cRevenueId\":{rate.RevenueId},\"cLocalId\":{rate.LocationId},\"cfreqcode\":{rate.AnnualId}}}"))["2000.00"]);
+                Assert.Equal("4000.00", site.Post(page, "BtnSubPayment", Picked(rate, "Annual", rate.AnnualId, rate.AnnualAmountId, "2000.00", "2")).Text("LblAmtbyQuatity"));
 
                 page = site.Post(page, "BtnSave", Picked(rate, "Annual", rate.AnnualId, rate.AnnualAmountId, "2000.00", "2", "300"));
                 page = site.Post(page, "BtnSave", Picked(rate, "One-Off", rate.OneOffId, rate.OneOffAmountId, "500.00"));

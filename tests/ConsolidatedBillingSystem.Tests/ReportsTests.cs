@@ -299,7 +299,7 @@ namespace ConsolidatedBillingSystem.Tests
             var refNo = _state.Assess(_state.BoardCode, Year, 1000);
             var onAssessment = _state.Pay(refNo, 1000, _state.BoardCode, Year);
             var without = _state.Pay(null, 350, _state.AgencyCode, Year);
-            _state.Pay(null, 150, _state.BoardCode, Year);
+            var boardWithout = _state.Pay(null, 150, _state.BoardCode, Year);
             using (var site = _state.SignIn(_state.BoardUser))
             {
                 var page = site.Get("TotalWhtOutPayments");
@@ -307,6 +307,13 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal("500.00", page.Text("LblPayAmt"));
                 Assert.Contains("P" + without, page.Html);
                 Assert.DoesNotContain("P" + onAssessment, page.Html);
+            }
+            using (var site = _state.SignIn(_state.AgencyUser))
+            {
+                var page = site.Get("TotalWhtOutPayments");
+                Assert.Equal("350.00", page.Text("LblPayAmt"));
+                Assert.Contains("P" + without, page.Html);
+                Assert.DoesNotContain("P" + boardWithout, page.Html);
             }
         }
 

@@ -59,6 +59,14 @@ namespace ConsolidatedBillingSystem.Tests
             return Convert.ToInt32(TestDb.Scalar("SELECT UserID FROM UsersInformation WHERE UserName = @UserName AND IsDeleted = 0", ("@UserName", userName)));
         }
 
+        /// <summary>Deletes, through the page method, a user of another state, who must stay.</summary>
+        private static void AssertAnotherStatesUserIsNotDeleted(SiteClient site, string page)
+        {
+            var stranger = UserId(TestDb.AddStateUser(2, "Other State", 1, 6));
+            site.CallPageMethod(page, "DeleteUser", "{\"userid\":" + stranger + "}");
+            Assert.Equal(false, Column(stranger, "IsDeleted"));
+        }
+
         private static object Column(int userId, string column)
         {
             return TestDb.Scalar("SELECT " + column + " FROM UsersInformation WHERE UserID = @UserID", ("@UserID", userId));
@@ -107,6 +115,7 @@ namespace ConsolidatedBillingSystem.Tests
                 Assert.Equal("Ade", Column(id, "LastName"));
                 Assert.Equal(5L, Column(id, "UserLevelID"));
 
+                AssertAnotherStatesUserIsNotDeleted(site, "Tiers/ViewUsers.aspx");
                 site.CallPageMethod("Tiers/ViewUsers.aspx", "DeleteUser", "{\"userid\":" + id + "}");
                 Assert.Equal(true, Column(id, "IsDeleted"));
                 Assert.DoesNotContain(user, site.Get("ViewUsers").Html);
@@ -157,6 +166,7 @@ namespace ConsolidatedBillingSystem.Tests
                 var enabled = site.Post(list, "Btnapprd", new Dictionary<string, string> { [Row(list, "rptViewUsers", id) + "cbSelect"] = "on" });
                 Assert.Equal("Record updated successfully.", enabled.Text("LblMsg"));
                 Assert.Equal(true, Column(id, "IsEnabled"));
+                AssertAnotherStatesUserIsNotDeleted(site, "Tiers/ViewHarmonizedUsers.aspx");
             }
         }
 
