@@ -6,7 +6,7 @@ using Xunit;
 namespace ConsolidatedBillingSystem.Tests
 {
     /// <summary>
-    /// Payer lists and mapping (issue 14): ~/AbsorbPayer, ~/ViewAbsorbPayer, MappedPayer, ~/PayerProfile,
+    /// Payer lists and mapping: ~/AbsorbPayer, ~/ViewAbsorbPayer, MappedPayer, ~/PayerProfile,
     /// ~/PayerAwaitingAssessments, ~/AwaitingPayer, ~/DisabledPayers, as the signed-in administrator (agency 1, the board).
     /// </summary>
     public class PayerListsTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace ConsolidatedBillingSystem.Tests
 {
     /// <summary>
-    /// Payer setup and approval (issue 13): ~/CreatePayer, ~/CreatedRevenuePayer, ~/PayerApp, ~/PayerSetUpModificationApp,
+    /// Payer setup and approval: ~/CreatePayer, ~/CreatedRevenuePayer, ~/PayerApp, ~/PayerSetUpModificationApp,
     /// ~/DisapprovedPayerSetup, ~/DisablePayer, ~/EditPayerDetails, ~/CleanDuplicate, as the signed-in administrator
     /// (agency 1, the board).
     /// </summary>
