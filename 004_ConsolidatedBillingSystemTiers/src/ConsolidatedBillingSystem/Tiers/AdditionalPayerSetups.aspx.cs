@@ -1708,13 +1708,13 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     foreach (DataRow row in table.Rows)
                     {
-                        var givenRevenueID = (string)row["RevenueID"].ToString();
-                        var givenCategoryID = (string)row["CategoryID"].ToString();
-                        var givenCategTypeID = (string)row["CategTypeID"].ToString();
-                        var givenLocationID = (string)row["LocationID"].ToString();
-                        var givenRevdespID = (string)row["RevdespID"].ToString();
-                        var givenRevlocId = (string)row["RevLocID"].ToString();
-                        var givenAmount = (string)row["Amount"].ToString();
+                        var givenRevenueID = row["RevenueID"].ToString();
+                        var givenCategoryID = row["CategoryID"].ToString();
+                        var givenCategTypeID = row["CategTypeID"].ToString();
+                        var givenLocationID = row["LocationID"].ToString();
+                        var givenRevdespID = row["RevdespID"].ToString();
+                        var givenRevlocId = row["RevLocID"].ToString();
+                        var givenAmount = row["Amount"].ToString();
 
                         messageClass = DoFinalDataBaseCheckUpdated(givenRevenueID, givenCategoryID, givenCategTypeID, givenLocationID, givenRevdespID, givenRevlocId, givenAmount);
                     }
@@ -1819,13 +1819,13 @@ namespace ConsolidatedBillingSystem.Tiers
                 {
                     foreach (DataRow row in table.Rows)
                     {
-                        var givenRevenueID = (string)row["RevenueID"].ToString();
-                        var givenCategoryID = (string)row["CategoryID"].ToString();
-                        var givenCategTypeID = (string)row["CategTypeID"].ToString();
-                        var givenLocationID = (string)row["LocationID"].ToString();
-                        var givenRevdespID = (string)row["RevdespID"].ToString();
-                        var givenRevlocId = (string)row["RevLocID"].ToString();
-                        var givenAmount = (string)row["Amount"].ToString();
+                        var givenRevenueID = row["RevenueID"].ToString();
+                        var givenCategoryID = row["CategoryID"].ToString();
+                        var givenCategTypeID = row["CategTypeID"].ToString();
+                        var givenLocationID = row["LocationID"].ToString();
+                        var givenRevdespID = row["RevdespID"].ToString();
+                        var givenRevlocId = row["RevLocID"].ToString();
+                        var givenAmount = row["Amount"].ToString();
 
                         messageClass = DoFinalDataBaseCheckUpdated(givenRevenueID, givenCategoryID, givenCategTypeID, givenLocationID, givenRevdespID, givenRevlocId, givenAmount);
                         if (messageClass.StatusId != 1) break;
