@@ -3555,7 +3555,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
         private void AmtMultiplyQtyResults()
         {
-            int num1 = 0;
             decimal num = 0;
             decimal test;
             if (TxtQty.Text == "")

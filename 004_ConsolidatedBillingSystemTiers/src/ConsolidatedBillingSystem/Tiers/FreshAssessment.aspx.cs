@@ -700,7 +700,6 @@ namespace ConsolidatedBillingSystem.Tiers
         private MessageClass AutoFreshAssessed()
         {
             #region Get Session agentutin
-            var agentutinpay = "";
 
             var ams = new MessageClass();
 

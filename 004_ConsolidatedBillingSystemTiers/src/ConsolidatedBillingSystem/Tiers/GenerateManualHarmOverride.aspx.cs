@@ -242,7 +242,6 @@ namespace ConsolidatedBillingSystem.Tiers
             LblMsg.Visible = false;
             LblMsg.ForeColor = Color.Red;
             // Count throws if the service returned null.
-            var count = payelists.Count;
             GrdselectedyearCount(payelists.Count);
         }
 
@@ -268,7 +267,6 @@ namespace ConsolidatedBillingSystem.Tiers
             VwRevenueListRepeater.DataBind();
             LblMsg.ForeColor = Color.Red;
             LblMsg.Visible = false;
-            var count =payelists.Count;
             lblgenerate.Enabled = true;
             GrdselectedyearCount(payelists.Count);
 

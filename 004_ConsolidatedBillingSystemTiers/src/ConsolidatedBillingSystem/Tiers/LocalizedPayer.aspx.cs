@@ -129,7 +129,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
             foreach (var utin in selectedPayers)
             {
-                string path = "reg/api/Services/Registrationsinfo";
                 // Read on every pass. A null StateID throws outside the try, so it is not logged
                 // by the catch below.
                 string OperatorId = Session["StateID"].ToString();

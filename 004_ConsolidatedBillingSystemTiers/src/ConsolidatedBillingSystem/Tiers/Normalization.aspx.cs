@@ -436,7 +436,6 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 List<PostPaymentItemed> postPaymentItemneds = new List<PostPaymentItemed>();
                 List<PostPaymentAssessmentRecord> postPaymentAssessmentRecords = new List<PostPaymentAssessmentRecord>();
-                decimal totalAmount = new decimal();
 
                 foreach (RepeaterItem item in RptApprovedPayer.Items)
                 {

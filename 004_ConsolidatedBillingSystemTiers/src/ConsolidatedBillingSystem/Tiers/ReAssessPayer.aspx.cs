@@ -949,7 +949,6 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 return _retObj;
             }
-            var confUrl = "reg/api/Services/Registrationsinfo";
             string merCode = Session["StateID"].ObjectToString();
             FetchPayerInput payload = new FetchPayerInput()
             {

@@ -232,7 +232,6 @@ namespace ConsolidatedBillingSystem.Tiers
             MessageClass res = new MessageClass();
 
             string serviceURL = "api/reg/fetchAgent";
-            string serviceURL1 = "reg/api/Services/Registrationsinfo";
 
             var stateCode = Session["StateID"].ToString();
             var utin = Convert.ToString(Session["Payerutin"]);

@@ -98,7 +98,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
         protected void BtnRtnWebsite_OnClick(object sender, EventArgs e)
         {
-            var message = "Unauthorized User, Passwrod Reset Unsuccessful.";
             Response.Redirect("~/Issues");
 
         }

@@ -592,7 +592,6 @@ namespace ConsolidatedBillingSystem.Tiers
 
             if (string.IsNullOrWhiteSpace(agentutin))
                 return response;
-            var prefix = "reg/api/Services/Registrationsinfo";
             var merchantCode = SessionNullChecker.ObjectToString(Session["StateID"]);
             var param = new FetchPayerInput
             {

@@ -371,7 +371,6 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 return ms;
             }
-            var url = "reg/api/Services/Registrationsinfo";
 
             // StateID is sent as the merchant code. This line throws if StateID is missing from
             // the session.
@@ -445,7 +444,6 @@ namespace ConsolidatedBillingSystem.Tiers
                 if (ViewState["SetupPayer_DB"] != null)
                 {
                     DataTable dtCurrentTable = (DataTable)ViewState["SetupPayer_DB"];
-                    DataRow drCurrentRow = null;
                     // An empty table cannot hold a duplicate, so the first entry skips the filter.
                     if (dtCurrentTable.Rows.Count > 0)
                     {
