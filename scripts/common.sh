@@ -5,7 +5,7 @@
 set -euo pipefail
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 RUN="$ROOT/.run"
-WEBROOT="$ROOT/004_ConsolidatedBillingSystemTiers/src/ConsolidatedBillingSystem"
+WEBROOT="$ROOT/ConsolidatedBillingSystem/src/ConsolidatedBillingSystem"
 SITE_URL="http://127.0.0.1:8080/"
 export MONO_IOMAP=all
 mkdir -p "$RUN"
