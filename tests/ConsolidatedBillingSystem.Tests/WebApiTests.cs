@@ -54,7 +54,7 @@ namespace ConsolidatedBillingSystem.Tests
             var tag = Guid.NewGuid().ToString("N").Substring(0, 10);
             foreach (var (name, minId, action) in new[] { ("Alpha " + tag, 2, "Disapproved"), ("Beta " + tag, 2, "Disapproved"), ("Gamma " + tag, 1, "Disapproved"), ("Delta " + tag, 2, "Approved") })
             {
-                TestDb.Execute("INSERT INTO RevenuePayerSetup (AgentID, AgentUTIN, AgentName, RevenueName, Amount, MinID, InstitutionCode, Action, DisapproveComment) VALUES (1, @u, @n, 'Signage', 500, @m, 1, @a, 'Wrong location')",
+                TestDb.Execute("INSERT INTO RevenuePayerSetup (AgentID, AgentUTIN, AgentName, RevenueName, Amount, MinID, InstitutionCode, Action, DisapproveComment) VALUES (-1, @u, @n, 'Signage', 500, @m, 1, @a, 'Wrong location')",
                     ("@u", "U" + tag), ("@n", name), ("@m", minId), ("@a", action));
             }
 
