@@ -28,5 +28,14 @@ namespace ConsolidatedBillingSystem.MyOwnDBUtility
                 Con.Open();
             }
         }
+
+        /// <summary>Whether the user belongs to the institution; the connection must be open.</summary>
+        public static bool IsUserOfInstitution(int userId, int institutionCode)
+        {
+            var check = new SqlCommand("SELECT COUNT(*) FROM dbo.UsersInformation WHERE UserID = @UserID AND InstitutionCode = @InstitutionCode", Con);
+            check.Parameters.AddWithValue("@UserID", userId);
+            check.Parameters.AddWithValue("@InstitutionCode", institutionCode);
+            return System.Convert.ToInt32(check.ExecuteScalar()) > 0;
+        }
     }
 }

@@ -760,10 +760,7 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 DbConnection.OpenConnection();
 
-                var check = new SqlCommand("SELECT COUNT(*) FROM dbo.UsersInformation WHERE UserID = @UserID AND InstitutionCode = @InstitutionCode", DbConnection.Con);
-                check.Parameters.AddWithValue("@UserID", userid);
-                check.Parameters.AddWithValue("@InstitutionCode", Convert.ToInt32(HttpContext.Current.Session["InstitutionCode"]));
-                if (Convert.ToInt32(check.ExecuteScalar()) == 0)
+                if (!DbConnection.IsUserOfInstitution(userid, Convert.ToInt32(HttpContext.Current.Session["InstitutionCode"])))
                 {
                     DbConnection.CheckConnection();
                     GetFailResponse();
