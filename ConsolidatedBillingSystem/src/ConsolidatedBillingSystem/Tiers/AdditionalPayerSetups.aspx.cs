@@ -75,7 +75,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
 
             var qtbase = Convert.ToString(Session["QuantityBase"]);
-            if (qtbase != Global.Configs.QuantityBase && Convert.ToString(Session["QuantityBase"]) != Global.Configs.QuantityBase)
+            if (qtbase != Global.Configs.QuantityBase)
             {
                 PanelQuantity.Visible = false;
             }

@@ -62,7 +62,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
 
             string qtybasedesignation = Convert.ToString(Session["QuantityBase"]);
-            if (qtybasedesignation != Configs.QuantityBase && Convert.ToString(Session["QuantityBase"]) != Configs.QuantityBase)
+            if (qtybasedesignation != Configs.QuantityBase)
             {
                 PanelQuantity.Visible = false;
             }

@@ -58,7 +58,7 @@ namespace ConsolidatedBillingSystem.Tiers
             var hackquatity = Convert.ToString(Session["QuantityBase"]);
             if (hackquatity != Global.Configs.QuantityBase)
             {
-                if (hackquatity != Global.Configs.QuantityBase) PanelQuantity.Visible = false;
+                PanelQuantity.Visible = false;
             }
             else
             {

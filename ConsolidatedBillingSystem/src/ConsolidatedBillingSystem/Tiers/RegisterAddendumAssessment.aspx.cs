@@ -67,7 +67,7 @@ namespace ConsolidatedBillingSystem.Tiers
             }
             
             var quantityBase = Convert.ToString(Session["QuantityBase"]);
-            if (quantityBase == Configs.QuantityBase || Convert.ToString(Session["QuantityBase"]) == Configs.QuantityBase)
+            if (quantityBase == Configs.QuantityBase)
             {
                 PanelQuantity.Visible = true;
             }else
