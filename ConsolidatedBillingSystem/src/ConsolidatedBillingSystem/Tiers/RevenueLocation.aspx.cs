@@ -460,8 +460,6 @@ namespace ConsolidatedBillingSystem.Tiers
             {
                 return;
             }
-            int catType;
-            int.TryParse(DdlCatType.SelectedValue, out catType);
         }
 
         public void Checkselcetion1()
