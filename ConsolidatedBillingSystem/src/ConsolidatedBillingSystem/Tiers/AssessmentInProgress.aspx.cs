@@ -224,16 +224,14 @@ namespace ConsolidatedBillingSystem.Tiers
             var ds = DbUtils.SqlSelect(cmd);
             Console.WriteLine(ds);
 
+            rptpayapayledger.DataSource = ds;
+            rptpayapayledger.DataBind();
             if (ds.Rows.Count > 0)
             {
-                rptpayapayledger.DataSource = ds;
-                rptpayapayledger.DataBind();
                 LblMsg.Text = string.Empty;
             }
             else
             {
-                rptpayapayledger.DataSource = ds;
-                rptpayapayledger.DataBind();
                 var message = "No Record Found";
                 LblMsg.Text = message;
             }

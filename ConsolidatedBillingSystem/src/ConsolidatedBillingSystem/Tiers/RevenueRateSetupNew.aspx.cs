@@ -74,20 +74,8 @@ namespace ConsolidatedBillingSystem.Tiers
         {
             // Whether or not selcetedRevSession is set, choosing another revenue shows the rows
             // of the revenue chosen in the dropdown.
-            if ((string.IsNullOrEmpty(Convert.ToString(Session["selcetedRevSession"]))))
-            {
-
-                DisplayRecord();
-                LblMsg.Visible = false;
-            }
-
-            else
-            {
-
-                DisplayRecord();
-                LblMsg.Visible = false;
-
-            }
+            DisplayRecord();
+            LblMsg.Visible = false;
 
 
         }
