@@ -43,6 +43,14 @@ namespace ConsolidatedBillingSystem.Tests
             Assert.Equal("Epe North", live.Rows.Cast<DataRow>().Single()["LocationName"]);
             Assert.Equal(false, live.Rows[0]["IsApproved"]);
             Assert.Equal(1, live.Rows[0]["MaxApprovedCount"]);
+
+            var renamed = new RevLocationNameServices().RevenueLocation_Update(new RevenueLocation
+            {
+                LocationId = LocationId(revenue, "Epe North"), LocationName = "Epe South", RevenueId = revenue.Id, MinId = 1, InstitutionCode = 1,
+                LastModifiedBy = "admin", MaxApprovedCount = 1
+            });
+            Assert.Null(renamed.ErrMsg);
+            Assert.Equal("Epe South", TestDb.Scalar("SELECT LocationName FROM RevenueLocation WHERE RevenueID = @r AND IsDeleted = 0", ("@r", revenue.Id)));
         }
 
         [Fact]

@@ -65,8 +65,10 @@ namespace Zaldetor.DataAccess.Entity
 		{
 			try
 			{
-				ConfigureConnection("usp_LocationDelete", Constants.Conn);
+				ConfigureConnection("usp_RevenueLocation_Update", Constants.Conn);
 				SetSqlParameterValue("LocationID", cRevenueLocation.LocationId);
+				SetSqlParameterValue("LocationName", cRevenueLocation.LocationName);
+				SetSqlParameterValue("MaxAppConstant", cRevenueLocation.MaxApprovedCount);
 				SetSqlParameterValue("LastModifiedBy", cRevenueLocation.LastModifiedBy);
 				SetSqlParameterValue("MinID", cRevenueLocation.MinId);
 				SetSqlParameterValue("InstitutionCode", cRevenueLocation.InstitutionCode);
