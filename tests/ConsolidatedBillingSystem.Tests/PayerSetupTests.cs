@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
+using static Zaldetor.DataAccess.Utils.MyOwnDbUtility;
 
 namespace ConsolidatedBillingSystem.Tests
 {
@@ -268,6 +271,21 @@ namespace ConsolidatedBillingSystem.Tests
             }
             Assert.Equal(true, PayerData.Setup(first)["Disabled"]);
             Assert.Equal("Business closed", PayerData.Setup(second)["ReversalComment"]);
+        }
+
+        [Fact]
+        public void AFailedQueryOfThePayerPagesReleasesItsConnection()
+        {
+            // More failures than the pool holds connections (100): each must give its connection back.
+            for (var i = 0; i < 101; i++)
+            {
+                Assert.ThrowsAny<SqlException>(() => DbUtils.SqlSelect(new SqlCommand("dbo.NoSuchProcedure") { CommandType = CommandType.StoredProcedure }));
+                Assert.ThrowsAny<SqlException>(() => DbUtils.ExecuteSqlCommandWitReturn(new SqlCommand("dbo.NoSuchProcedure") { CommandType = CommandType.StoredProcedure }));
+            }
+            var select = new SqlCommand("dbo.SelExistRevenuePayaDetails") { CommandType = CommandType.StoredProcedure };
+            select.Parameters.AddWithValue("@AgentID", -1);
+            select.Parameters.AddWithValue("@MinID", "1");
+            Assert.Equal(0, DbUtils.SqlSelect(select).Rows.Count);
         }
 
         [Fact]

@@ -30,26 +30,30 @@ namespace Zaldetor.DataAccess.Utils
             /// </summary>
             public static DataSet SqlSelectDataSet(SqlCommand cmdSqlQuery)
             {
-                SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString);
-                cmdSqlQuery.Connection = sqlCon;
-                DataSet dataSet = new DataSet();
-                SqlDataAdapter objAdapter = new SqlDataAdapter(cmdSqlQuery);
-                sqlCon.Open();
-                objAdapter.Fill(dataSet);
-                sqlCon.Close();
-                return dataSet;
+                using (SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString))
+                {
+                    cmdSqlQuery.Connection = sqlCon;
+                    DataSet dataSet = new DataSet();
+                    SqlDataAdapter objAdapter = new SqlDataAdapter(cmdSqlQuery);
+                    sqlCon.Open();
+                    objAdapter.Fill(dataSet);
+                    sqlCon.Close();
+                    return dataSet;
+                }
             }
             /// <summary>
             /// Like ExecuteSqlCommand, returning the number of rows affected.
             /// </summary>
             public static int ExecuteSqlCommandWitReturn(SqlCommand commandToExecute)
             {
-                SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString);
-                commandToExecute.Connection = sqlCon;
-                sqlCon.Open();
-                int rowsAffected = commandToExecute.ExecuteNonQuery();
-                sqlCon.Close();
-                return rowsAffected;
+                using (SqlConnection sqlCon = new SqlConnection(ConfigurationManager.ConnectionStrings["ConStr"].ConnectionString))
+                {
+                    commandToExecute.Connection = sqlCon;
+                    sqlCon.Open();
+                    int rowsAffected = commandToExecute.ExecuteNonQuery();
+                    sqlCon.Close();
+                    return rowsAffected;
+                }
             }
 
         }
